@@ -1,0 +1,10 @@
+using System;
+
+namespace Telbetor.Memory.Common.RCD
+{
+    internal enum RCDPolarity
+    {
+        POSITIVE,
+        NEGATIVE
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using Telbetor;
+
+namespace Telbetor.Memory.Fullwypas.MPI52X
+{
+    internal enum NoiseVoltageTypeMPI52X
+    {
+        AC,
+        DC
+    }
+}

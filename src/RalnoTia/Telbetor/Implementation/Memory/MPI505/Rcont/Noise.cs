@@ -1,0 +1,11 @@
+using System;
+using Telbetor;
+
+namespace Telbetor.Memory.MPI505.Rcont
+{
+    internal enum Noise
+    {
+        DETECTED,
+        NOT_DETECTED
+    }
+}

@@ -1,0 +1,5 @@
+namespace Telbetor
+{
+    [System.Runtime.InteropServices.ComVisibleAttribute(false)]
+    public delegate void SearchingPortEventHandler(string SerialPortName);
+}

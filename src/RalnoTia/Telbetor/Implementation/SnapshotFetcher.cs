@@ -1,0 +1,10 @@
+using Telbetor.Logging.ResultsXmlModel;
+
+namespace Telbetor.Logging
+{
+    internal interface ISnapshotFetcher : IDataFetcher
+    {
+        ResultsSnapshotMemory FetchSnapshotMemory();
+        ResultsSnapshot FetchSnapshot(int snapshotNumber);
+    }
+}

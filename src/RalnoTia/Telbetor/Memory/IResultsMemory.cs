@@ -1,0 +1,10 @@
+using System;
+
+namespace Telbetor.Memory
+{
+    [System.Runtime.InteropServices.ComVisibleAttribute(false)]
+    public interface IResultsMemory
+    {
+        MemoryType GetMemoryType();
+    }
+}
