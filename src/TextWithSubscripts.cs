@@ -1,6 +1,6 @@
 namespace Telbetor
 {
-    class TextWithSubscripts
+    public class TextWithSubscripts
     {
         private string[] m_Texts;
         private bool m_SubscriptFirst;
@@ -19,7 +19,7 @@ namespace Telbetor
             }
         }
 
-        public TextWithSubscripts(string[] texts)
+        public TextWithSubscripts(params string[] texts)
         {
             m_Texts = texts;
         }
@@ -58,6 +58,14 @@ namespace Telbetor
         public bool Subscript
         {
             get { return m_Subscript; }
+        }
+
+        /// <summary>
+        /// Plain text of the name (subscripts written inline), for the result models that keep a string name.
+        /// </summary>
+        public static implicit operator string(TextWithSubscripts text)
+        {
+            return string.Concat(text.m_Texts);
         }
     }
 }

@@ -293,7 +293,7 @@ namespace Telbetor.Memory.MRP201.RCD
     {
         protected bool m_Done;
        
-        public RCDShapeResultMRP201(ResultID.ResultID id, TextWithSubscripts name, float result, RCDCurrentMultiplier multiplier, bool switchedOff, bool rcdAuto, bool done)
+        public RCDShapeResultMRP201(ResultID id, TextWithSubscripts name, float result, RCDCurrentMultiplier multiplier, bool switchedOff, bool rcdAuto, bool done)
             : base(id, name, result, multiplier, switchedOff, rcdAuto)
         {
             m_Done = done;

@@ -1,28 +1,10 @@
 using System;
 using System.Runtime.InteropServices;
-using Telbetor.ComponentModel.ExecutionPool;
 using Telbetor.Device;
 using Telbetor.Logging;
 using Telbetor.Memory;
 using Telbetor.Memory.BankCell;
-using Telbetor.Memory.BankCell.MIC2500;
-using Telbetor.Memory.BankCell.MIE500;
-using Telbetor.Memory.BankCell.MIE600;
-using Telbetor.Memory.BankCell.MMR600;
-using Telbetor.Memory.BankCell.MPI;
-using Telbetor.Memory.BankCell.MPI500;
-using Telbetor.Memory.BankCell.MPIR02;
-using Telbetor.Memory.BankCell.MRU103;
-using Telbetor.Memory.BankCell.MRU200;
-using Telbetor.Memory.BankCell.MZC303E;
-using Telbetor.Memory.EEPROM;
-using Telbetor.Memory.EEPROM.BankCell;
-using Telbetor.Memory.EEPROM.BankCell.General;
-using Telbetor.Memory.EEPROM.ModbusDevice;
 using Telbetor.Memory.Fullwypas;
-using Telbetor.Memory.Modbus;
-using Telbetor.Memory.ModbusInternalFile;
-using Telbetor.Tools;
 
 namespace Telbetor
 {

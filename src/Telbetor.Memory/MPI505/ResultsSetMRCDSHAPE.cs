@@ -1,5 +1,4 @@
 using Telbetor.Memory.Common.RCD;
-using Telbetor.Memory.ResultID;
 using System;
 
 namespace Telbetor.Memory.MPI505.RCD
@@ -18,7 +17,7 @@ namespace Telbetor.Memory.MPI505.RCD
 
 		public RCDShapeResult[] ShapeResults;
 
-		public RCDShapeSetMPI505(ResultID.ResultID shapeBaseID, ResultsSetData[] slots)
+		public RCDShapeSetMPI505(ResultID shapeBaseID, ResultsSetData[] slots)
 		{
 			int resultIndex = 0;
 			this.ShapeResults = new RCDShapeResult[12];
@@ -41,7 +40,7 @@ namespace Telbetor.Memory.MPI505.RCD
 
 					if (!SkipPositive || (SkipPositive && Positive > 0))
 					{
-						ShapeResults[resultIndex] = new RCDShapeResult((ResultID.ResultID)((int)shapeBaseID + (2 * i)), new TextWithSubscripts(RCDNames[index]), Positive,
+						ShapeResults[resultIndex] = new RCDShapeResult((ResultID)((int)shapeBaseID + (2 * i)), new TextWithSubscripts(RCDNames[index]), Positive,
 						                                               this.GetMultiplier(2 * i), SkipPositive, AutoPositive);
 					}
 
@@ -53,7 +52,7 @@ namespace Telbetor.Memory.MPI505.RCD
 
 					if (!SkipNegative || (SkipNegative && Negative > 0))
 					{
-						ShapeResults[resultIndex] = new RCDShapeResult((ResultID.ResultID)((int)shapeBaseID + (2 * i) + 1),
+						ShapeResults[resultIndex] = new RCDShapeResult((ResultID)((int)shapeBaseID + (2 * i) + 1),
 						                                               new TextWithSubscripts(RCDNames[index + 1]), Negative, this.GetMultiplier(2 * i + 1), SkipNegative,
 						                                               AutoNegative);
 					}
@@ -67,7 +66,7 @@ namespace Telbetor.Memory.MPI505.RCD
 
 							if (DN != UInt16.MaxValue)
 							{
-								ShapeResults[resultIndex] = new RCDShapeResult((ResultID.ResultID)((int)shapeBaseID + (2 * i) + 2), new TextWithSubscripts(RCDNames[index + 2]),
+								ShapeResults[resultIndex] = new RCDShapeResult((ResultID)((int)shapeBaseID + (2 * i) + 2), new TextWithSubscripts(RCDNames[index + 2]),
 								                                               (DN)/(1000f),
 								                                               RCDCurrentMultiplier
 								                                               	.NONE, SkipPositive, AutoPositive);
@@ -83,7 +82,7 @@ namespace Telbetor.Memory.MPI505.RCD
 
 							if (DN != UInt16.MaxValue)
 							{
-								ShapeResults[resultIndex] = new RCDShapeResult((ResultID.ResultID)((int)shapeBaseID + (2 * i) + 3), new TextWithSubscripts(RCDNames[index + 3]),
+								ShapeResults[resultIndex] = new RCDShapeResult((ResultID)((int)shapeBaseID + (2 * i) + 3), new TextWithSubscripts(RCDNames[index + 3]),
 								                                               (DN)/(1000f),
 								                                               RCDCurrentMultiplier
 								                                               	.NONE, SkipNegative, AutoNegative);

@@ -370,7 +370,18 @@ namespace Telbetor.Memory.ResultsXmlModel
 
                         #region cell
                         case "cell":
-                            resBank.AddResultsCell(resCell);
+                            if (resBank != null)
+                            {
+                                resBank.AddResultsCell(resCell);
+                            }
+                            else
+                            {
+                                if (resultsMemory == null)
+                                {
+                                    resultsMemory = new ResultsCellsMemory();
+                                }
+                                (resultsMemory as ResultsCellsMemory).AddResultsCell(resCell);
+                            }
                             break;
                         #endregion
 
