@@ -3,7 +3,7 @@ using Telbetor.Common;
 using Telbetor.Common.FileSystem;
 using Telbetor.Common.FileSystem.FileSystemSerialAccess;
 using Telbetor.Common.FileSystem.SDS;
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 
 namespace Telbetor.Device.MIC2510
 {

@@ -1,5 +1,5 @@
 using System;
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 using Telbetor.Device.Common;
 
 namespace Telbetor.Device.Fullwypas.MPI530

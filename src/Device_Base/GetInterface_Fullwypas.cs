@@ -1,6 +1,6 @@
 using System;
 using Telbetor.Common;
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 using Telbetor.Common.FileSystem;
 using Telbetor.Common.FileSystem.SDS;
 using Telbetor.Common.FileSystem.FileSystemSerialAccess;

@@ -17,7 +17,7 @@ using Telbetor.Settings;
 using Telbetor.Settings.Universal;
 using Telbetor.Settings.Fullwypas;
 using Telbetor.Search;
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 using Telbetor.Settings.MPI06.Universal;
 using ErrorCodes;
 using Telbetor.Search.OS;

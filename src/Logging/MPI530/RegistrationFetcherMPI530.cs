@@ -3,7 +3,7 @@ using Telbetor.Logging.ResultsXmlModel;
 using System.Collections.Generic;
 using Telbetor.Common.FileSystem;
 using Telbetor.Memory;
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 
 namespace Telbetor.Logging.MPI530
 {

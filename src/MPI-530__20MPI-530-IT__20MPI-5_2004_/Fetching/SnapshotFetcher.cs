@@ -1,5 +1,5 @@
 using Telbetor.Common;
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 using Telbetor.Logging.ResultsXmlModel;
 
 namespace Telbetor.Logging.Fullwypas.ArchiveBagel

@@ -4,7 +4,7 @@ using System.Text;
 using Telbetor.Common;
 using Telbetor.Common.FileSystem;
 using MPIXTelbetorSchemaDecoder;
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 
 namespace Telbetor.Memory.Fullwypas.MPI530
 {

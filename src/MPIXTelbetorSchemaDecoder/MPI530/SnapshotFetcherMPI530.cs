@@ -1,6 +1,6 @@
 using Telbetor.Common.FileSystem;
 using Telbetor.Logging.ResultsXmlModel;
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 
 namespace Telbetor.Logging.MPI530
 {

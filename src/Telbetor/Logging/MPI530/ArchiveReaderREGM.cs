@@ -2,7 +2,7 @@ using System.IO;
 using System.Text;
 using Telbetor;
 using Telbetor.Core;
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 using Telbetor.Common.FileSystem;
 using Telbetor.Memory;
 using Telbetor.Memory.Fullwypas.MPI530;

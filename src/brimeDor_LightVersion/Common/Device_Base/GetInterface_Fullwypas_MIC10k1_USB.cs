@@ -2,7 +2,7 @@ using System;
 using Telbetor.Common;
 using Telbetor.Common.FileSystem;
 using Telbetor.Common.FileSystem.SDS;
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 
 namespace Telbetor.Device.Fullwypas.MIC10k1
 {

@@ -1,6 +1,6 @@
 using System;
 using Telbetor.Common.FileSystem;
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 
 namespace Telbetor.Device.Fullwypas.FileSystemSerialAccess
 {

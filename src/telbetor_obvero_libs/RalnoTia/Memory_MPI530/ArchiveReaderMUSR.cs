@@ -1,7 +1,7 @@
 using System;
 using Telbetor.Common;
 using Telbetor.Common.FileSystem;
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 using Telbetor.Memory.Tree.ResultsXmlModel;
 
 namespace Telbetor.Memory.Fullwypas.MPI530

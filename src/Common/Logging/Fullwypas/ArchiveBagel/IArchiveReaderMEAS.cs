@@ -1,4 +1,4 @@
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 using Telbetor.Logging.ResultsXmlModel;
 
 namespace Telbetor.Logging.Fullwypas.ArchiveBagel

@@ -6,7 +6,7 @@ using Telbetor.Logging.ResultsXmlModel;
 using Telbetor.Common;
 using Telbetor.Common.FileSystem;
 using Telbetor.Memory.ResultsXmlModel;
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 
 namespace Telbetor.Logging.MPI530
 {

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Telbetor.Memory.Tree.ResultsXmlModel;
 using Telbetor.Memory.ResultsXmlModel;
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 using Telbetor.Common.FileSystem;
 
 namespace Telbetor.Memory.Fullwypas.MPI530

@@ -5,7 +5,7 @@ using Telbetor.Device.Common;
 using CommonResources = Telbetor.Common.Resources.CommonResources;
 
 using Settings = Telbetor.Common.Settings.MyApplicationSettings;
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 using Telbetor.Common;
 
 namespace Telbetor.Device

@@ -1,6 +1,6 @@
 using Telbetor.Common;
 using Telbetor.Common.FileSystem;
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 using Telbetor.Memory.Collections;
 using Telbetor.Memory.Fullwypas.ArchiveReadersRawTreeMemory;
 using Telbetor.Memory.ResultsXmlModel;

@@ -6,7 +6,7 @@ using Telbetor.Memory.Tree;
 using Telbetor.Memory.Tree.ResultsXmlModel;
 using Telbetor.Memory.Fullwypas.ArchiveReadersTreeMemory;
 using Telbetor.Common.FileSystem;
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 
 namespace Telbetor.Memory.Fullwypas.MPI530
 {

@@ -4,9 +4,9 @@ namespace Telbetor.Device.Fullwypas.MPI530
     using System.Collections.Generic;
     using System.IO;
     using Common;
-    using Common.FileSystem;
-    using Common.FileSystem.Windows;
-    using Common.Progress;
+    using Telbetor.Common.FileSystem;
+    using Telbetor.Common.FileSystem.Windows;
+    using static Telbetor.Common.Progress;
     using Logging.MPI530;
     using Memory.Fullwypas.MPI530;
 

@@ -5,7 +5,7 @@ using Telbetor.Common;
 using Telbetor.Memory.Fullwypas.MPI530;
 using Telbetor.Common.FileSystem;
 using Telbetor.Memory.Tree.ResultsXmlModel;
-using Telbetor.Common.Progress;
+using static Telbetor.Common.Progress;
 using CommonResources = Telbetor.Common.Resources.CommonResources;
 using MemoryResources = Telbetor.Common.Resources.MemoryXmlResources;
 
