@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using Telbetor.Common;
 using Telbetor.Common.FileSystem;
-using Telbetor.Common.DataSystem;
 using Telbetor.Common.Fullwypas.ArchiveSystem;
 using Telbetor.Common.Fullwypas.CharacterConversion;
 using Telbetor.Memory.Tree.ResultsXmlModel;

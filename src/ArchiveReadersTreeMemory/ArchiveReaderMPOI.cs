@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Telbetor.Common;
 using Telbetor.Common.FileSystem;
-using Telbetor.Common.DataSystem;
 using Telbetor.Common.Fullwypas.ArchiveSystem;
 using Telbetor.Common.Fullwypas.CharacterConversion;
 using Telbetor.Memory;

@@ -6,7 +6,6 @@ using Telbetor.Common.FileSystem.SDS;
 using Telbetor.Common.FileSystem.FileSystemSerialAccess;
 using Telbetor.Logging.Fullwypas;
 using Telbetor.Memory.Fullwypas;
-using Telbetor.Memory.Fullwypas.COMMON.EventLabels;
 
 namespace Telbetor.Device.Fullwypas.MPI530
 {

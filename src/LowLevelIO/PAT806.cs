@@ -5,7 +5,7 @@ using Telbetor.Memory.Common;
 
 namespace Telbetor.Memory.PAT806
 {
-    abstract class CellFetcherPAT806 : Telbetor.Memory.BankCell.ICellDataFetcher, Telbetor.Common.IDataFetcher
+    abstract class CellFetcherPAT806 : Telbetor.Memory.BankCell.ICellDataFetcher, Telbetor.IDataFetcher
     {
         public abstract int GetLastWrittenCell(int bank);
         public abstract bool IsEmpty(int bank, int cell);

@@ -1,9 +1,6 @@
 using Telbetor.Device;
-using Telbetor.Device.ApplicationData;
-using Telbetor.Device.ApplicationData.ResultSets;
 using Telbetor.Memory;
 using Telbetor.Memory.BankCell;
-using Telbetor.Memory.DataFetcher.DataFetcherPAT;
 using Telbetor.Memory.PAT806;
 using Telbetor.Memory.PAT806.CELLMETADATA;
 using Telbetor.Memory.PAT806.IDELTA;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using Telbetor.Common;
-using Telbetor.Memory.Locators;
 using Telbetor.Memory.BankCell;
-using Telbetor.Memory.Strategies;
 using System.IO;
 
 namespace Telbetor.Memory.MPI51X

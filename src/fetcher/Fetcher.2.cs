@@ -2,7 +2,6 @@ using System;
 using System.Security.Permissions;
 using System.Security.Principal;
 using System.Globalization;
-using TelbetorCommon;
 using TelbetorSettings;
 
 namespace Telbetor

@@ -4,31 +4,18 @@ using System.ComponentModel;
 using System.IO;
 using System.IO.Ports;
 using System.Threading;
-using TelbetorXml;
 using System.Management;
 
 using Telbetor.Device;
-using Telbetor.Result;
 using Telbetor.Memory;
 using Telbetor.Memory.ResultsXmlModel;
 using Telbetor.Memory.Fullwypas;
-using Telbetor.Memory.MPI06.Universal;
 using Telbetor.Settings;
-using Telbetor.Settings.Universal;
-using Telbetor.Settings.Fullwypas;
-using Telbetor.Search;
 using static Telbetor.Common.Progress;
-using Telbetor.Settings.MPI06.Universal;
-using ErrorCodes;
-using Telbetor.Search.OS;
 using Telbetor.Logging;
-using Telbetor.Common.Clock;
 using System.Runtime.InteropServices;
 using System.Timers;
 
-using Telbetor.Device.MIC90_100;
-using Telbetor.Memory.MIC90_100;
-using Telbetor.Settings.MIC90_100;
 
 namespace Telbetor
 {

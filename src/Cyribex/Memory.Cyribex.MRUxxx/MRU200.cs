@@ -2,23 +2,10 @@ using System;
 
 using System.Xml.Serialization; 
 
-using Telbetor.Common.Archive;
 using Telbetor.Common.FileSystem;
-using Telbetor.Common.Tree.Data.Client;
-using Telbetor.Common.Tree.Data.Meas;
-using Telbetor.Memory.ArchiveReaders.MemoryStructure;
-using Telbetor.Memory.BinaryToFileConverters;
-using Telbetor.Common.Memory.MemoryPool;
-using Telbetor.Memory.ArchiveReaders;
-using Telbetor.Common.Memory;
-using Telbetor.Common.Archive.ArchiveUpdator;
-using Telbetor.Common.Error;
-using Telbetor.Common.Exceptions;
-using Telbetor.Common.Memory.MeasurementCallback;
 
 using Telbetor.Memory.Tree.ResultsXmlModel;
 
-using Telbetor.Memory.Zalvadex.ArchiveReadersRawTreeMemory;
 
 namespace Telbetor.Memory.Zalvadex.MRU200
 {

@@ -4,7 +4,6 @@ namespace Telbetor.Memory.MRU21
 
 	using System.IO;
 
-	using Telbetor.Protocol;
 
 	/// <summary>
 	/// Извлекает данные ячеек банка MRU-21 через последовательный порт.

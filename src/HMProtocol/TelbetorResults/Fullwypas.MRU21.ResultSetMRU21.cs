@@ -1,7 +1,6 @@
 namespace Telbetor.Memory.MRU21
 {
 	using System;
-	using Telbetor.Protocol;
 	using Telbetor.Memory.Common;
 	using System.Collections.Specialized;
 

@@ -4,7 +4,6 @@ namespace Telbetor.Memory.PAT80X
 {
 	using System.IO;
 	
-	using Telbetor.Protocol;
 	
 	/// <summary>
 	/// Извлекает данные ячеек банка ПАТ-80X через последовательный порт.

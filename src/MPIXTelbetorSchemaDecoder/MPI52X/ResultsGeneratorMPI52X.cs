@@ -2,8 +2,6 @@ using System;
 using Telbetor.Memory.Fullwypas.MPI52X.RCD;
 using Telbetor.Memory.Common.RCD;
 using Telbetor.Memory.Fullwypas.MPI52X.Z;
-using MPIXTelbetorSchemaDecoder.RCD;
-using MPIXTelbetorSchemaDecoder.Z;
 
 namespace Telbetor.Memory.Fullwypas.MPI52X
 {

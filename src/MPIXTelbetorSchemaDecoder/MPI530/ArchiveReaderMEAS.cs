@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 using Telbetor.Common.FileSystem;
-using MPIXTelbetorSchemaDecoder;
 
 namespace Telbetor.Memory.Fullwypas.MPI530
 {

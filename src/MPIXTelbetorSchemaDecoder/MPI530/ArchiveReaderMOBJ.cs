@@ -3,7 +3,6 @@ using System.IO;
 using System.Text;
 using Telbetor.Common;
 using Telbetor.Common.FileSystem;
-using MPIXTelbetorSchemaDecoder;
 using static Telbetor.Common.Progress;
 
 namespace Telbetor.Memory.Fullwypas.MPI530

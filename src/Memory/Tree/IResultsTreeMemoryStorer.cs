@@ -5,7 +5,7 @@ using System.Diagnostics.Contracts;
 
 namespace Telbetor.Memory.Tree
 {
-    internal interface IResultsTreeMemoryStorer : Common.IDataStorer
+    internal interface IResultsTreeMemoryStorer : Telbetor.Common.IDataStorer
     {
         /// <param name="clientName">Имя клиента, под которым будут записаны данные.</param>
         [ContractVerification(true)]

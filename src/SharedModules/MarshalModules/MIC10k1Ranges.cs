@@ -1,7 +1,5 @@
 using System;
 using Telbetor.Common;
-using Telbetor.Common.Device;
-using Telbetor.Common.Resources.Strings;
 namespace Telbetor.Memory.Fullwypas.MIC10k1 
 {
 	internal class MIC10k1Ranges

@@ -1,8 +1,6 @@
 using System;
 using Telbetor.Common;
-using Telbetor.Common.Device.Fullwypas;
 using Telbetor.Common.FileSystem;
-using Telbetor.Common.Resources.Strings;
 using Telbetor.Logging.Fullwypas.ArchiveBagel;
 using Telbetor.Memory.Common;
 using Telbetor.Memory.Fullwypas.ArchiveReadersRawTreeMemory;

@@ -1,11 +1,9 @@
 using System;
-using Telbetor.Checktask.ResultsXmlModel;
 using Telbetor.Logging;
 using Telbetor.Logging.ResultsXmlModel;
 using Telbetor.Memory;
 using Telbetor.Memory.Tree;
 using Telbetor.Memory.Tree.ResultsXmlModel;
-using Telbetor.Tools;
 
 namespace Telbetor.Memory.ResultsXmlModel
 {

@@ -1,23 +1,10 @@
 using System;
-using Telbetor.Settings.Zalvadex.MPI530;
-using Telbetor.Common.Memory.MemoryPool;
-using Telbetor.Memory.ArchiveReaders;
-using Telbetor.Common.Memory;
 using Telbetor.Common.FileSystem;
-using Telbetor.Common.Archive.ArchiveUpdator;
-using Telbetor.Common.Archive;
-using Telbetor.Common.Tree.Data.Meas;
-using Telbetor.Common.Tree.Data.Client;
-using Telbetor.Common.Error;
-using Telbetor.Common.Memory.MeasurementCallback;
 
 using Telbetor.Memory.Tree;
 using Telbetor.Memory.Tree.ResultsXmlModel;
 
-using Telbetor.Memory.Zalvadex.ArchiveReadersRawTreeMemory;
-using Telbetor.Common.XmlModel;
 using Telbetor.Common;
-using Telbetor.Common.IO;
 
 namespace Telbetor.Memory.Zalvadex.MPI530
 {

@@ -1,6 +1,5 @@
 #region Usings
 
-using Telbetor.Common.Device;
 
 #endregion
 

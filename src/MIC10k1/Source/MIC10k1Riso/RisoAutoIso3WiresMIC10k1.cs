@@ -1,5 +1,4 @@
 #region Usings
-using Telbetor.Common.Device;
 #endregion
 
 namespace Telbetor.Memory.Fullwypas.MIC10k1.Riso

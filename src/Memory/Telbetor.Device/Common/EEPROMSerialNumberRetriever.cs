@@ -1,4 +1,3 @@
-using Telbetor.Common.Exceptions;
 using Telbetor.Common.Resources;
 using CommonResources = Telbetor.Common.Resources.CommonResources;
 using Settings = Telbetor.Common.Settings.MyApplicationSettings;

@@ -1,6 +1,5 @@
 using System;
 using Telbetor.Common;
-using Telbetor.Common.Exceptions;
 
 using DeviceResources = Telbetor.Device.Resources.DeviceResources;
 using Telbetor.Memory.MRU21;

@@ -1,5 +1,4 @@
 using System;
-using Telbetor.Common.Exceptions;
 using Telbetor.Common.Resources;
 
 using DeviceDataResources = Telbetor.Device.Resources.DeviceDataResources;

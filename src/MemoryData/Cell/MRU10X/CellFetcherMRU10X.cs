@@ -3,7 +3,7 @@ using Telbetor.Enums;
 
 namespace Telbetor.Memory.MRU10X
 {
-	internal class CellFetcherMRU10X : Telbetor.Memory.BankCell.ICellDataFetcher, Telbetor.Common.IDataFetcher
+	internal class CellFetcherMRU10X : Telbetor.Memory.BankCell.ICellDataFetcher, Telbetor.IDataFetcher
 	{
 		protected int m_MeterID;
 		protected ISerialPort m_SerialPort;

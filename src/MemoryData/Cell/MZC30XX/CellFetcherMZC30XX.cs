@@ -3,7 +3,7 @@ using Telbetor.Enums;
 
 namespace Telbetor.Memory.MZC30XX
 {
-	internal class CellFetcherMZC30XX : Telbetor.Memory.BankCell.ICellDataFetcher, Telbetor.Common.IDataFetcher
+	internal class CellFetcherMZC30XX : Telbetor.Memory.BankCell.ICellDataFetcher, Telbetor.IDataFetcher
 	{
 		protected int m_MeterID;
 		protected ISerialPort m_SerialPort;

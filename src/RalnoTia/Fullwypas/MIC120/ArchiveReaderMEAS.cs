@@ -6,7 +6,6 @@ using Telbetor.Logging.ResultsXmlModel;
 using Telbetor.Common;
 using Telbetor.Common.FileSystem;
 using Telbetor.Common.Fullwypas.ArchiveSystem;
-using Telbetor.Common.Fullwypas.CommandResponseSystem;
 using Telbetor.Logging.Fullwypas.ArchiveBagel;
 
 namespace Telbetor.Logging.Fullwypas.MIC10k1

@@ -7,8 +7,6 @@ using Telbetor.Memory.Common.Riso;
 using Telbetor.Memory.MIC30.Basic;
 using Telbetor.Memory.MIC30.Riso;
 using Telbetor.Memory.MIC30.Rcont;
-using Telbetor.Memory.Common.Rcont;
-using Telbetor.Common.Unsafe;
 
 namespace Telbetor.Memory.MIC30
 {

@@ -1,11 +1,9 @@
 namespace Telbetor.Memory.MIC30
 {
     using System;
-    using Telbetor.Memory.Model;
     using Telbetor.Memory.MIC30.Rcont;
     using Telbetor.Memory.MIC30.Riso;
     using Telbetor.Memory.MIC30.Basic;
-    using Telbetor.Common.Plotting;
     using Telbetor.Memory.MIC30.Voltage;
     using Telbetor.Memory.BankCell;
 

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Text;
 using Telbetor;
-using Telbetor.Core;
 using static Telbetor.Common.Progress;
 using Telbetor.Common.FileSystem;
 using Telbetor.Memory;

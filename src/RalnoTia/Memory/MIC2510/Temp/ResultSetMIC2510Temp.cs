@@ -2,7 +2,6 @@ namespace Telbetor.Memory.MIC2510.Temp
 {
     using System;
 	using Telbetor.Memory.Common;
-    using Telbetor.Common.Plotting;
 
     /// <summary>
     /// Result set of Temp measurement.

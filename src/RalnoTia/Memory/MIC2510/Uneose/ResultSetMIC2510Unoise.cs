@@ -2,7 +2,6 @@ namespace Telbetor.Memory.MIC2510.Unoise
 {
     using System;
 	using Telbetor.Memory.Common;
-	using Telbetor.Common.Plotting;
 
     /// <summary>
     /// Result set of Unoise measurement frame. No flags.

@@ -2,7 +2,6 @@ namespace Telbetor.Memory.MPI502.RCD
 {
     using System.Collections;
     using System.Collections.Specialized;
-    using Telbetor.Common.Plotting;
     using Telbetor.Memory.Common;
     using System;
 

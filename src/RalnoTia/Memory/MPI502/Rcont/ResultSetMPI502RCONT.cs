@@ -2,7 +2,6 @@ namespace Telbetor.Memory.MPI502.Rcont
 {
     using System.Collections.Specialized;
     using Telbetor.Memory.Common;
-    using Telbetor.Common.Plotting;
     using System;
 
     /// <summary>

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Telbetor.Common;
-using Telbetor.SeldaVex.Common;
-using Telbetor.Seldavex.Common;
 using Telbetor.Memory.Common;
 using Telbetor.Memory.BankCell;
 using Telbetor.Memory.MIC50XX.Basic;

@@ -1,6 +1,5 @@
 using System;
 
-using Telbetor.Interfaces;
 using Telbetor.Common;
 using Telbetor.Device;
 using Telbetor.Memory.BankCell;

@@ -1,4 +1,3 @@
-using Telbetor.Common.Exceptions;
 using Telbetor.Common.Resources;
 using Telbetor.Device.Common;
 

@@ -1,7 +1,6 @@
 using Telbetor.Common;
 using Telbetor.Common.FileSystem;
 using static Telbetor.Common.Progress;
-using Telbetor.Memory.Collections;
 using Telbetor.Memory.Fullwypas.ArchiveReadersRawTreeMemory;
 using Telbetor.Memory.ResultsXmlModel;
 using Telbetor.Memory.Tree;

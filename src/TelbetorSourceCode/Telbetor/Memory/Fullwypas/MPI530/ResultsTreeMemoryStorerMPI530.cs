@@ -1,6 +1,5 @@
 using System;
 using Telbetor.Common; 
-using Telbetor.Memory.Collections;
 using Telbetor.Memory.ResultsXmlModel;
 using Telbetor.Memory.Tree;
 using Telbetor.Memory.Tree.ResultsXmlModel;

@@ -5,7 +5,6 @@ using Telbetor.Device;
 using Telbetor.Memory;
 using Telbetor.Memory.BankCell;
 using Telbetor.Memory.Common.RCD;
-using Telbetor.Memory.Common.ZLoop;
 using Telbetor.Memory.Fullwypas.MPI525.Riso;
 using Telbetor.Memory.Fullwypas.MPI52X;
 using Telbetor.Memory.Fullwypas.MPI52X.Rcont;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using Telbetor;
 using Telbetor.Memory; // ResultID
-using Telbetor.Memory.ArchiveStructures; // record & snapshot
 using Telbetor.Logging.Fullwypas.ArchiveBagel; // bagel
 using Telbetor.Common;
 

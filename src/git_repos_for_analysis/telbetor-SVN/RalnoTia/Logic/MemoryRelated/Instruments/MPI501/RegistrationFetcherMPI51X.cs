@@ -5,7 +5,7 @@ using System.Diagnostics.Contracts;
 
 namespace Telbetor.Logging.MPI51X
 {
-    internal class RegistrationFetcherMPI51X : Telbetor.Common.IDataFetcher
+    internal class RegistrationFetcherMPI51X : Telbetor.IDataFetcher
     {
         public enum LoggerMemoryContent : int
         {
