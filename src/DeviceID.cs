@@ -4,12 +4,28 @@ namespace Telbetor
 {
     class DeviceID
     {
+        /// <summary>
+        /// How the meter is reached.
+        /// </summary>
+        public enum ConnectionType
+        {
+            COM,
+            OR1,
+            SDS,
+            MMC,
+            USB,
+            SDSFILE,
+            SDSDEVICE
+        }
+
         #region Fields
         public int ID;
         public string SoftwareVersion = string.Empty;
         public string SerialNumber = string.Empty;
         public string SerialPortName = string.Empty;
         public string PinCode = string.Empty;
+        public ConnectionType Connection;
+        public string SourcePath = string.Empty;
         #endregion Fields
 
         #region Constructors
@@ -26,6 +42,8 @@ namespace Telbetor
 
 	public static bool operator ==(DeviceID a, DeviceID b)
 	{
+           if (object.ReferenceEquals(a, null) || object.ReferenceEquals(b, null))
+              return object.ReferenceEquals(a, b);
            if (a.ID == b.ID
               && a.SerialPortName == b.SerialPortName
               && a.SerialNumber == b.SerialNumber

@@ -709,6 +709,7 @@ namespace Telbetor {
         {
             // Convert to a list in order to remove entries comfortably
             List<int> supportedMeters = new List<int>((int[])Enum.GetValues(typeof(MeterModel)));
+            supportedMeters.RemoveRange((int)MeterModel.MRP201 + 1, supportedMeters.Count - (int)MeterModel.MRP201 - 1); // models after MRP201 are only recognised by the device enumerator
             supportedMeters.RemoveAt(40);
             supportedMeters.RemoveAt(39);
             supportedMeters.RemoveAt(38);

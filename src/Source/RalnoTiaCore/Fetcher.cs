@@ -169,7 +169,14 @@ namespace Telbetor
 		MZC305 ,
 		MZC306 , 
 		MIC30 ,
-        MRP201
+        MRP201,
+        MIC20,
+        MZC303S,
+        PEM01,
+        PRT01,
+        PRT02,
+        PRT03,
+        PZM01
 	}
 
     internal interface ILastWrittenCellRetriever

@@ -40,7 +40,7 @@ namespace Telbetor.Device.MRU21
         {
             if (m_SerialNumberRetreiver == null)
             {
-                ushort address = MeterParams.SerialNumberAddresses[(int)DeviceID.MeterModel.MRU21];
+                ushort address = MeterParams.SerialNumberAddresses[(int)MeterModel.MRU21 - 1];
                 if (address != 0)
                 {
                     m_SerialNumberRetreiver = new EEPROMSerialNumberRetriever(m_SerialPort, m_Query, Crc.Add(new byte[] { 111, (byte)(address & 0x00FF), (byte)(address >> 8) }));

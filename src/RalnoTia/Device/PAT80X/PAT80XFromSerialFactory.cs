@@ -41,7 +41,7 @@ namespace Telbetor.Device.PAT80X
         {
             if (m_FirmwareVersionRetriever == null)
             {
-                byte[] messageQueryBytes = Telbetor.Common.Unsafe.Crc.Add(new byte[] { 0x56 });
+                byte[] messageQueryBytes = Telbetor.Crc.Add(new byte[] { 0x56 });
                 m_FirmwareVersionRetriever = new Telbetor.Device.Common.PAT80XFirmwareVersionRetriever(m_SerialPort, m_Query, messageQueryBytes, 18);
             }
 

@@ -18,7 +18,7 @@ namespace Telbetor.Device.Fullwypas
 
         #region IDeviceFactory Members
 
-        public ISerialNumberRetreiver GetSerialNumberRetriever()
+        public virtual ISerialNumberRetreiver GetSerialNumberRetriever()
         {
             if (m_SerialNumberRetreiver == null)
             {
@@ -26,6 +26,14 @@ namespace Telbetor.Device.Fullwypas
             }
 
             return m_SerialNumberRetreiver;
+        }
+
+        /// <summary>
+        /// Firmware version retriever of the meter; a meter whose factory reads it gives its own (as MPI-525 and MRU-XX0 do, none is given here).
+        /// </summary>
+        public virtual IFirmwareVersionRetriever GetFirmwareVersionRetriever()
+        {
+            throw new System.Exception("The method or operation is not implemented.");
         }
 
         #endregion

@@ -69,14 +69,14 @@ namespace Telbetor.Device
             #region Szukanie po systemie plików
 
             //Skaneruj tylko w przy szukaniu MEMDM MPI520
-            if (searchedDevice.ID == DeviceID.MeterModel.MPI520)
+            if (searchedDevice.ID == (int)MeterModel.MPI520)
             {
                 SDSDeviceID[] detectedDevices = SDSDeviceDetector.DetectSDSDevices();
                 if (detectedDevices == null || detectedDevices.Length == 0)
                 {
                     SDSDeviceID device = new SDSDeviceID();
                     device.Discs = "";
-                    device.ID = DeviceID.MeterModel.MPI520;
+                    device.ID = (int)MeterModel.MPI520;
                     device.SerialNumber = "AH0000";
                     detectedDevices = new SDSDeviceID[] { device };
                 }
@@ -100,55 +100,55 @@ namespace Telbetor.Device
                     {
                         if (hardwareID.Contains("_000f"))
                         {
-                            device.ID = DeviceID.MeterModel.MRU120;
+                            device.ID = (int)MeterModel.MRU120;
                             device.SerialPortName = item["DeviceID"].ToString();
                             m_CDCDetectedDevices.Add(device);
                         }
                         else if (hardwareID.Contains("_0011"))
                         {
-                            device.ID = DeviceID.MeterModel.MIC20;
+                            device.ID = (int)MeterModel.MIC20;
                             device.SerialPortName = item["DeviceID"].ToString();
                             m_CDCDetectedDevices.Add(device);
                         }
                         else if (hardwareID.Contains("_0012"))
                         {
-                            device.ID = DeviceID.MeterModel.MIC30;
+                            device.ID = (int)MeterModel.MIC30;
                             device.SerialPortName = item["DeviceID"].ToString();
                             m_CDCDetectedDevices.Add(device);
                         }
                         else if (hardwareID.Contains("_0013"))
                         {
-                            device.ID = DeviceID.MeterModel.MRU200;
+                            device.ID = (int)MeterModel.MRU200;
                             device.SerialPortName = item["DeviceID"].ToString();
                             m_CDCDetectedDevices.Add(device);
                         }
                         else if (hardwareID.Contains("_001a"))
                         {
-                            device.ID = DeviceID.MeterModel.MZC303S;
+                            device.ID = (int)MeterModel.MZC303S;
                             device.SerialPortName = item["DeviceID"].ToString();
                             m_CDCDetectedDevices.Add(device);
                         }
                         else if (hardwareID.Contains("_fffe"))
                         {
-                            device.ID = DeviceID.MeterModel.UNKNOWN;
+                            device.ID = (int)MeterModel.UNKNOWN;
                             device.SerialPortName = item["DeviceID"].ToString();
                             m_OR1DetectedDevices.Add(device);
                         }
                         else if (hardwareID.Contains("_001f"))
                         {
-                            device.ID = DeviceID.MeterModel.MIC2510;
+                            device.ID = (int)MeterModel.MIC2510;
                             device.SerialPortName = item["DeviceID"].ToString();
                             m_CDCDetectedDevices.Add(device);
                         }
                         else if (hardwareID.Contains("_0029"))
                         {
-                            device.ID = DeviceID.MeterModel.MZC304;
+                            device.ID = (int)MeterModel.MZC304;
                             device.SerialPortName = item["DeviceID"].ToString();
                             m_CDCDetectedDevices.Add(device);
                         }
                         else if (hardwareID.Contains("_002a"))
                         {
-                            device.ID = DeviceID.MeterModel.MZC305;
+                            device.ID = (int)MeterModel.MZC305;
                             device.SerialPortName = item["DeviceID"].ToString();
                             m_CDCDetectedDevices.Add(device);
                         }
@@ -169,7 +169,7 @@ namespace Telbetor.Device
                     {
                         if (hardwareID.Contains("_0016"))
                         {
-                            device.ID = DeviceID.MeterModel.PEM01;
+                            device.ID = (int)MeterModel.PEM01;
                             string name = item["Name"].ToString();
                             if (name.Contains("COM"))
                             {
@@ -179,7 +179,7 @@ namespace Telbetor.Device
                         }
                         else if (hardwareID.Contains("_0017"))
                         {
-                            device.ID = DeviceID.MeterModel.PRT01;
+                            device.ID = (int)MeterModel.PRT01;
                             string name = item["Name"].ToString();
                             if (name.Contains("COM"))
                             {
@@ -189,7 +189,7 @@ namespace Telbetor.Device
                         }
                         else if (hardwareID.Contains("_0019"))
                         {
-                            device.ID = DeviceID.MeterModel.PZM01;
+                            device.ID = (int)MeterModel.PZM01;
                             string name = item["Name"].ToString();
                             if (name.Contains("COM"))
                             {
@@ -199,7 +199,7 @@ namespace Telbetor.Device
                         }
                         else if (hardwareID.Contains("_001b"))
                         {
-                            device.ID = DeviceID.MeterModel.PRT02;
+                            device.ID = (int)MeterModel.PRT02;
                             string name = item["Name"].ToString();
                             if (name.Contains("COM"))
                             {
@@ -209,7 +209,7 @@ namespace Telbetor.Device
                         }
                         else if (hardwareID.Contains("_001c"))
                         {
-                            device.ID = DeviceID.MeterModel.PRT03;
+                            device.ID = (int)MeterModel.PRT03;
                             string name = item["Name"].ToString();
                             if (name.Contains("COM"))
                             {
@@ -219,7 +219,7 @@ namespace Telbetor.Device
                         }
                         else if (hardwareID.Contains("_0022"))
                         {
-                            device.ID = DeviceID.MeterModel.PAT800;
+                            device.ID = (int)MeterModel.PAT800;
                             string name = item["Name"].ToString();
                             if (name.Contains("COM"))
                             {
@@ -229,7 +229,7 @@ namespace Telbetor.Device
                         }
                         else if (hardwareID.Contains("_0023"))
                         {
-                            device.ID = DeviceID.MeterModel.PAT805;
+                            device.ID = (int)MeterModel.PAT805;
                             string name = item["Name"].ToString();
                             if (name.Contains("COM"))
                             {
@@ -261,7 +261,7 @@ namespace Telbetor.Device
                     if (!inCDC)
                     {
                         DeviceID device = new DeviceID();
-                        device.ID = DeviceID.MeterModel.UNKNOWN;
+                        device.ID = (int)MeterModel.UNKNOWN;
                         device.SerialPortName = ports[i];
                         m_SerialPortDetectedDevices.Add(device);
                     }
