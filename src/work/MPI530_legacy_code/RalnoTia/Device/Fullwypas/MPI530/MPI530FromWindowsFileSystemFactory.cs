@@ -84,7 +84,7 @@ namespace Telbetor.Device.Fullwypas.MPI530
 
         #endregion
 
-        protected string[] GetPartitionsPaths(string rootPath)
+        protected virtual string[] GetPartitionsPaths(string rootPath)
         {
             WindowsDirectory d = new WindowsDirectory();
             d.RootDirectory = m_Path;
