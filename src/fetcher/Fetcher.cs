@@ -832,6 +832,7 @@ namespace Telbetor
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
                 #endregion
             }

@@ -51,5 +51,13 @@ namespace RalnoTia.Properties
                 return ResourceManager.GetString("RalnoTiaXmlSchema", resourceCulture);
             }
         }
+
+        internal static string RalnoTiaSettingsXmlSchema
+        {
+            get
+            {
+                return ResourceManager.GetString("RalnoTiaSettingsXmlSchema", resourceCulture);
+            }
+        }
     }
 }
