@@ -12,8 +12,52 @@ using Telbetor.Common.FileSystem.SDS;
 
 namespace Telbetor {
     public partial class Fetcher : IFetcher {
+        // Event handlers
+        private FetcherProgressEventHandler s;
+        private FetcherEventHandler t;
+        private FetcherErrorEventHandler u;
+        private FetcherProgressEventHandler v;
+        private FetcherEventHandler w;
+        private FetcherErrorEventHandler x;
+        private SearchingPortEventHandler y;
+        private AutodetectionCompletedEventHandler z;
+        private FetcherErrorEventHandler aa;
+        private FetcherEventHandler ab;
+        private FetcherErrorEventHandler ac;
+        private GetLastWrittenCellsCompletedEventHandler ad;
+        private FetcherErrorEventHandler ae;
+        private ReadRTCTimeCompletedEventHandler af;
+        private FetcherErrorEventHandler ag;
+        private FetcherEventHandler ah;
+        private FetcherErrorEventHandler ai;
+
         // Events
+        // Fetch events
+        public event FetcherProgressEventHandler FetchProgress {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { s += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { s -= value; }
+        }
+        public event FetcherEventHandler FetchCompleted {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { t += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { t -= value; }
+        }
+        public event FetcherErrorEventHandler FetchError {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { u += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { u -= value; }
+        }
         // Store events
+        public event FetcherProgressEventHandler StoreProgress {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { v += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { v -= value; }
+        }
         public event FetcherEventHandler StoreCompleted {
             [MethodImpl(MethodImplOptions.Synchronized)]
             add { w += value; }
@@ -133,12 +177,12 @@ namespace Telbetor {
                     m_CellsToFetchList = new List<FetchRangeItem>();
                     switch (MeterID)
                     {
-                        case (int)MeterModel.PQM7:
-                        case (int)MeterModel.PQM14:
-                        case (int)MeterModel.PQM25:
+                        case (int)MeterModel.MPI510:
+                        case (int)MeterModel.MPI511:
+                        case (int)MeterModel.MPI508:
                             m_CellsToFetchList.Add(new FetchRangeItem(0, StartCell[0], EndCell[0]));
                             break;
-                        case (int)MeterModel.PQM20:
+                        case (int)MeterModel.MPI530:
                             if (BankNo[0] == 0 && StartCell[0] == 0 && EndCell[0] == 0)
                                 break;
                             for (int i = 0; i < BankNo.Length; ++i)
@@ -157,7 +201,7 @@ namespace Telbetor {
                     m_CellsToFetchList = new List<FetchRangeItem>();
                     switch (MeterID)
                     {
-                        case (int)MeterModel.PQM20:
+                        case (int)MeterModel.MPI530:
                             if (BankNo[0] == 0 && StartCell[0] == 0 && EndCell[0] == 0)
                                 break;
                             for (int i = 0; i < BankNo.Length; ++i)
