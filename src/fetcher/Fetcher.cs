@@ -71,14 +71,14 @@ namespace Telbetor
             int firstConfiguresBank = MeterParams.BankProtocolStartIndexes[device.ID - 1];
 
 
-            if (device.Connection == DeviceID.ConnectionType.SDS ||
-                device.Connection == DeviceID.ConnectionType.MMC)
+            if (device.Connection == DeviceID.ConnectionType.SDSFILE ||
+                device.Connection == DeviceID.ConnectionType.SDSDEVICE)
             {
                 string drive = null;
                 bool listRegistrations = (m_CellsToFetchList.Count == 0 && device.ID == 20);
-                if (device.Connection == DeviceID.ConnectionType.SDS)
+                if (device.Connection == DeviceID.ConnectionType.SDSFILE)
                 {
-                    drive = device.SourcePath;
+                    drive = device.SourcePath + Path.DirectorySeparatorChar;
                 }
                 else
                 {
@@ -196,7 +196,7 @@ namespace Telbetor
                     throw new FetchException(ErrorID.FILEERROR);
                 }
             }
-            else if (device.Connection == DeviceID.ConnectionType.OR1)
+            else if (device.Connection == DeviceID.ConnectionType.OR1 || device.Connection == DeviceID.ConnectionType.COM)
             {
                 DeviceID[] deviceIds = null;
 
@@ -413,25 +413,7 @@ namespace Telbetor
                     m_DeviceFactory = DeviceSuperFactory.CreateDeviceFactory((MeterModel)device.ID, m_SerialPort, simpleQueryDelegate,
                         new QueryWithProgress.QueryDelegateWithProgress(FullwypasQueryWithProgress));
 
-                    byte[] syncReply = QueryMeter(m_SerialPort, 
-                        GetVCommand(device.ID), new Int32[] { 18 }, MeterParams.ReadTimeout,
-                                MeterParams.QueryDelay[device.ID - 1], true, MeterParams.DoubleByteProtocol[device.ID - 1]);
-                    string syncStr = ByteTableToString(syncReply);
-                    VersionReplyFormat versionReplyFormat = MeterParams.VersionReplyFormats[device.ID - 1];
-                    if (MeterParams.VersionReplies[device.ID - 1] !=
-                        syncStr.Substring(0, versionReplyFormat.ModelNameStringLength))
-                    {
-                        throw new FetchException(ErrorID.COMMUNICATIONERROR);
-                    }
-
-                    m_MeterSoftwareVersion =
-                        syncStr.Substring(versionReplyFormat.SoftwareVersionStringOffset,
-                            versionReplyFormat.SoftwareVersionStringLength).Trim();
-
-                    if (MeterParams.MeterSecured[device.ID - 1])
-                    {
-                        EnableMeter(device, m_SerialPort);
-                    }
+                    ConnectMeter(device, m_SerialPort);
 
                     if (device.ID == 5 || device.ID == 6 || device.ID == 24 || device.ID == 29)
                     {
@@ -571,12 +553,12 @@ namespace Telbetor
 
             DeviceID device = (DeviceID)e.Argument;
             Thread.CurrentThread.Name = "Tree fetching thread";
-            if (device.Connection == DeviceID.ConnectionType.SDS ||
-                device.Connection == DeviceID.ConnectionType.MMC)
+            if (device.Connection == DeviceID.ConnectionType.SDSFILE ||
+                device.Connection == DeviceID.ConnectionType.SDSDEVICE)
             {
                 string drive = null;
                 bool tree_root = m_TreePath == string.Empty;
-                if (device.Connection == DeviceID.ConnectionType.SDS)
+                if (device.Connection == DeviceID.ConnectionType.SDSFILE)
                 {
                     drive = device.SourcePath + Path.DirectorySeparatorChar;
                 }
@@ -585,7 +567,7 @@ namespace Telbetor
                     Telbetor.Common.FileSystem.SDS.SDSDeviceID sdsDevice = device as Telbetor.Common.FileSystem.SDS.SDSDeviceID;
                     if (sdsDevice != null)
                     {
-                        drive = sdsDevice.Discs.Substring(1, 1);
+                        drive = sdsDevice.Discs.Substring(0, 1);
                     }
                 }
 
@@ -893,6 +875,328 @@ namespace Telbetor
         private void StoreProgressChanged(object sender, ProgressChangedEventArgs e)
         {
             OnStoreProgress(e.ProgressPercentage);
+        }
+
+        #endregion
+
+        #region DETECTION, TEST, LAST WRITTEN CELLS AND CLOCK
+
+        private void TimerElapsed(object sender, ElapsedEventArgs e)
+        {
+            m_Timeout = true;
+        }
+
+        private void RunAutodetection(object sender, DoWorkEventArgs e)
+        {
+            DeviceID searchedID = (DeviceID)e.Argument;
+            Thread.CurrentThread.Name = "Autodetection thread";
+
+            DeviceEnumerator.DetectDevices(searchedID);
+            List<DeviceID> foundDevices = new List<DeviceID>();
+            DeviceID[][] detected = new DeviceID[][] {
+                DetectUSBMSConnectedMeter(searchedID),
+                DetectUSBCDCConnectedMeter(searchedID),
+                DetectOR1ConnectedMeter(searchedID),
+                DetectCOMConnectedMeter(searchedID) };
+            foreach (DeviceID[] ids in detected)
+            {
+                if (ids != null)
+                {
+                    foundDevices.AddRange(ids);
+                }
+            }
+            if (m_Worker.CancellationPending)
+            {
+                throw new FetchException(ErrorID.CANCELEDBYUSER);
+            }
+            m_DeviceIDs = foundDevices;
+            e.Result = foundDevices.ToArray();
+        }
+
+        private void RunAutodetectionProgressChanged(object sender, ProgressChangedEventArgs e)
+        {
+            OnSearchingPort(e.UserState as string);
+        }
+
+        private void RunAutodetectionCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error != null)
+            {
+                OnAutodetectionError(GetErrorID(e.Error));
+            }
+            else
+            {
+                OnAutodetectionCompleted((DeviceID[])e.Result);
+            }
+        }
+
+        private void RunTest(object sender, DoWorkEventArgs e)
+        {
+            DeviceID device = (DeviceID)e.Argument;
+            Thread.CurrentThread.Name = "Connection test thread";
+            FetcherSerialPort serialPort = OpenMeterPort(device);
+            try
+            {
+                ConnectMeter(device, serialPort);
+            }
+            finally
+            {
+                serialPort.Close();
+            }
+        }
+
+        private void RunTestCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error != null)
+            {
+                OnTestError(GetErrorID(e.Error));
+            }
+            else
+            {
+                OnTestCompleted();
+            }
+        }
+
+        private void RunLastWrittenCellsQueries(object sender, DoWorkEventArgs e)
+        {
+            DeviceID device = (DeviceID)e.Argument;
+            Thread.CurrentThread.Name = "Last written cells thread";
+            FetcherSerialPort serialPort = OpenMeterPort(device);
+            try
+            {
+                m_LastWrittenCells = QueryLastWrittenCells(device, serialPort);
+            }
+            finally
+            {
+                serialPort.Close();
+            }
+        }
+
+        private void RunLastWrittenCellsQueriesCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error != null)
+            {
+                OnGetLastWrittenCellsError(GetErrorID(e.Error));
+            }
+            else
+            {
+                OnGetLastWrittenCellsCompleted(m_LastWrittenCells);
+            }
+        }
+
+        private void RunReadRTCTime(object sender, DoWorkEventArgs e)
+        {
+            DeviceID device = (DeviceID)e.Argument;
+            Thread.CurrentThread.Name = "RTC reading thread";
+            FetcherSerialPort serialPort = OpenMeterPort(device);
+            try
+            {
+                m_RTCTime = QueryRTCTime(device, serialPort);
+            }
+            finally
+            {
+                serialPort.Close();
+            }
+        }
+
+        private void RunReadRTCTimeCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error != null)
+            {
+                OnReadRTCTimeError(GetErrorID(e.Error));
+            }
+            else
+            {
+                OnReadRTCTimeCompleted(m_RTCTime);
+            }
+        }
+
+        private void RunWriteRTCTime(object sender, DoWorkEventArgs e)
+        {
+            DeviceID device = (DeviceID)e.Argument;
+            Thread.CurrentThread.Name = "RTC writing thread";
+            FetcherSerialPort serialPort = OpenMeterPort(device);
+            try
+            {
+                SetRTCTime(device, serialPort, m_RTCTime);
+            }
+            finally
+            {
+                serialPort.Close();
+            }
+        }
+
+        private void RunWriteRTCTimeCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error != null)
+            {
+                OnWriteRTCTimeError(GetErrorID(e.Error));
+            }
+            else
+            {
+                OnWriteRTCTimeCompleted();
+            }
+        }
+
+        /// <summary>
+        /// The error a worker ended with: its FetchException's, or a communication error for any other exception.
+        /// </summary>
+        private ErrorID GetErrorID(Exception error)
+        {
+            FetchException fetchException = error as FetchException;
+            return fetchException != null ? fetchException.Error : ErrorID.COMMUNICATIONERROR;
+        }
+
+        /// <summary>
+        /// Opens the meter's serial port with the meter's transmission parameters.
+        /// </summary>
+        private FetcherSerialPort OpenMeterPort(DeviceID device)
+        {
+            TransmissionParams transmissionParams =
+                MeterParams.TransmissionParamsSet[MeterParams.TransmissionSelection[device.ID - 1]];
+            FetcherSerialPort serialPort = new FetcherSerialPort();
+            serialPort.PortName = device.SerialPortName;
+            serialPort.BaudRate = transmissionParams.BaudRate;
+            serialPort.DataBits = transmissionParams.DataBits;
+            serialPort.StopBits = transmissionParams.StopBits;
+            serialPort.Parity = transmissionParams.Parity;
+            m_SuppressExtraDelay = false;
+            try
+            {
+                serialPort.Open();
+            }
+            catch (Exception)
+            {
+                throw new FetchException(ErrorID.COMMUNICATIONERROR);
+            }
+            return serialPort;
+        }
+
+        /// <summary>
+        /// Checks that the meter on the port is the model expected (its version reply) and enables a secured meter.
+        /// </summary>
+        private void ConnectMeter(DeviceID device, ISerialPort serialPort)
+        {
+            byte[] syncReply = QueryMeter(serialPort, 
+                GetVCommand(device.ID), new Int32[] { 18 }, MeterParams.ReadTimeout,
+                        MeterParams.QueryDelay[device.ID - 1], true, MeterParams.DoubleByteProtocol[device.ID - 1]);
+            string syncStr = ByteTableToString(syncReply);
+            VersionReplyFormat versionReplyFormat = MeterParams.VersionReplyFormats[device.ID - 1];
+            if (MeterParams.VersionReplies[device.ID - 1] !=
+                syncStr.Substring(0, versionReplyFormat.ModelNameStringLength))
+            {
+                throw new FetchException(ErrorID.COMMUNICATIONERROR);
+            }
+
+            m_MeterSoftwareVersion =
+                syncStr.Substring(versionReplyFormat.SoftwareVersionStringOffset,
+                    versionReplyFormat.SoftwareVersionStringLength).Trim();
+
+            if (MeterParams.MeterSecured[device.ID - 1])
+            {
+                EnableMeter(device, serialPort);
+            }
+        }
+
+        /// <summary>
+        /// Last written cell of each bank of the meter (one value for a meter without banks), or of its logger.
+        /// </summary>
+        private int[] QueryLastWrittenCells(DeviceID device, ISerialPort serialPort)
+        {
+            m_DeviceFactory = null;
+            ConnectMeter(device, serialPort);
+            if (m_Storage == "Logger")
+            {
+                return new int[] { GetLoggerLastWrittenCell(device, serialPort) };
+            }
+            Query.SimpleQueryDelegate simpleQueryDelegate = (querySerialPort, query, replyBytesExpected, checkAndTrimCRC) =>
+                QueryMeter(querySerialPort, query, replyBytesExpected, MeterParams.ReadTimeout,
+                    MeterParams.QueryDelay[device.ID - 1], checkAndTrimCRC, MeterParams.DoubleByteProtocol[device.ID - 1]);
+            m_DeviceFactory = DeviceSuperFactory.CreateDeviceFactory((MeterModel)device.ID, serialPort, simpleQueryDelegate,
+                new QueryWithProgress.QueryDelegateWithProgress(FullwypasQueryWithProgress));
+            int first = MeterParams.BankCounts[device.ID - 1] > 0 ? MeterParams.BankProtocolStartIndexes[device.ID - 1] : 1;
+            int last = MeterParams.BankCounts[device.ID - 1] > 0 ? MeterParams.BankCounts[device.ID - 1] : 1;
+            List<int> lastWrittenCells = new List<int>();
+            for (int bank = first; bank <= last; bank++)
+            {
+                lastWrittenCells.Add(GetLastWrittenCell(bank, device, serialPort, m_Storage));
+            }
+            return lastWrittenCells.ToArray();
+        }
+
+        /// <summary>
+        /// Reads the meter's clock: seconds since 1970.
+        /// </summary>
+        private long QueryRTCTime(DeviceID device, ISerialPort serialPort)
+        {
+            byte[] command = GetReadRTCTimeCommand(device.ID);
+            if (command == null)
+            {
+                throw new FetchException(ErrorID.FUNCTIONNOTSUPPORTED);
+            }
+            ConnectMeter(device, serialPort);
+            byte[] reply = QueryMeter(serialPort, command, new Int32[] { 8 }, MeterParams.ReadTimeout,
+                MeterParams.QueryDelay[device.ID - 1], true, MeterParams.DoubleByteProtocol[device.ID - 1]);
+            if (reply == null)
+            {
+                throw new FetchException(ErrorID.COMMUNICATIONERROR);
+            }
+            DateTime time = new DateTime(reply[0] + 1980, reply[1], reply[2], reply[3], reply[4], reply[5]);
+            return Telbetor.Memory.ResultsXmlModel.TimeResult.GetSecondsFrom1970(time);
+        }
+
+        /// <summary>
+        /// Sets the meter's clock to the time given in seconds since 1970.
+        /// </summary>
+        private void SetRTCTime(DeviceID device, ISerialPort serialPort, long time)
+        {
+            byte[] command = GetWriteRTCTimeCommand(device.ID, time);
+            if (command == null)
+            {
+                throw new FetchException(ErrorID.FUNCTIONNOTSUPPORTED);
+            }
+            ConnectMeter(device, serialPort);
+            byte[] reply = QueryMeter(serialPort, command, new Int32[] { 1 }, MeterParams.ReadTimeout,
+                MeterParams.QueryDelay[device.ID - 1], false, MeterParams.DoubleByteProtocol[device.ID - 1]);
+            if (reply == null || reply[0] != 6)
+            {
+                throw new FetchException(ErrorID.COMMUNICATIONERROR);
+            }
+        }
+
+        #endregion
+
+        #region BANK NUMBERS AND SECURITY CODE
+
+        /// <summary>
+        /// The bank number the user sees for a bank number of the meter's protocol.
+        /// </summary>
+        private int GetUserBankNumber(int meterID, int protocolBankNumber)
+        {
+            return protocolBankNumber - MeterParams.BankProtocolStartIndexes[meterID - 1] + MeterParams.BankUserStartIndexes[meterID - 1];
+        }
+
+        /// <summary>
+        /// The bank number of the meter's protocol for a bank number the user gives.
+        /// </summary>
+        private int GetProtocolBankNumber(int meterID, int userBankNumber)
+        {
+            return userBankNumber - MeterParams.BankUserStartIndexes[meterID - 1] + MeterParams.BankProtocolStartIndexes[meterID - 1];
+        }
+
+        /// <summary>
+        /// The 5-byte code that enables a secured meter, made from the 4 bytes it answered to 'o':
+        /// those bytes, then their sum (the code gives no other rule).
+        /// </summary>
+        private byte[] CreateSequrityCode(byte[] reply, int offset)
+        {
+            byte[] code = new byte[5];
+            for (int i = 0; i < 4; i++)
+            {
+                code[i] = reply[offset + i];
+                code[4] += code[i];
+            }
+            return code;
         }
 
         #endregion

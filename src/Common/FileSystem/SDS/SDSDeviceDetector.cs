@@ -30,7 +30,7 @@ namespace Telbetor.Common.FileSystem.SDS
                 }
                 SDSDeviceID device = new SDSDeviceID();
                 device.ID = (int)MeterModel.MPI530;
-                device.Connection = DeviceID.ConnectionType.USB;
+                device.Connection = DeviceID.ConnectionType.SDSDEVICE;
                 device.SerialNumber = File.ReadAllText(serialFile).Trim('\0', ' ', '\r', '\n');
                 device.Discs = drives[i].Name.Substring(0, 1);
                 for (int j = i + 1; j < drives.Length && device.Discs.Length < m_PartitionsCount; j++)

@@ -57,7 +57,7 @@ namespace Telbetor.Device
                 //FileSystem: nazwa pliku
                 //USB Mass Storage: nazwa napędu
                 case MeterModel.MPI530:
-                    if (connection == DeviceID.ConnectionType.USB)
+                    if (connection == DeviceID.ConnectionType.SDSDEVICE)
                     {
                         return new Fullwypas.MPI530.MPI530FromUSBMassStorageFactory(path, progressUpdater);
                     }
