@@ -50,15 +50,15 @@ namespace Telbetor.Memory.PAT80X
                 xmlDocument.AddResultSet(new TextWithSubscripts("TEST"));
 
                 xmlDocument.AddLogicalResult(new TextWithSubscripts("Type"), cellMetadata.GetTestType().ToString(),
-                    "SINGLE", "AUTO", "IEC", ResultID.PAT80X_TEST_TYPE);
+                    "SINGLE", "AUTO", "IEC", (int)ResultID.PAT80X_TEST_TYPE);
 
                 xmlDocument.AddLogicalResult(new TextWithSubscripts("Pass"), cellMetadata.IsPass ? "PASS" : "FAIL",
-                    "PASS", "FAIL", "", ResultID.PAT80X_TEST_PASS);
+                    "PASS", "FAIL", "", (int)ResultID.PAT80X_TEST_PASS);
 
                 if (resultSet.CELLMETADATA.TimeStamp > 0)
                 {
                     xmlDocument.AddTimeResult(new TextWithSubscripts("time stamp"),
-                        resultSet.CELLMETADATA.TimeStamp.ToString(), "s", ResultID.PAT80X_TEST_TIMESTAMP);
+                        resultSet.CELLMETADATA.TimeStamp.ToString(), "s", (int)ResultID.PAT80X_TIMESTAMP);
                 }
 
                 if (resultSet.CELLMETADATA.HasBarcode == true)
@@ -69,7 +69,7 @@ namespace Telbetor.Memory.PAT80X
                         barcode += (char) (b + '0');
 
                     xmlDocument.AddBarcodeResult(new TextWithSubscripts("barcode"), barcode,
-                        "code128", ResultID.PAT80X_TEST_BARCODE);
+                        "code128", (int)ResultID.PAT80X_BARCODE);
                 }
             }
 
@@ -80,7 +80,7 @@ namespace Telbetor.Memory.PAT80X
                 xmlDocument.AddResultSet(new TextWithSubscripts("R", "LN"));
 
                 xmlDocument.AddLogicalResult(new TextWithSubscripts("Pass"),
-                    resultSetRLN.IsPass ? "PASS" : "FAIL", "PASS", "FAIL", "", ResultID.PAT80X_RLN_PASS);
+                    resultSetRLN.IsPass ? "PASS" : "FAIL", "PASS", "FAIL", "", (int)ResultID.PAT80X_RLN_PASS);
 
                 if (resultSetRLN.IsIECStatusOK == false)
                 {
@@ -88,28 +88,28 @@ namespace Telbetor.Memory.PAT80X
                     {
                         xmlDocument.AddLogicalResult(new TextWithSubscripts("L Open"),
                             resultSetRLN.IsIECStatusLOpen ? "YES" : "NO", "YES", "NO", "",
-                            ResultID.PAT80X_RLN_LOPEN);
+                            (int)ResultID.PAT80X_RLN_IEC_FAIL_L_OPEN);
                     }
 
                     if (resultSetRLN.IsIECStatusNOpen == true)
                     {
                         xmlDocument.AddLogicalResult(new TextWithSubscripts("N Open"),
                             resultSetRLN.IsIECStatusNOpen ? "YES" : "NO", "YES", "NO", "",
-                            ResultID.PAT80X_RLN_NOPEN);
+                            (int)ResultID.PAT80X_RLN_IEC_FAIL_N_OPEN);
                     }
 
                     if (resultSetRLN.IsIECStatusLNShort == true)
                     {
                         xmlDocument.AddLogicalResult(new TextWithSubscripts("L-N Short"),
                             resultSetRLN.IsIECStatusLNShort ? "YES" : "NO", "YES", "NO", "",
-                            ResultID.PAT80X_RLN_LNSHORT);
+                            (int)ResultID.PAT80X_RLN_IEC_FAIL_L_N_SHORT);
                     }
 
                     if (resultSetRLN.IsIECStatusLNSwap == true)
                     {
                         xmlDocument.AddLogicalResult(new TextWithSubscripts("L-N Swap"),
                             resultSetRLN.IsIECStatusLNSwap ? "YES" : "NO", "YES", "NO", "",
-                            ResultID.PAT80X_RLN_LNSWAP);
+                            (int)ResultID.PAT80X_RLN_IEC_FAIL_L_N_SWAP);
                     }
                 }
 
@@ -122,7 +122,7 @@ namespace Telbetor.Memory.PAT80X
                 xmlDocument.AddResultSet(new TextWithSubscripts("R", "PE"));
 
                 xmlDocument.AddLogicalResult(new TextWithSubscripts("Pass"),
-                    resultSetRPE.IsPass ? "PASS" : "FAIL", "PASS", "FAIL", "", ResultID.PAT80X_RPE_PASS);
+                    resultSetRPE.IsPass ? "PASS" : "FAIL", "PASS", "FAIL", "", (int)ResultID.PAT80X_RPE_PASS);
 
                 NumericResultRangeFormat[] formats = resultSetRPE.Method == RPE.ResultSetPAT80XRPE.TestingMethod.TestingMethod_200mA
                     ? PAT80XRanges.PAT80XR200mARanges : PAT80XRanges.PAT80XRPERanges;
@@ -135,21 +135,21 @@ namespace Telbetor.Memory.PAT80X
                 }
 
                 xmlDocument.AddNumericResult(new TextWithSubscripts("R", "PE"),
-                    resultSetRPE.RPE, "Ω", format.Value, format.Unit, 1.0f, ResultID.PAT80X_RPE);
+                    resultSetRPE.RPE, "Ω", format.Value, format.Unit, 1.0f, (int)ResultID.PAT80X_RPE_RPE);
 
                 if (resultSetRPE.Method == RPE.ResultSetPAT80XRPE.TestingMethod.TestingMethod_200mA || resultSetRPE.Method == RPE.ResultSetPAT80XRPE.TestingMethod.TestingMethod_2p)
                 {
                     xmlDocument.AddNumericResultFlag(new TextWithSubscripts("AUTOZERO"),
-                        resultSetRPE.Zero ? "ON" : "OFF", "ON", "OFF", "", ResultID.PAT80X_RPE_AUTOZERO);
+                        resultSetRPE.Zero ? "ON" : "OFF", "ON", "OFF", "", (int)ResultID.PAT80X_RPE_RPE_AUTOZERO);
                 }
 
                 format = ResultFormater.Format(formats, resultSetRPE.Limit);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("LIMIT"),
-                    resultSetRPE.Limit, "Ω", format.Value, format.Unit, 1.0f, ResultID.PAT80X_RPE_LIMIT);
+                    resultSetRPE.Limit, "Ω", format.Value, format.Unit, 1.0f, (int)ResultID.PAT80X_RPE_LIMIT);
 
                 format = ResultFormater.Format(PAT80XRanges.PAT80XINOMRanges, resultSetRPE.Inom);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("I", "nom"),
-                    resultSetRPE.Inom, "A", format.Value, format.Unit, 1.0f, ResultID.PAT80X_IPE_INOM);
+                    resultSetRPE.Inom, "A", format.Value, format.Unit, 1.0f, (int)ResultID.PAT80X_RPE_INOM);
             }
 
             if (resultSet.RISO != null)
@@ -159,42 +159,42 @@ namespace Telbetor.Memory.PAT80X
                 xmlDocument.AddResultSet(new TextWithSubscripts("R", "ISO"));
 
                 xmlDocument.AddLogicalResult(new TextWithSubscripts("Pass"), resultSetRISO.IsPass ? "PASS" : "FAIL",
-                    "PASS", "FAIL", "", ResultID.PAT80X_RISO_PASS);
+                    "PASS", "FAIL", "", (int)ResultID.PAT80X_RISO_PASS);
 
                 if (resultSetRISO.Unom == 100.0f)
                 {
                     format = ResultFormater.Format(PAT80XRanges.PAT80XRISO100VRanges, resultSetRISO.RISO);
                     xmlDocument.AddNumericResult(new TextWithSubscripts("R", "ISO"), resultSetRISO.RISO, "Ω",
-                        format.Value, format.Unit, 1.0f, ResultID.PAT80X_RISO);
+                        format.Value, format.Unit, 1.0f, (int)ResultID.PAT80X_RISO_RISO);
 
                     format = ResultFormater.Format(PAT80XRanges.PAT80XRISO100VRanges, resultSetRISO.Limit);
                     xmlDocument.AddNumericResult(new TextWithSubscripts("LIMIT"),
-                        resultSetRISO.Limit, "Ω", format.Value, format.Unit, 1.0f, ResultID.PAT80X_RISO_LIMIT);
+                        resultSetRISO.Limit, "Ω", format.Value, format.Unit, 1.0f, (int)ResultID.PAT80X_RISO_LIMIT);
                 }
                 else if (resultSetRISO.Unom == 250.0f)
                 {
                     format = ResultFormater.Format(PAT80XRanges.PAT80XRISO250VRanges, resultSetRISO.RISO);
                     xmlDocument.AddNumericResult(new TextWithSubscripts("R", "ISO"), resultSetRISO.RISO, "Ω",
-                        format.Value, format.Unit, 1.0f, ResultID.PAT80X_RISO);
+                        format.Value, format.Unit, 1.0f, (int)ResultID.PAT80X_RISO_RISO);
 
                     format = ResultFormater.Format(PAT80XRanges.PAT80XRISO250VRanges, resultSetRISO.Limit);
                     xmlDocument.AddNumericResult(new TextWithSubscripts("LIMIT"),
-                        resultSetRISO.Limit, "Ω", format.Value, format.Unit, 1.0f, ResultID.PAT80X_RISO_LIMIT);
+                        resultSetRISO.Limit, "Ω", format.Value, format.Unit, 1.0f, (int)ResultID.PAT80X_RISO_LIMIT);
                 }
                 else if (resultSetRISO.Unom == 500.0f)
                 {
                     format = ResultFormater.Format(PAT80XRanges.PAT80XRISO500VRanges, resultSetRISO.RISO);
                     xmlDocument.AddNumericResult(new TextWithSubscripts("R", "ISO"), resultSetRISO.RISO, "Ω",
-                        format.Value, format.Unit, 1.0f, ResultID.PAT80X_RISO);
+                        format.Value, format.Unit, 1.0f, (int)ResultID.PAT80X_RISO_RISO);
 
                     format = ResultFormater.Format(PAT80XRanges.PAT80XRISO500VRanges, resultSetRISO.Limit);
                     xmlDocument.AddNumericResult(new TextWithSubscripts("LIMIT"),
-                        resultSetRISO.Limit, "Ω", format.Value, format.Unit, 1.0f, ResultID.PAT80X_RISO_LIMIT);
+                        resultSetRISO.Limit, "Ω", format.Value, format.Unit, 1.0f, (int)ResultID.PAT80X_RISO_LIMIT);
                 }
 
                 format = ResultFormater.Format(PAT80XRanges.PAT80XUNOMRanges, resultSetRISO.Unom);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "nom"), resultSetRISO.Unom, "V",
-                    format.Value, format.Unit, 1.0f, ResultID.PAT80X_RISO_UNOM);
+                    format.Value, format.Unit, 1.0f, (int)ResultID.PAT80X_RISO_UNOM);
             }
 
             if (resultSet.ISUB != null)
@@ -204,15 +204,15 @@ namespace Telbetor.Memory.PAT80X
                 xmlDocument.AddResultSet(new TextWithSubscripts("I", "SUB"));
 
                 xmlDocument.AddLogicalResult(new TextWithSubscripts("Pass"),
-                    resultSetISUB.IsPass ? "PASS" : "FAIL", "PASS", "FAIL", "", ResultID.PAT80X_ISUB_PASS);
+                    resultSetISUB.IsPass ? "PASS" : "FAIL", "PASS", "FAIL", "", (int)ResultID.PAT80X_ISUB_PASS);
 
                 format = ResultFormater.Format(PAT80XRanges.PAT80XISUBIPEIDELTARanges, resultSetISUB.ISUB);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("I", "SUB"), resultSetISUB.ISUB, "A", format.Value,
-                    format.Unit, 1.0f, ResultID.PAT80X_ISUB);
+                    format.Unit, 1.0f, (int)ResultID.PAT80X_ISUB_ISUB);
 
                 format = ResultFormater.Format(PAT80XRanges.PAT80XISUBIPEIDELTARanges, resultSetISUB.Limit);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("LIMIT"), resultSetISUB.Limit, "A", format.Value,
-                    format.Unit, 1.0f, ResultID.PAT80X_ISUB_LIMIT);
+                    format.Unit, 1.0f, (int)ResultID.PAT80X_ISUB_LIMIT);
             }
 
             if (resultSet.IPE != null)
@@ -222,15 +222,15 @@ namespace Telbetor.Memory.PAT80X
                 xmlDocument.AddResultSet(new TextWithSubscripts("I", "PE"));
 
                 xmlDocument.AddLogicalResult(new TextWithSubscripts("Pass"), resultSetIPE.IsPass ? "PASS" : "FAIL",
-                    "PASS", "FAIL", "", ResultID.PAT80X_IPE_PASS);
+                    "PASS", "FAIL", "", (int)ResultID.PAT80X_IPE_PASS);
 
                 format = ResultFormater.Format(PAT80XRanges.PAT80XISUBIPEIDELTARanges, resultSetIPE.IPE);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("I", "PE"), resultSetIPE.IPE, "A", format.Value,
-                    format.Unit, 1.0f, ResultID.PAT80X_IPE);
+                    format.Unit, 1.0f, (int)ResultID.PAT80X_IPE_IPE);
                 
                 format = ResultFormater.Format(PAT80XRanges.PAT80XISUBIPEIDELTARanges, resultSetIPE.Limit);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("LIMIT"), resultSetIPE.Limit, "A",
-                    format.Value, format.Unit, 1.0f, ResultID.PAT80X_IPE_LIMIT);
+                    format.Value, format.Unit, 1.0f, (int)ResultID.PAT80X_IPE_LIMIT);
             }
 
             if (resultSet.IDELTA != null)
@@ -240,15 +240,15 @@ namespace Telbetor.Memory.PAT80X
                 xmlDocument.AddResultSet(new TextWithSubscripts("I", "DELTA"));
 
                 xmlDocument.AddLogicalResult(new TextWithSubscripts("Pass"),
-                    resultSetIDELTA.IsPass ? "PASS" : "FAIL", "PASS", "FAIL", "", ResultID.PAT80X_IDELTA_PASS);
+                    resultSetIDELTA.IsPass ? "PASS" : "FAIL", "PASS", "FAIL", "", (int)ResultID.PAT80X_IDELTA_PASS);
 
                 format = ResultFormater.Format(PAT80XRanges.PAT80XISUBIPEIDELTARanges, resultSetIDELTA.IDELTA);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("I", "DELTA"), resultSetIDELTA.IDELTA, "A",
-                    format.Value, format.Unit, 1.0f, ResultID.PAT80X_IDELTA);
+                    format.Value, format.Unit, 1.0f, (int)ResultID.PAT80X_IDELTA_IDELTA);
 
                 format = ResultFormater.Format(PAT80XRanges.PAT80XISUBIPEIDELTARanges, resultSetIDELTA.Limit);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("LIMIT"), resultSetIDELTA.Limit, "A",
-                    format.Value, format.Unit, 1.0f, ResultID.PAT80X_IDELTA_LIMIT);
+                    format.Value, format.Unit, 1.0f, (int)ResultID.PAT80X_IDELTA_LIMIT);
             }
 
             if (resultSet.IT != null)
@@ -258,15 +258,15 @@ namespace Telbetor.Memory.PAT80X
                 xmlDocument.AddResultSet(new TextWithSubscripts("I", "T"));
 
                 xmlDocument.AddLogicalResult(new TextWithSubscripts("Pass"), resultSetIT.IsPass ? "PASS" : "FAIL",
-                    "PASS", "FAIL", "", ResultID.PAT80X_IT_PASS);
+                    "PASS", "FAIL", "", (int)ResultID.PAT80X_IT_PASS);
 
                 format = ResultFormater.Format(PAT80XRanges.PAT80XITRanges, resultSetIT.IT);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("I", "T"), resultSetIT.IT, "A", format.Value,
-                    format.Unit, 1.0f, ResultID.PAT80X_IT);
+                    format.Unit, 1.0f, (int)ResultID.PAT80X_IT_IT);
 
                 format = ResultFormater.Format(PAT80XRanges.PAT80XITRanges, resultSetIT.Limit);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("LIMIT"), resultSetIT.Limit, "A", format.Value,
-                    format.Unit, 1.0f, ResultID.PAT80X_IT_LIMIT);
+                    format.Unit, 1.0f, (int)ResultID.PAT80X_IT_LIMIT);
             }
 
             if (resultSet.POWER != null)
@@ -276,19 +276,19 @@ namespace Telbetor.Memory.PAT80X
                 xmlDocument.AddResultSet(new TextWithSubscripts("POWER"));
 
                 xmlDocument.AddLogicalResult(new TextWithSubscripts("Pass"),
-                    resultSetPOWER.IsPass ? "PASS" : "FAIL", "PASS", "FAIL", "", ResultID.PAT80X_POWER_PASS);
+                    resultSetPOWER.IsPass ? "PASS" : "FAIL", "PASS", "FAIL", "", (int)ResultID.PAT80X_POWER_PASS);
 
                 format = ResultFormater.Format(PAT80XRanges.PAT80XPOWERSRanges, resultSetPOWER.S);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("S"), resultSetPOWER.S, "VA", format.Value,
-                    format.Unit, 1.0f, ResultID.PAT80X_POWER_S);
+                    format.Unit, 1.0f, (int)ResultID.PAT80X_POWER_S);
 
                 format = ResultFormater.Format(PAT80XRanges.PAT80XPOWERIRanges, resultSetPOWER.I);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("I"), resultSetPOWER.I, "A", format.Value,
-                    format.Unit, 1.0f, ResultID.PAT80X_POWER_I);
+                    format.Unit, 1.0f, (int)ResultID.PAT80X_POWER_I);
 
                 format = ResultFormater.Format(PAT80XRanges.PAT80XPOWERURanges, resultSetPOWER.U);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U"), resultSetPOWER.U, "V", format.Value,
-                    format.Unit, 1.0f, ResultID.PAT80X_POWER_U);
+                    format.Unit, 1.0f, (int)ResultID.PAT80X_POWER_U);
             }
         }
 
