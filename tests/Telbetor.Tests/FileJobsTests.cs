@@ -3,15 +3,19 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
+using Telbetor.Common.Fullwypas.ArchiveSystem;
+using Telbetor.Device;
+using Telbetor.Device.Fullwypas.MPI530;
 using Telbetor.Device.PAT80X;
 using Telbetor.Memory.BankCell;
 using Telbetor.Memory.PAT80X;
+using Telbetor.Memory.ResultsXmlModel;
 using Xunit;
 
 namespace Telbetor.Tests
 {
     /// <summary>
-    /// The jobs that read a meter's memory from a file or folder (J1 PAT-80x dump),
+    /// The jobs that read a meter's memory from a file or folder (J1 PAT-80x dump, J2-J4 MPI-530 folder),
     /// driven the way the Fetcher's workers drive them, from the device factory down to the saved XML.
     /// </summary>
     public class FileJobsTests
@@ -36,6 +40,24 @@ namespace Telbetor.Tests
             w.Write(field);
         }
 
+        private static void U16(BinaryWriter w, params int[] values)
+        {
+            foreach (int value in values)
+            {
+                w.Write((ushort)value);
+            }
+        }
+
+        /// <summary>Writes an archive file: the 16-byte header of the type, then the body.</summary>
+        private static void Archive(string path, ArchiveType type, Action<BinaryWriter> body)
+        {
+            File.WriteAllBytes(path, Bytes(w =>
+            {
+                w.Write(new ArchiveHeader(type, 1, 0, "MPI-530").GetBytes());
+                body(w);
+            }));
+        }
+
         /// <summary>One 90-byte PAT-80x cell: 88 data bytes (slots, then metadata at 70) and 2 trailing bytes.</summary>
         public static byte[] Pat80xCell(byte testType, byte scheduledMask, byte passMask, Action<byte[]> slots)
         {
@@ -55,6 +77,126 @@ namespace Telbetor.Tests
             string path = Path.GetTempFileName();
             File.WriteAllBytes(path, cells.SelectMany(c => c).ToArray());
             return path;
+        }
+
+        /// <summary>
+        /// A folder copy of an MPI-530's partitions: A0 holds the tree (client 1, object OBJ1, sub-object SUB1,
+        /// point M0001 with RCONT and LX), the registrations list and registration R0001 (mode Uf, 3 records)
+        /// and the snapshots list; A1 holds snapshot S0001.
+        /// </summary>
+        public static string BuildMpi530Folder()
+        {
+            string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            string a0 = Path.Combine(root, "A0");
+            string sub = Path.Combine(a0, "Customer_001", "OBJ1", "SUB1");
+            Directory.CreateDirectory(sub);
+            Directory.CreateDirectory(Path.Combine(root, "A1"));
+
+            Archive(Path.Combine(a0, ".metadata"), ArchiveType.ArchiveMEMD, w =>
+            {
+                w.Write((byte)1);
+                for (int i = 0; i < 10; i++)
+                {
+                    Sos(w, "", 16);
+                    U16(w, i == 1 ? 1 : 0, i == 1 ? 1 : 0);
+                    Sos(w, i == 1 ? "ACME" : "", 64);
+                    Sos(w, i == 1 ? "Lodz" : "", 32);
+                    Sos(w, i == 1 ? "90-001" : "", 12);
+                    Sos(w, i == 1 ? "Main 1" : "", 64);
+                    Sos(w, i == 1 ? "Factory" : "", 64);
+                }
+            });
+            Archive(Path.Combine(a0, "Customer_001", ".metadata"), ArchiveType.MUSR, w =>
+            {
+                U16(w, 1);
+                Sos(w, "OBJ1", 16);
+                U16(w, 1, 0, 1);
+                Sos(w, "Hall", 64);
+            });
+            Archive(Path.Combine(a0, "Customer_001", "OBJ1", ".metadata"), ArchiveType.ArchiveMOBJ, w =>
+            {
+                Sos(w, "OBJ1", 16);
+                U16(w, 1);
+                Sos(w, "SUB1", 16);
+                U16(w, 0, 0, 1);
+                Sos(w, "Room", 32);
+            });
+            Archive(Path.Combine(sub, ".metadata"), ArchiveType.ArchiveMOBJ, w =>
+            {
+                Sos(w, "SUB1", 16);
+                U16(w, 0);
+            });
+            Archive(Path.Combine(sub, ".point"), ArchiveType.ArchiveMPOI, w =>
+            {
+                U16(w, 1);
+                Sos(w, "M0001", 16);
+                w.Write((byte)0xC0);
+                Sos(w, "Socket", 32);
+            });
+            File.WriteAllBytes(Path.Combine(sub, "M0001"), Bytes(w =>
+            {
+                w.Write(new byte[16 + 37 * 3 + 215 + 32 + 95]);
+                w.Write(1000u);
+                w.Write((byte)0x06); // RCONT: limit set, verdict GOOD
+                w.Write(0.5f);
+                w.Write(0.25f);
+                w.Write(0.2f);
+                w.Write(0.3f);
+                w.Write(2000u);
+                w.Write((byte)0x05); // LX: limit set, verdict BAD
+                w.Write(80f);
+                w.Write(150f);
+            }));
+
+            Archive(Path.Combine(a0, ".regm"), ArchiveType.ArchiveREGM, w =>
+            {
+                U16(w, 1);
+                Sos(w, "R0001", 16);
+                w.Write(Encoding.ASCII.GetBytes("    "));
+                U16(w, 0x0105);
+                Sos(w, "Reg", 32);
+            });
+            File.WriteAllBytes(Path.Combine(a0, "R0001"), Bytes(w =>
+            {
+                w.Write(new byte[16]);
+                w.Write((1u << 29) | 3u); // mode Uf, 3 records
+                w.Write(1700000000u);
+                w.Write(1700000600u);
+                w.Write(230f);
+                w.Write(220f);
+                w.Write(240f);
+                w.Write(new byte[21 * 4]);
+                for (int i = 0; i < 3; i++)
+                {
+                    Mpi530Record(w, 229f + i);
+                }
+            }));
+            Archive(Path.Combine(a0, ".regs"), ArchiveType.ArchiveREGS, w =>
+            {
+                U16(w, 1);
+                Sos(w, "S0001", 16);
+                w.Write(new byte[4]);
+                Sos(w, "Snap", 32);
+            });
+            File.WriteAllBytes(Path.Combine(root, "A1", "S0001"), Bytes(w =>
+            {
+                w.Write(new byte[16]);
+                w.Write(1u << 29); // mode Uf
+                w.Write(1700001000u);
+                Mpi530Record(w, 231f);
+            }));
+            return root;
+        }
+
+        /// <summary>One 452-byte logger record: U, f, I, P, phi, then zero harmonics and waveforms.</summary>
+        private static void Mpi530Record(BinaryWriter w, float u)
+        {
+            w.Write(u);
+            w.Write(50f);
+            w.Write(1f);
+            w.Write(u);
+            w.Write(0f);
+            w.Write(new byte[452 - 20]);
         }
 
         #endregion
@@ -89,6 +231,19 @@ namespace Telbetor.Tests
                     ResultsGeneratorPAT80X.GenerateCellResults_PAT80X(1, cell, device, document, factory);
                 }
             }
+            return SaveAndValidate(document);
+        }
+
+        /// <summary>
+        /// One FetchTree or FetchResults ("Logger", "Snapshot") job of MPI-530 on the folder, the way the worker
+        /// builds the factory for it (folder path ending with a separator).
+        /// </summary>
+        private static XElement FetchMpi530(string root, Action<DeviceID, FetcherXmlDocument, IDeviceFactory> generate)
+        {
+            DeviceID device = new DeviceID();
+            device.ID = 20;
+            FetcherXmlDocument document = new FetcherXmlDocument("MPI-530", "");
+            generate(device, document, new MPI530FromWindowsFileSystemFactory(root + Path.DirectorySeparatorChar, p => true));
             return SaveAndValidate(document);
         }
 
@@ -145,6 +300,68 @@ namespace Telbetor.Tests
             string dump = BuildPat80xDump(Pat80xCell(0x20, 0x01, 0x01, null));
             FetchException error = Assert.Throws<FetchException>(() => FetchPat80xCells(dump, 1));
             Assert.Equal(ErrorID.INVALIDPARAMETERS, error.Error);
+        }
+
+        [Fact]
+        public void Mpi530FolderGivesClientListThenOneClient()
+        {
+            string root = BuildMpi530Folder();
+            XElement[] clients = FetchMpi530(root, ResultsXmlGenerator.GenerateTreeRoot).Elements(Ns + "client").ToArray();
+            Assert.Equal(10, clients.Length);
+            Assert.Equal(new[] { "ACME", "Factory", "Main 1", "Lodz", "90-001" },
+                new[] { "name", "description", "address", "city", "zipcode" }.Select(a => (string)clients[1].Attribute(a)));
+
+            XElement client = FetchMpi530(root, (d, x, f) => ResultsXmlGenerator.GenerateClientResults("Customer_001", d, x, f)).Element(Ns + "client");
+            Assert.Equal("ACME", (string)client.Attribute("name"));
+            XElement measurementObject = client.Element(Ns + "measurementObject");
+            Assert.Equal("Hall", (string)measurementObject.Attribute("description"));
+            XElement subObject = measurementObject.Element(Ns + "measurementSubObject");
+            Assert.Equal("Room", (string)subObject.Attribute("description"));
+            XElement point = subObject.Element(Ns + "measurementPoint");
+            Assert.Equal(new[] { "M0001", "Socket" }, new[] { (string)point.Attribute("name"), (string)point.Attribute("description") });
+            XElement[] sets = point.Elements(Ns + "resultSet").ToArray();
+            Assert.Equal(new[] { "RCONT", "LUX" }, sets.Select(r => r.Element(Ns + "name").Value));
+            Assert.Equal(new[] { "NO", "YES", "GOOD" }, Values(sets[0], "logicalResult", "value"));
+            Assert.Equal(new[] { "0.50", "0.25", "0.20", "0.30" }, Values(sets[0], "numericResult", "value"));
+            Assert.Equal(new[] { "1000" }, Values(sets[0], "timeResult", "value"));
+            Assert.Equal(new[] { "YES", "BAD" }, Values(sets[1], "logicalResult", "value"));
+            Assert.Equal(new[] { "80.0", "150" }, Values(sets[1], "numericResult", "value"));
+        }
+
+        [Fact]
+        public void Mpi530FolderGivesRegistrationsListThenOneRegistration()
+        {
+            string root = BuildMpi530Folder();
+            XElement listed = FetchMpi530(root, ResultsXmlGenerator.GenerateRegistrationsList).Element(Ns + "registration");
+            Assert.Equal(new[] { "1", "3" }, new[] { (string)listed.Attribute("number"), (string)listed.Attribute("recordsCount") });
+
+            XElement registration = FetchMpi530(root, (d, x, f) => ResultsXmlGenerator.GenerateRegistrationResults(root, 0, 1, 2, d, x, f)).Element(Ns + "registration");
+            Assert.Equal(new[] { "0", "3" }, new[] { (string)registration.Attribute("number"), (string)registration.Attribute("recordsCount") });
+            XElement header = registration.Element(Ns + "resultSet");
+            Assert.Equal("Uf", header.Element(Ns + "name").Value);
+            Assert.Equal(new[] { "230", "220", "240" }, Values(header, "numericResult", "value"));
+            Assert.Equal(new[] { "1700000000", "1700000600" }, Values(header, "timeResult", "value"));
+            XElement[] records = registration.Elements(Ns + "record").ToArray();
+            Assert.Equal(new[] { "1", "2" }, records.Select(r => (string)r.Attribute("number")));
+            Assert.Equal(new[] { "230", "50.0" }, Values(records[0].Element(Ns + "resultSet"), "numericResult", "value"));
+            Assert.Equal("231", Values(records[1].Element(Ns + "resultSet"), "numericResult", "value")[0]);
+            Assert.Equal(128, records[1].Descendants(Ns + "sample").Count());
+        }
+
+        [Fact]
+        public void Mpi530FolderGivesSnapshotsListThenOneSnapshot()
+        {
+            string root = BuildMpi530Folder();
+            XElement listed = FetchMpi530(root, ResultsXmlGenerator.GenerateSnapshotsList).Element(Ns + "snapshot");
+            Assert.Equal("1", (string)listed.Attribute("number"));
+            Assert.Equal(new[] { "Uf" }, listed.Elements(Ns + "resultSet").Select(r => r.Element(Ns + "name").Value));
+            Assert.Equal("1700001000", (string)listed.Descendants(Ns + "timeResult").Single().Element(Ns + "value"));
+
+            XElement snapshot = FetchMpi530(root, (d, x, f) => ResultsXmlGenerator.GenerateSnapshotResults(root, 0, 0, 0, d, x, f)).Element(Ns + "snapshot");
+            Assert.Equal("0", (string)snapshot.Attribute("number"));
+            XElement[] sets = snapshot.Elements(Ns + "resultSet").ToArray();
+            Assert.Equal(new[] { "Uf", "single results", "oscillogram" }, sets.Select(r => r.Element(Ns + "name").Value));
+            Assert.Equal(new[] { "231", "50.0" }, Values(sets[1], "numericResult", "value"));
         }
     }
 }

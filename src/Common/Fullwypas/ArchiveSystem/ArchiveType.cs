@@ -9,6 +9,8 @@ namespace Telbetor.Common.Fullwypas.ArchiveSystem
         ArchiveMOBJ = 2,
         ArchiveMPOI = 3,
         MUSR = 4,
-        Metadata = 5
+        Metadata = 5,
+        ArchiveREGM = 6,
+        ArchiveREGS = 7
     }
 }
