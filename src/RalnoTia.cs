@@ -3,6 +3,9 @@ namespace Telbetor
     using System;
     using System.Globalization;
     using System.Management;
+    using Telbetor.Memory.MIE500;
+    using Telbetor.Memory.MPI51X;
+    using Telbetor.Memory.MRPXX0;
 
     public partial class Fetcher : IFetcher
     {
@@ -69,15 +72,15 @@ namespace Telbetor
             switch (voltage)
             {
                 case 250:
-                    riso_ranges = MeterParams.MPI51XRiso250VRanges;
+                    riso_ranges = MPI51XRanges.MPI51XRiso250VRanges;
                     overFlowValue = "> 1000MΩ";
                     break;
                 case 500:
-                    riso_ranges = MeterParams.MPI51XRiso500VRanges;
+                    riso_ranges = MPI51XRanges.MPI51XRiso500VRanges;
                     overFlowValue = "> 1999MΩ";
                     break;
                 case 1000:
-                    riso_ranges = MeterParams.MPI51XRiso1000VRanges;
+                    riso_ranges = MPI51XRanges.MPI51XRiso1000VRanges;
                     overFlowValue = "> 3GΩ";
                     break;
                 default:
@@ -240,7 +243,7 @@ namespace Telbetor
 
             m_XmlDocument.AddNumericResult(riso_label, r, "Ω", formatedResult.Value, formatedResult.Unit, formatedResult.Multiplicity, riso_title_addr);
 
-            formatedResult = ResultFormater.Format(MeterParams.MPI51XRisoUisoRanges, u);
+            formatedResult = ResultFormater.Format(MPI51XRanges.MPI51XRisoUisoRanges, u);
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "ISO"), u, "V", formatedResult.Value, formatedResult.Unit, formatedResult.Multiplicity, riso_label_addr);
 
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "n"), voltage, "V", ubn_comment, "V", 1, ubn_title_addr);
@@ -263,13 +266,13 @@ namespace Telbetor
 
             if (Rp < 0)
             {
-                formatedResult = ResultFormater.Format(MeterParams.MPI51XRcontRanges, -Rp);
+                formatedResult = ResultFormater.Format(MPI51XRanges.MPI51XRcontRanges, -Rp);
                 if (formatedResult.Value != "OFL" && formatedResult.Value != "0.00")
                     formatedResult.Value = "-" + formatedResult.Value;
             }
             else
             {
-                formatedResult = ResultFormater.Format(MeterParams.MPI51XRcontRanges, Rp);
+                formatedResult = ResultFormater.Format(MPI51XRanges.MPI51XRcontRanges, Rp);
                 if (formatedResult.Value == "OFL")
                     formatedResult.Value = "> 400Ω";
             }
@@ -277,13 +280,13 @@ namespace Telbetor
 
             if (Rf < 0)
             {
-                formatedResult = ResultFormater.Format(MeterParams.MPI51XRcontRanges, -Rf);
+                formatedResult = ResultFormater.Format(MPI51XRanges.MPI51XRcontRanges, -Rf);
                 if (formatedResult.Value != "OFL" && formatedResult.Value != "0.00")
                     formatedResult.Value = "-" + formatedResult.Value;
             }
             else
             {
-                formatedResult = ResultFormater.Format(MeterParams.MPI51XRcontRanges, Rf);
+                formatedResult = ResultFormater.Format(MPI51XRanges.MPI51XRcontRanges, Rf);
                 if (formatedResult.Value == "OFL")
                     formatedResult.Value = "> 400Ω";
             }
@@ -291,13 +294,13 @@ namespace Telbetor
 
             if (Rr < 0)
             {
-                formatedResult = ResultFormater.Format(MeterParams.MPI51XRcontRanges, -Rr);
+                formatedResult = ResultFormater.Format(MPI51XRanges.MPI51XRcontRanges, -Rr);
                 if (formatedResult.Value != "OFL" && formatedResult.Value != "0.00")
                     formatedResult.Value = "-" + formatedResult.Value;
             }
             else
             {
-                formatedResult = ResultFormater.Format(MeterParams.MPI51XRcontRanges, Rr);
+                formatedResult = ResultFormater.Format(MPI51XRanges.MPI51XRcontRanges, Rr);
                 if (formatedResult.Value == "OFL")
                     formatedResult.Value = "> 400Ω";
             }
@@ -450,7 +453,7 @@ namespace Telbetor
                         floatValue = 0;
                     }
                     else
-                        formatedResult = ResultFormater.Format(MeterParams.MIE500RCDUbRanges, floatValue);
+                        formatedResult = ResultFormater.Format(MIE500Ranges.MIE500RCDUbRanges, floatValue);
                     m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "B"), floatValue, "V", formatedResult.Value, formatedResult.Unit, formatedResult.Multiplicity, 8006);
                 }
 
@@ -467,19 +470,19 @@ namespace Telbetor
                         switch (trms)
                         {
                             case 10:
-                                formatedResult = ResultFormater.Format(MeterParams.MIE500RCDRe10mARanges, floatValue);
+                                formatedResult = ResultFormater.Format(MIE500Ranges.MIE500RCDRe10mARanges, floatValue);
                                 break;
                             case 30:
-                                formatedResult = ResultFormater.Format(MeterParams.MIE500RCDRe30mARanges, floatValue);
+                                formatedResult = ResultFormater.Format(MIE500Ranges.MIE500RCDRe30mARanges, floatValue);
                                 break;
                             case 100:
-                                formatedResult = ResultFormater.Format(MeterParams.MIE500RCDRe100mARanges, floatValue);
+                                formatedResult = ResultFormater.Format(MIE500Ranges.MIE500RCDRe100mARanges, floatValue);
                                 break;
                             case 300:
-                                formatedResult = ResultFormater.Format(MeterParams.MIE500RCDRe300mARanges, floatValue);
+                                formatedResult = ResultFormater.Format(MIE500Ranges.MIE500RCDRe300mARanges, floatValue);
                                 break;
                             case 500:
-                                formatedResult = ResultFormater.Format(MeterParams.MIE500RCDRe500mARanges, floatValue);
+                                formatedResult = ResultFormater.Format(MIE500Ranges.MIE500RCDRe500mARanges, floatValue);
                                 break;
                             default:
                                 formatedResult = new NumericResultFormat("error", "unknown", 0.0F);
@@ -504,56 +507,56 @@ namespace Telbetor
                         switch (byte_index)
                         {
                             case (4 + 0):
-                                ranges = MeterParams.MIE500RCDtaRanges;
+                                ranges = MIE500Ranges.MIE500RCDtaRanges;
                                 title = new TextWithSubscripts("t", "A", "(0.5xI", "Δn", "Sin+)");
                                 addr = 8009;
                                 units = "ms";
                                 break;
 
                             case (6 + 0):
-                                ranges = MeterParams.MIE500RCDtaRanges;
+                                ranges = MIE500Ranges.MIE500RCDtaRanges;
                                 title = new TextWithSubscripts("t", "A", "(0.5xI", "Δn", "Sin-)");
                                 addr = 8010;
                                 units = "ms";
                                 break;
 
                             case (8 + 0):
-                                ranges = MeterParams.MIE500RCDtaRanges;
+                                ranges = MIE500Ranges.MIE500RCDtaRanges;
                                 title = new TextWithSubscripts("t", "A", "(1xI", "Δn", "Sin+)");
                                 addr = 8011;
                                 units = "ms";
                                 break;
 
                             case (10 + 0):
-                                ranges = MeterParams.MIE500RCDtaRanges;
+                                ranges = MIE500Ranges.MIE500RCDtaRanges;
                                 title = new TextWithSubscripts("t", "A", "(1xI", "Δn", "Sin-)");
                                 addr = 8012;
                                 units = "ms";
                                 break;
 
                             case (12 + 0):
-                                ranges = MeterParams.MIE500RCDtaRanges;
+                                ranges = MIE500Ranges.MIE500RCDtaRanges;
                                 title = new TextWithSubscripts("t", "A", "(2xI", "Δn", "Sin+)");
                                 addr = 8013;
                                 units = "ms";
                                 break;
 
                             case (14 + 0):
-                                ranges = MeterParams.MIE500RCDtaRanges;
+                                ranges = MIE500Ranges.MIE500RCDtaRanges;
                                 title = new TextWithSubscripts("t", "A", "(2xI", "Δn", "Sin-)");
                                 addr = 8014;
                                 units = "ms";
                                 break;
 
                             case (16 + 0):
-                                ranges = MeterParams.MIE500RCDtaRanges;
+                                ranges = MIE500Ranges.MIE500RCDtaRanges;
                                 title = new TextWithSubscripts("t", "A", "(5xI", "Δn", "Sin+)");
                                 addr = 8015;
                                 units = "ms";
                                 break;
 
                             case (18 + 0):
-                                ranges = MeterParams.MIE500RCDtaRanges;
+                                ranges = MIE500Ranges.MIE500RCDtaRanges;
                                 title = new TextWithSubscripts("t", "A", "(5xI", "Δn", "Sin-)");
                                 addr = 8016;
                                 units = "ms";
@@ -563,19 +566,19 @@ namespace Telbetor
                                 switch (trms)
                                 {
                                     case 10:
-                                        ranges = MeterParams.MIE500RCDIaSin10mARanges;
+                                        ranges = MIE500Ranges.MIE500RCDIaSin10mARanges;
                                         break;
                                     case 30:
-                                        ranges = MeterParams.MIE500RCDIaSin30mARanges;
+                                        ranges = MIE500Ranges.MIE500RCDIaSin30mARanges;
                                         break;
                                     case 100:
-                                        ranges = MeterParams.MIE500RCDIaSin100mARanges;
+                                        ranges = MIE500Ranges.MIE500RCDIaSin100mARanges;
                                         break;
                                     case 300:
-                                        ranges = MeterParams.MIE500RCDIaSin300mARanges;
+                                        ranges = MIE500Ranges.MIE500RCDIaSin300mARanges;
                                         break;
                                     case 500:
-                                        ranges = MeterParams.MIE500RCDIaSin500mARanges;
+                                        ranges = MIE500Ranges.MIE500RCDIaSin500mARanges;
                                         break;
                                     default:
                                         ranges = null;
@@ -590,19 +593,19 @@ namespace Telbetor
                                 switch (trms)
                                 {
                                     case 10:
-                                        ranges = MeterParams.MIE500RCDIaSin10mARanges;
+                                        ranges = MIE500Ranges.MIE500RCDIaSin10mARanges;
                                         break;
                                     case 30:
-                                        ranges = MeterParams.MIE500RCDIaSin30mARanges;
+                                        ranges = MIE500Ranges.MIE500RCDIaSin30mARanges;
                                         break;
                                     case 100:
-                                        ranges = MeterParams.MIE500RCDIaSin100mARanges;
+                                        ranges = MIE500Ranges.MIE500RCDIaSin100mARanges;
                                         break;
                                     case 300:
-                                        ranges = MeterParams.MIE500RCDIaSin300mARanges;
+                                        ranges = MIE500Ranges.MIE500RCDIaSin300mARanges;
                                         break;
                                     case 500:
-                                        ranges = MeterParams.MIE500RCDIaSin500mARanges;
+                                        ranges = MIE500Ranges.MIE500RCDIaSin500mARanges;
                                         break;
                                     default:
                                         ranges = null;
@@ -614,56 +617,56 @@ namespace Telbetor
                                 break;
 
                             case (26 + 0):
-                                ranges = MeterParams.MIE500RCDtaRanges;
+                                ranges = MIE500Ranges.MIE500RCDtaRanges;
                                 title = new TextWithSubscripts("t", "A", "(0.5xI", "Δn", "PULS+)");
                                 addr = 8017;
                                 units = "ms";
                                 break;
 
                             case (28 + 0):
-                                ranges = MeterParams.MIE500RCDtaRanges;
+                                ranges = MIE500Ranges.MIE500RCDtaRanges;
                                 title = new TextWithSubscripts("t", "A", "(0.5xI", "Δn", "PULS-)");
                                 addr = 8018;
                                 units = "ms";
                                 break;
 
                             case (30 + 0):
-                                ranges = MeterParams.MIE500RCDtaRanges;
+                                ranges = MIE500Ranges.MIE500RCDtaRanges;
                                 title = new TextWithSubscripts("t", "A", "(1xI", "Δn", "PULS+)");
                                 addr = 8019;
                                 units = "ms";
                                 break;
 
                             case (32 + 0):
-                                ranges = MeterParams.MIE500RCDtaRanges;
+                                ranges = MIE500Ranges.MIE500RCDtaRanges;
                                 title = new TextWithSubscripts("t", "A", "(1xI", "Δn", "PULS-)");
                                 addr = 8020;
                                 units = "ms";
                                 break;
 
                             case (34 + 0):
-                                ranges = MeterParams.MIE500RCDtaRanges;
+                                ranges = MIE500Ranges.MIE500RCDtaRanges;
                                 title = new TextWithSubscripts("t", "A", "(2xI", "Δn", "PULS+)");
                                 addr = 8021;
                                 units = "ms";
                                 break;
 
                             case (36 + 0):
-                                ranges = MeterParams.MIE500RCDtaRanges;
+                                ranges = MIE500Ranges.MIE500RCDtaRanges;
                                 title = new TextWithSubscripts("t", "A", "(2xI", "Δn", "PULS-)");
                                 addr = 8022;
                                 units = "ms";
                                 break;
 
                             case (38 + 0):
-                                ranges = MeterParams.MIE500RCDtaRanges;
+                                ranges = MIE500Ranges.MIE500RCDtaRanges;
                                 title = new TextWithSubscripts("t", "A", "(5xI", "Δn", "PULS+)");
                                 addr = 8023;
                                 units = "ms";
                                 break;
 
                             case (40 + 0):
-                                ranges = MeterParams.MIE500RCDtaRanges;
+                                ranges = MIE500Ranges.MIE500RCDtaRanges;
                                 title = new TextWithSubscripts("t", "A", "(5xI", "Δn", "PULS-)");
                                 addr = 8024;
                                 units = "ms";
@@ -673,16 +676,16 @@ namespace Telbetor
                                 switch (trms)
                                 {
                                     case 10:
-                                        ranges = MeterParams.MIE500RCDIaPuls10mARanges;
+                                        ranges = MIE500Ranges.MIE500RCDIaPuls10mARanges;
                                         break;
                                     case 30:
-                                        ranges = MeterParams.MIE500RCDIaPuls30mARanges;
+                                        ranges = MIE500Ranges.MIE500RCDIaPuls30mARanges;
                                         break;
                                     case 100:
-                                        ranges = MeterParams.MIE500RCDIaPuls100mARanges;
+                                        ranges = MIE500Ranges.MIE500RCDIaPuls100mARanges;
                                         break;
                                     case 300:
-                                        ranges = MeterParams.MIE500RCDIaPuls300mARanges;
+                                        ranges = MIE500Ranges.MIE500RCDIaPuls300mARanges;
                                         break;
                                     default:
                                         ranges = null;
@@ -697,16 +700,16 @@ namespace Telbetor
                                 switch (trms)
                                 {
                                     case 10:
-                                        ranges = MeterParams.MIE500RCDIaPuls10mARanges;
+                                        ranges = MIE500Ranges.MIE500RCDIaPuls10mARanges;
                                         break;
                                     case 30:
-                                        ranges = MeterParams.MIE500RCDIaPuls30mARanges;
+                                        ranges = MIE500Ranges.MIE500RCDIaPuls30mARanges;
                                         break;
                                     case 100:
-                                        ranges = MeterParams.MIE500RCDIaPuls100mARanges;
+                                        ranges = MIE500Ranges.MIE500RCDIaPuls100mARanges;
                                         break;
                                     case 300:
-                                        ranges = MeterParams.MIE500RCDIaPuls300mARanges;
+                                        ranges = MIE500Ranges.MIE500RCDIaPuls300mARanges;
                                         break;
                                     default:
                                         ranges = null;
@@ -758,7 +761,7 @@ namespace Telbetor
                         floatValue = 0;
                     }
                     else
-                        formatedResult = ResultFormater.Format(MeterParams.MIE500ZsRanges, floatValue);
+                        formatedResult = ResultFormater.Format(MIE500Ranges.MIE500ZsRanges, floatValue);
                     m_XmlDocument.AddNumericResult(new TextWithSubscripts("Z", "S"), floatValue, "Ω", formatedResult.Value, formatedResult.Unit, formatedResult.Multiplicity, 8000);
                 }
 
@@ -771,7 +774,7 @@ namespace Telbetor
                         floatValue = 0;
                     }
                     else
-                        formatedResult = ResultFormater.Format(MeterParams.MIE500IkRanges, floatValue);
+                        formatedResult = ResultFormater.Format(MIE500Ranges.MIE500IkRanges, floatValue);
                     m_XmlDocument.AddNumericResult(new TextWithSubscripts("I", "K"), floatValue, "A", formatedResult.Value, formatedResult.Unit, formatedResult.Multiplicity, 8001);
                 }
             }
@@ -938,14 +941,14 @@ namespace Telbetor
                 switch (byteIndex)
                 {
                     case 2:
-                        ranges = MeterParams.MRP120RCDtaRanges;
+                        ranges = MRPXX0Ranges.MRP120RCDtaRanges;
                         title = new TextWithSubscripts("t", "A", "(1xI", "Δn", "Sin+)");
                         addr = 9005;
 
                         units = "ms";
                         break;
                     case 4:
-                        ranges = MeterParams.MRP120RCDtaRanges;
+                        ranges = MRPXX0Ranges.MRP120RCDtaRanges;
                         title = new TextWithSubscripts("t", "A", "(1xI", "Δn", "Sin-)");
                         addr = 9006;
 
@@ -955,19 +958,19 @@ namespace Telbetor
                         switch (trms)
                         {
                             case 10:
-                                ranges = MeterParams.MRP120RCDIaSin10mARanges;
+                                ranges = MRPXX0Ranges.MRP120RCDIaSin10mARanges;
                                 break;
                             case 30:
-                                ranges = MeterParams.MRP120RCDIaSin30mARanges;
+                                ranges = MRPXX0Ranges.MRP120RCDIaSin30mARanges;
                                 break;
                             case 100:
-                                ranges = MeterParams.MRP120RCDIaSin100mARanges;
+                                ranges = MRPXX0Ranges.MRP120RCDIaSin100mARanges;
                                 break;
                             case 300:
-                                ranges = MeterParams.MRP120RCDIaSin300mARanges;
+                                ranges = MRPXX0Ranges.MRP120RCDIaSin300mARanges;
                                 break;
                             case 500:
-                                ranges = MeterParams.MRP120RCDIaSin500mARanges;
+                                ranges = MRPXX0Ranges.MRP120RCDIaSin500mARanges;
                                 break;
                             default:
                                 ranges = null;
@@ -982,19 +985,19 @@ namespace Telbetor
                         switch (trms)
                         {
                             case 10:
-                                ranges = MeterParams.MRP120RCDIaSin10mARanges;
+                                ranges = MRPXX0Ranges.MRP120RCDIaSin10mARanges;
                                 break;
                             case 30:
-                                ranges = MeterParams.MRP120RCDIaSin30mARanges;
+                                ranges = MRPXX0Ranges.MRP120RCDIaSin30mARanges;
                                 break;
                             case 100:
-                                ranges = MeterParams.MRP120RCDIaSin100mARanges;
+                                ranges = MRPXX0Ranges.MRP120RCDIaSin100mARanges;
                                 break;
                             case 300:
-                                ranges = MeterParams.MRP120RCDIaSin300mARanges;
+                                ranges = MRPXX0Ranges.MRP120RCDIaSin300mARanges;
                                 break;
                             case 500:
-                                ranges = MeterParams.MRP120RCDIaSin500mARanges;
+                                ranges = MRPXX0Ranges.MRP120RCDIaSin500mARanges;
                                 break;
                             default:
                                 ranges = null;
@@ -1006,7 +1009,7 @@ namespace Telbetor
                         units = "mA";
                         break;
                     case 10:
-                        ranges = MeterParams.MRP120RCDUbRanges;
+                        ranges = MRPXX0Ranges.MRP120RCDUbRanges;
                         title = new TextWithSubscripts("U", "B");
                         addr = 9002;
 
@@ -1016,19 +1019,19 @@ namespace Telbetor
                         switch (trms)
                         {
                             case 10:
-                                ranges = MeterParams.MRP120RCDRe10mARanges;
+                                ranges = MRPXX0Ranges.MRP120RCDRe10mARanges;
                                 break;
                             case 30:
-                                ranges = MeterParams.MRP120RCDRe30mARanges;
+                                ranges = MRPXX0Ranges.MRP120RCDRe30mARanges;
                                 break;
                             case 100:
-                                ranges = MeterParams.MRP120RCDRe100mARanges;
+                                ranges = MRPXX0Ranges.MRP120RCDRe100mARanges;
                                 break;
                             case 300:
-                                ranges = MeterParams.MRP120RCDRe300mARanges;
+                                ranges = MRPXX0Ranges.MRP120RCDRe300mARanges;
                                 break;
                             case 500:
-                                ranges = MeterParams.MRP120RCDRe500mARanges;
+                                ranges = MRPXX0Ranges.MRP120RCDRe500mARanges;
                                 break;
                             default:
                                 ranges = null;

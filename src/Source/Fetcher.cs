@@ -6,6 +6,8 @@ using System.Xml.Schema;
 using System.IO;
 using System.IO.Ports;
 using System.Timers;
+using Telbetor.Memory.MRPXX0;
+using Telbetor.Memory.MZC310S;
 
 namespace Telbetor
 {
@@ -119,7 +121,7 @@ namespace Telbetor
                                 else 
                                 {
                                     realFloat *= FloatMultiple;
-                                    resultFormat = ResultFormater.Format(MeterParams.MRP200RsRanges, realFloat);
+                                    resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RsRanges, realFloat);
                                 }
 
                                 this.m_XmlDocument.AddNumericResult(
@@ -142,7 +144,7 @@ namespace Telbetor
                                 else
                                 {
                                     realFloat *= FloatMultipleMR;
-                                    resultFormat = ResultFormater.Format(MeterParams.MRP200IkRanges, realFloat);
+                                    resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200IkRanges, realFloat);
                                 }
                                 
                                 this.m_XmlDocument.AddNumericResult(
@@ -179,49 +181,49 @@ namespace Telbetor
                                     {
                                         case (Int32)KTypeMask.Sin10mA:
                                         case (Int32)KTypeMask.Sin10mAMinus:
-                                            resultFormat = ResultFormater.Format(MeterParams.MRP200RCDIaSin10mARanges, realFloat); break;
+                                            resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDIaSin10mARanges, realFloat); break;
                                         case (Int32)KTypeMask.Sin30mA:
                                         case (Int32)KTypeMask.Sin30mAMinus:
-                                            resultFormat = ResultFormater.Format(MeterParams.MRP200RCDIaSin30mARanges, realFloat); break;
+                                            resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDIaSin30mARanges, realFloat); break;
                                         case (Int32)KTypeMask.Sin100mA:
                                         case (Int32)KTypeMask.Sin100mAMinus:
-                                            resultFormat = ResultFormater.Format(MeterParams.MRP200RCDIaSin100mARanges, realFloat); break;
+                                            resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDIaSin100mARanges, realFloat); break;
                                         case (Int32)KTypeMask.Sin300mA:
                                         case (Int32)KTypeMask.Sin300mAMinus:
-                                            resultFormat = ResultFormater.Format(MeterParams.MRP200RCDIaSin300mARanges, realFloat); break;
+                                            resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDIaSin300mARanges, realFloat); break;
                                         case (Int32)KTypeMask.Sin500mA:
                                         case (Int32)KTypeMask.Sin500mAMinus:
-                                            resultFormat = ResultFormater.Format(MeterParams.MRP200RCDIaSin500mARanges, realFloat); break;
+                                            resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDIaSin500mARanges, realFloat); break;
                                         //
                                         case (Int32)KTypeMask.Puls10mAPlus:
                                         case (Int32)KTypeMask.Puls10mAMinus:
                                         case (Int32)KTypeMask.PulsDC10mAPlus:
                                         case (Int32)KTypeMask.PulsDC10mAMinus:
-                                            resultFormat = ResultFormater.Format(MeterParams.MRP200RCDIaPuls10mARanges, realFloat); break;
+                                            resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDIaPuls10mARanges, realFloat); break;
                                         case (Int32)KTypeMask.Puls30mAPlus:
                                         case (Int32)KTypeMask.Puls30mAMinus:
                                         case (Int32)KTypeMask.PulsDC30mAPlus:
                                         case (Int32)KTypeMask.PulsDC30mAMinus:
-                                            resultFormat = ResultFormater.Format(MeterParams.MRP200RCDIaPuls30mARanges, realFloat); break;
+                                            resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDIaPuls30mARanges, realFloat); break;
                                         case (Int32)KTypeMask.Puls100mAPlus:
                                         case (Int32)KTypeMask.Puls100mAMinus:
                                         case (Int32)KTypeMask.PulsDC100mAPlus:
                                         case (Int32)KTypeMask.PulsDC100mAMinus:
-                                            resultFormat = ResultFormater.Format(MeterParams.MRP200RCDIaPuls100mARanges, realFloat); break;
+                                            resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDIaPuls100mARanges, realFloat); break;
                                         case (Int32)KTypeMask.Puls300mAPlus:
                                         case (Int32)KTypeMask.Puls300mAMinus:
                                         case (Int32)KTypeMask.PulsDC300mAPlus:
                                         case (Int32)KTypeMask.PulsDC300mAMinus:
-                                            resultFormat = ResultFormater.Format(MeterParams.MRP200RCDIaPuls300mARanges, realFloat); break;
+                                            resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDIaPuls300mARanges, realFloat); break;
                                         //
-                                        case (Int32)KTypeMask.DC10mAPlus: resultFormat = ResultFormater.Format(MeterParams.MRP200RCDIaDC10mARanges, realFloat); break;
-                                        case (Int32)KTypeMask.DC10mAMinus: resultFormat = ResultFormater.Format(MeterParams.MRP200RCDIaDC10mARanges, realFloat); break;
-                                        case (Int32)KTypeMask.DC30mAPlus: resultFormat = ResultFormater.Format(MeterParams.MRP200RCDIaDC30mARanges, realFloat); break;
-                                        case (Int32)KTypeMask.DC30mAMinus: resultFormat = ResultFormater.Format(MeterParams.MRP200RCDIaDC30mARanges, realFloat); break;
-                                        case (Int32)KTypeMask.DC100mAPlus: resultFormat = ResultFormater.Format(MeterParams.MRP200RCDIaDC100mARanges, realFloat); break;
-                                        case (Int32)KTypeMask.DC100mAMinus: resultFormat = ResultFormater.Format(MeterParams.MRP200RCDIaDC100mARanges, realFloat); break;
-                                        case (Int32)KTypeMask.DC300mAPlus: resultFormat = ResultFormater.Format(MeterParams.MRP200RCDIaDC300mARanges, realFloat); break;
-                                        case (Int32)KTypeMask.DC300mAMinus: resultFormat = ResultFormater.Format(MeterParams.MRP200RCDIaDC300mARanges, realFloat); break;
+                                        case (Int32)KTypeMask.DC10mAPlus: resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDIaDC10mARanges, realFloat); break;
+                                        case (Int32)KTypeMask.DC10mAMinus: resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDIaDC10mARanges, realFloat); break;
+                                        case (Int32)KTypeMask.DC30mAPlus: resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDIaDC30mARanges, realFloat); break;
+                                        case (Int32)KTypeMask.DC30mAMinus: resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDIaDC30mARanges, realFloat); break;
+                                        case (Int32)KTypeMask.DC100mAPlus: resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDIaDC100mARanges, realFloat); break;
+                                        case (Int32)KTypeMask.DC100mAMinus: resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDIaDC100mARanges, realFloat); break;
+                                        case (Int32)KTypeMask.DC300mAPlus: resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDIaDC300mARanges, realFloat); break;
+                                        case (Int32)KTypeMask.DC300mAMinus: resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDIaDC300mARanges, realFloat); break;
                                         default: resultFormat = new NumericResultFormat("error", "unknown", 0f); break;
                                     }
                                 }
@@ -263,11 +265,11 @@ namespace Telbetor
 
                                     switch (intResult10m_02)
                                     {
-                                        case 10: resultFormat = ResultFormater.Format(MeterParams.MRP200RCDRe10mARanges, realFloat); break;
-                                        case 30: resultFormat = ResultFormater.Format(MeterParams.MRP200RCDRe30mARanges, realFloat); break;
-                                        case 100: resultFormat = ResultFormater.Format(MeterParams.MRP200RCDRe100mARanges, realFloat); break;
-                                        case 300: resultFormat = ResultFormater.Format(MeterParams.MRP200RCDRe300mARanges, realFloat); break;
-                                        case 500: resultFormat = ResultFormater.Format(MeterParams.MRP200RCDRe500mARanges, realFloat); break;
+                                        case 10: resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDRe10mARanges, realFloat); break;
+                                        case 30: resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDRe30mARanges, realFloat); break;
+                                        case 100: resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDRe100mARanges, realFloat); break;
+                                        case 300: resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDRe300mARanges, realFloat); break;
+                                        case 500: resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDRe500mARanges, realFloat); break;
                                         default: resultFormat = new NumericResultFormat("error", "unknown", 0f); break;
                                     }
 
@@ -301,7 +303,7 @@ namespace Telbetor
                                 else
                                 {
                                     realFloat *= FloatMultiple;
-                                    resultFormat = ResultFormater.Format(MeterParams.MRP200RCDtaRanges, realFloat);
+                                    resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDtaRanges, realFloat);
                                 }
 
                                 System.Int32 polarity = (optwordsmr >> (System.Int32)BitMask16.PolarityShift) & (System.Int32)BitMask16.BitField3;
@@ -359,7 +361,7 @@ namespace Telbetor
                                 else
                                 {
                                     realFloat *= FloatMultipleMR;
-                                    resultFormat = ResultFormater.Format(MeterParams.MRP200RCDUbRanges, realFloat);
+                                    resultFormat = ResultFormater.Format(MRPXX0Ranges.MRP200RCDUbRanges, realFloat);
                                 }
 
                                 this.m_XmlDocument.AddNumericResult(
@@ -474,7 +476,7 @@ namespace Telbetor
                                                  null, 11000);
             if (readU == 220f || readU == 230f || readU == 380f || readU == 400f)
             {
-                resultFormat = ResultFormater.Format(MeterParams.MZC310SVoltageRanges, readU);
+                resultFormat = ResultFormater.Format(MZC310SRanges.MZC310SVoltageRanges, readU);
             }
             else
             {
@@ -488,7 +490,7 @@ namespace Telbetor
                                                 resultFormat.Multiplicity,
                                                 11001);
 
-            resultFormat = ResultFormater.Format(MeterParams.MZC310SVoltageRanges, readUk);
+            resultFormat = ResultFormater.Format(MZC310SRanges.MZC310SVoltageRanges, readUk);
             switch ((Int32)readU)
             {
                 case 220:
@@ -524,7 +526,7 @@ namespace Telbetor
                     break;
             }
 
-            resultFormat = ResultFormater.Format(MeterParams.MZC310SFrequencyRanges, readF);
+            resultFormat = ResultFormater.Format(MZC310SRanges.MZC310SFrequencyRanges, readF);
             this.m_XmlDocument.AddNumericResult(new TextWithSubscripts("f"),
                                                 readF,
                                                 "Hz",
@@ -535,7 +537,7 @@ namespace Telbetor
 
             if ((data[1] & 1) != 0)
             {
-                resultFormat = ResultFormater.Format(MeterParams.MZC310SIk2PRanges, readIk);
+                resultFormat = ResultFormater.Format(MZC310SRanges.MZC310SIk2PRanges, readIk);
                 this.m_XmlDocument.AddNumericResult(new TextWithSubscripts("I", "K"),
                                                     readIk,
                                                     "A",
@@ -543,7 +545,7 @@ namespace Telbetor
                                                     resultFormat.Unit,
                                                     resultFormat.Multiplicity,
                                                     11005);
-                resultFormat = ResultFormater.Format(MeterParams.MZC310SZsRsXs2PRanges, readZs);
+                resultFormat = ResultFormater.Format(MZC310SRanges.MZC310SZsRsXs2PRanges, readZs);
                 this.m_XmlDocument.AddNumericResult(new TextWithSubscripts("Z"),
                                                     readZs,
                                                     "Ω",
@@ -551,7 +553,7 @@ namespace Telbetor
                                                     resultFormat.Unit,
                                                     resultFormat.Multiplicity,
                                                     11006);
-                resultFormat = ResultFormater.Format(MeterParams.MZC310SZsRsXs2PRanges, readRs);
+                resultFormat = ResultFormater.Format(MZC310SRanges.MZC310SZsRsXs2PRanges, readRs);
                 this.m_XmlDocument.AddNumericResult(new TextWithSubscripts("R"),
                                                     readRs,
                                                     "Ω",
@@ -559,7 +561,7 @@ namespace Telbetor
                                                     resultFormat.Unit,
                                                     resultFormat.Multiplicity,
                                                     11007);
-                resultFormat = ResultFormater.Format(MeterParams.MZC310SZsRsXs2PRanges, readXs);
+                resultFormat = ResultFormater.Format(MZC310SRanges.MZC310SZsRsXs2PRanges, readXs);
                 this.m_XmlDocument.AddNumericResult(new TextWithSubscripts("X", "L"),
                                                     readXs,
                                                     "Ω",
@@ -615,11 +617,11 @@ namespace Telbetor
                 }
                 else if (IkIsK4P == true)
                 {
-                    resultFormat = ResultFormater.Format(MeterParams.MZC310SIk4PUllRanges, readIk);
+                    resultFormat = ResultFormater.Format(MZC310SRanges.MZC310SIk4PUllRanges, readIk);
                 }
                 else
                 {
-                    resultFormat = ResultFormater.Format(MeterParams.MZC310SIk4PUlnRanges, readIk);
+                    resultFormat = ResultFormater.Format(MZC310SRanges.MZC310SIk4PUlnRanges, readIk);
                 }
                 this.m_XmlDocument.AddNumericResult(new TextWithSubscripts("I", "K"),
                                                     readIk,
@@ -628,7 +630,7 @@ namespace Telbetor
                                                     resultFormat.Unit,
                                                     resultFormat.Multiplicity,
                                                     11009);
-                resultFormat = ResultFormater.Format(MeterParams.MZC310SZsRsXs4PRanges, readZs);
+                resultFormat = ResultFormater.Format(MZC310SRanges.MZC310SZsRsXs4PRanges, readZs);
                 this.m_XmlDocument.AddNumericResult(new TextWithSubscripts("Z"),
                                                     readZs,
                                                     "Ω",
@@ -636,7 +638,7 @@ namespace Telbetor
                                                     resultFormat.Unit,
                                                     resultFormat.Multiplicity,
                                                     11010);
-                resultFormat = ResultFormater.Format(MeterParams.MZC310SZsRsXs4PRanges, readRs);
+                resultFormat = ResultFormater.Format(MZC310SRanges.MZC310SZsRsXs4PRanges, readRs);
                 this.m_XmlDocument.AddNumericResult(new TextWithSubscripts("R"),
                                                     readRs,
                                                     "Ω",
@@ -644,7 +646,7 @@ namespace Telbetor
                                                     resultFormat.Unit,
                                                     resultFormat.Multiplicity,
                                                     11011);
-                resultFormat = ResultFormater.Format(MeterParams.MZC310SZsRsXs4PRanges, readXs);
+                resultFormat = ResultFormater.Format(MZC310SRanges.MZC310SZsRsXs4PRanges, readXs);
                 this.m_XmlDocument.AddNumericResult(new TextWithSubscripts("X", "L"),
                                                     readXs,
                                                     "Ω",

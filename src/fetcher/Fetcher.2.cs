@@ -2,8 +2,10 @@ using System;
 using System.Security.Permissions;
 using System.Security.Principal;
 using System.Globalization;
-using TelbetorCommon;
-using TelbetorSettings;
+using Telbetor.Memory.MICXX00;
+using Telbetor.Memory.MMR6X0;
+using Telbetor.Memory.MRU10X;
+using Telbetor.Memory.MZC30XX;
 
 namespace Telbetor
 {
@@ -130,7 +132,7 @@ namespace Telbetor
                 {
                     m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "NOM"), Un, "V", Un.ToString(), "V", 1.0f, 7002);
                 }
-                formatedValue = ResultFormater.FormatMIC(MeterParams.MIC2500UisoRanges, Uiso);
+                formatedValue = ResultFormater.FormatMIC(MICXX00Ranges.MIC2500UisoRanges, Uiso);
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "ISO"), Uiso, "V", formatedValue.Value,
                                                                 formatedValue.Unit, formatedValue.Multiplicity, 7003);
 
@@ -156,7 +158,7 @@ namespace Telbetor
                     }
                     else if (Riso[i] > 0)
                     {
-                        formatedValue = ResultFormater.FormatMIC(MeterParams.MIC2500RisoRanges, Riso[i]);
+                        formatedValue = ResultFormater.FormatMIC(MICXX00Ranges.MIC2500RisoRanges, Riso[i]);
                         m_XmlDocument.AddNumericResult(new TextWithSubscripts("R", "T" + Convert.ToString(i + 1)), Riso[i], "Ω", formatedValue.Value,
                                                     formatedValue.Unit, formatedValue.Multiplicity, (int)resultID);
                         design[i] = true;
@@ -214,7 +216,7 @@ namespace Telbetor
                     {
                         break;
                     }
-                    formatedValue = ResultFormater.FormatMIC(MeterParams.MIC2500AbRanges, Ab[i]);
+                    formatedValue = ResultFormater.FormatMIC(MICXX00Ranges.MIC2500AbRanges, Ab[i]);
                     m_XmlDocument.AddNumericResult(new TextWithSubscripts("Ab", Convert.ToString(i + 1)), Ab[i], "", formatedValue.Value,
                                                     formatedValue.Unit, formatedValue.Multiplicity, (int)resultID);
                 }
@@ -232,7 +234,7 @@ namespace Telbetor
                     r = 0f;
                 }
                 m_XmlDocument.AddResultSet(new TextWithSubscripts("R"));
-                formatedValue = ResultFormater.FormatMIC(MeterParams.MIC2500RRanges, r);
+                formatedValue = ResultFormater.FormatMIC(MICXX00Ranges.MIC2500RRanges, r);
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("R"), r, "Ω", formatedValue.Value,
                                                 formatedValue.Unit, formatedValue.Multiplicity, 7012);
             }
@@ -281,7 +283,7 @@ namespace Telbetor
             m_XmlDocument.AddLogicalResult(new TextWithSubscripts("HiLE"), (hiLE) ? "YES" : "NO", "YES", "NO", null, 1000);
             m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Cable"), (cableResistance) ? "YES" : "NO", "YES", "NO", null, 1001);
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "NOM"), nominalVoltage, "V", nominalVoltage.ToString(), "V", 1.0f, 1002);
-            formatedValue = ResultFormater.Format(MeterParams.MIC5000LastVoltage, measuredVoltage);
+            formatedValue = ResultFormater.Format(MICXX00Ranges.MIC5000LastVoltage, measuredVoltage);
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "ISO"), measuredVoltage, "V", formatedValue.Value,
                                                 formatedValue.Unit, formatedValue.Multiplicity, 1003);
 
@@ -308,7 +310,7 @@ namespace Telbetor
                 }
                 else if (R[i] > 0)
                 {
-                    formatedValue = ResultFormater.Format(MeterParams.MIC5000ResistanceRanges, R[i]);
+                    formatedValue = ResultFormater.Format(MICXX00Ranges.MIC5000ResistanceRanges, R[i]);
                     m_XmlDocument.AddNumericResult(new TextWithSubscripts("R", "T" + Convert.ToString(i + 1)), R[i],
                                                     "Ω", formatedValue.Value, formatedValue.Unit, formatedValue.Multiplicity,
                                                     (int)resultID);
@@ -343,7 +345,7 @@ namespace Telbetor
                     }
                     else if (I[i] > 0)
                     {
-                        formatedValue = ResultFormater.Format(MeterParams.MIC5000CurrentRanges, I[i]);
+                        formatedValue = ResultFormater.Format(MICXX00Ranges.MIC5000CurrentRanges, I[i]);
                         m_XmlDocument.AddNumericResult(new TextWithSubscripts("I", Convert.ToString(i + 1)), (float)I[i], "A", formatedValue.Value,
                                                         formatedValue.Unit, formatedValue.Multiplicity, (int)resultID);
                     }
@@ -406,7 +408,7 @@ namespace Telbetor
                 {
                     break;
                 }
-                formatedValue = ResultFormater.Format(MeterParams.MIC5000AbsorptionCoefficients, Ab[i]);
+                formatedValue = ResultFormater.Format(MICXX00Ranges.MIC5000AbsorptionCoefficients, Ab[i]);
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("Ab", Convert.ToString(i + 1)), Ab[i], "", formatedValue.Value,
                                                 formatedValue.Unit, formatedValue.Multiplicity, (int)resultID);
             }
@@ -449,17 +451,17 @@ namespace Telbetor
 			if (resultID == ResultID.MRU101_RE_RO)
 			{
 				earthResistance = (float)(2 * Math.PI * electrodeDistance * earthResistance);
-                formatedValue = ResultFormater.Format(MeterParams.MRU10XRoRanges, earthResistance);
+                formatedValue = ResultFormater.Format(MRU10XRanges.MRU10XRoRanges, earthResistance);
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("ρ"), earthResistance, "Ωm", formatedValue.Value,
                                                 formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MRU101_RE_RO);
 
-                formatedValue = ResultFormater.Format(MeterParams.MRU10XElectrodeDistance, electrodeDistance);
+                formatedValue = ResultFormater.Format(MRU10XRanges.MRU10XElectrodeDistance, electrodeDistance);
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("Distance"), electrodeDistance, "m", formatedValue.Value,
                                                 formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MRU101_RE_DISTANCE);
 			}
 			else
 			{
-                formatedValue = ResultFormater.Format(MeterParams.MRU10XEarthResistanceRanges, earthResistance);
+                formatedValue = ResultFormater.Format(MRU10XRanges.MRU10XEarthResistanceRanges, earthResistance);
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("R", "E"), earthResistance, "Ω", formatedValue.Value,
                                                 formatedValue.Unit, formatedValue.Multiplicity, (int)resultID); 
 			}
@@ -502,17 +504,17 @@ namespace Telbetor
 			if (resultID == ResultID.MRU103_RE_RO)
 			{
 				earthResistance = (float)(2 * Math.PI * electrodeDistance * earthResistance);
-                formatedValue = ResultFormater.Format(MeterParams.MRU10XRoRanges, earthResistance);
+                formatedValue = ResultFormater.Format(MRU10XRanges.MRU10XRoRanges, earthResistance);
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("ρ"), earthResistance, "Ωm", formatedValue.Value,
                                                 formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MRU103_RE_RO);
 
-                formatedValue = ResultFormater.Format(MeterParams.MRU10XElectrodeDistance, electrodeDistance);
+                formatedValue = ResultFormater.Format(MRU10XRanges.MRU10XElectrodeDistance, electrodeDistance);
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("Distance"), electrodeDistance, "m", formatedValue.Value,
                                                 formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MRU103_RE_DISTANCE);
 			}
 			else
 			{
-                formatedValue = ResultFormater.Format(MeterParams.MRU10XEarthResistanceRanges, earthResistance);
+                formatedValue = ResultFormater.Format(MRU10XRanges.MRU10XEarthResistanceRanges, earthResistance);
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("R", "E"), earthResistance, "Ω", formatedValue.Value,
                                                 formatedValue.Unit, formatedValue.Multiplicity, (int)resultID); 
 			}
@@ -625,7 +627,7 @@ namespace Telbetor
 			    }
 
 			    rangeoffset = (model == MeterModel.MMR630) ? 0 : 1;
-                formats = MeterParams.MMR6XXNumericResultRangeFormats[currentBoudaries][(slave[1] & 0x07) - rangeoffset];
+                formats = MMR6X0Ranges.MMR6XXNumericResultRangeFormats[currentBoudaries][(slave[1] & 0x07) - rangeoffset];
 			}
 
             m_XmlDocument.AddResultSet(new TextWithSubscripts("R"));
@@ -742,13 +744,13 @@ namespace Telbetor
             if (RCD)
             {
                 m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Method"), "RCD", null, null, null, 3000);
-                formatedValue = (Normal) ? ResultFormater.Format(MeterParams.MZC30XZsRCDRanges, Zs) : empty;
+                formatedValue = (Normal) ? ResultFormater.Format(MZC30XXRanges.MZC30XZsRCDRanges, Zs) : empty;
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("Z", "S"), Zs, "Ω", formatedValue.Value,
                                                 formatedValue.Unit, formatedValue.Multiplicity, 3001);
-                formatedValue = (Normal) ? ResultFormater.Format(MeterParams.MZC30XIkRCDRanges, Ik220) : empty;
+                formatedValue = (Normal) ? ResultFormater.Format(MZC30XXRanges.MZC30XIkRCDRanges, Ik220) : empty;
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("I", "K", "(220V)"), Ik220, "A", formatedValue.Value,
                                                 formatedValue.Unit, formatedValue.Multiplicity, 3002);
-                formatedValue = (Normal) ? ResultFormater.Format(MeterParams.MZC30XIkRCDRanges, Ik230) : empty;
+                formatedValue = (Normal) ? ResultFormater.Format(MZC30XXRanges.MZC30XIkRCDRanges, Ik230) : empty;
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("I", "K", "(230V)"), Ik230, "A", formatedValue.Value,
                                                 formatedValue.Unit, formatedValue.Multiplicity, 3003);
 			    return;
@@ -759,29 +761,29 @@ namespace Telbetor
             Phi = (float)(Phi * 180 / Math.PI);
 
             m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Method"), "NORMAL", null, null, null, 3000);
-            formatedValue = (Normal) ? ResultFormater.Format(MeterParams.MZC30XZsRsXsRanges, Zs) : empty;
+            formatedValue = (Normal) ? ResultFormater.Format(MZC30XXRanges.MZC30XZsRsXsRanges, Zs) : empty;
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("Z", "S"), Zs, "Ω", formatedValue.Value,
                             formatedValue.Unit, formatedValue.Multiplicity, 3001);
-            formatedValue = (Normal) ? ResultFormater.Format(MeterParams.MZC30XIkRanges, Ik220) : empty;
+            formatedValue = (Normal) ? ResultFormater.Format(MZC30XXRanges.MZC30XIkRanges, Ik220) : empty;
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("I", "K", "(220V)"), Ik220, "A", formatedValue.Value,
                             formatedValue.Unit, formatedValue.Multiplicity, 3002);
-            formatedValue = (Normal) ? ResultFormater.Format(MeterParams.MZC30XIkRanges, Ik230) : empty;
+            formatedValue = (Normal) ? ResultFormater.Format(MZC30XXRanges.MZC30XIkRanges, Ik230) : empty;
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("I", "K", "(230V)"), Ik230, "A", formatedValue.Value,
                             formatedValue.Unit, formatedValue.Multiplicity, 3003);
-            formatedValue = ResultFormater.Format(MeterParams.MZC30XPhaseAngleRanges, Phi);
+            formatedValue = ResultFormater.Format(MZC30XXRanges.MZC30XPhaseAngleRanges, Phi);
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("Phase angle"), Phi, "°", formatedValue.Value,
                             formatedValue.Unit, formatedValue.Multiplicity, 3004);
-            formatedValue = (Normal) ? ResultFormater.Format(MeterParams.MZC30XZsRsXsRanges, Rs) : empty;
+            formatedValue = (Normal) ? ResultFormater.Format(MZC30XXRanges.MZC30XZsRsXsRanges, Rs) : empty;
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("R", "S"), Rs, "Ω", formatedValue.Value,
                             formatedValue.Unit, formatedValue.Multiplicity, 3006);
             if (Xs < 0)
             {
-                formatedValue = ResultFormater.Format(MeterParams.MZC30XZsRsXsRanges, -Xs);
+                formatedValue = ResultFormater.Format(MZC30XXRanges.MZC30XZsRsXsRanges, -Xs);
                 formatedValue.Value = "-" + formatedValue.Value;
             }
             else
             {
-                formatedValue = ResultFormater.Format(MeterParams.MZC30XZsRsXsRanges, Xs);
+                formatedValue = ResultFormater.Format(MZC30XXRanges.MZC30XZsRsXsRanges, Xs);
             }
             formatedValue = (Normal) ? formatedValue : empty;
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("X", "S"), Xs, "Ω", formatedValue.Value,

@@ -4,6 +4,7 @@ using Telbetor.Memory.Common.RCD;
 using Telbetor.Memory.Fullwypas.MPI52X.Z;
 using MPIXTelbetorSchemaDecoder.RCD;
 using MPIXTelbetorSchemaDecoder.Z;
+using Telbetor.Memory.Fullwypas.MPI520;
 
 namespace Telbetor.Memory.Fullwypas.MPI52X
 {
@@ -43,13 +44,13 @@ namespace Telbetor.Memory.Fullwypas.MPI52X
                                 {
                                     case RCDCurrentMultiplier.x05:
                                     case RCDCurrentMultiplier.x1:
-                                        format = ResultFormater.Format(MeterParams.MPI520RCDtaSelective_x05_x1_Ranges, value);
+                                        format = ResultFormater.Format(MPI520Ranges.MPI520RCDtaSelective_x05_x1_Ranges, value);
                                         break;
                                     case RCDCurrentMultiplier.x2:
-                                        format = ResultFormater.Format(MeterParams.MPI520RCDtaSelective_x2_Ranges, value);
+                                        format = ResultFormater.Format(MPI520Ranges.MPI520RCDtaSelective_x2_Ranges, value);
                                         break;
                                     case RCDCurrentMultiplier.x5:
-                                        format = ResultFormater.Format(MeterParams.MPI520RCDtaSelective_x5_Ranges, value);
+                                        format = ResultFormater.Format(MPI520Ranges.MPI520RCDtaSelective_x5_Ranges, value);
                                         break;
                                 }
                             }
@@ -59,13 +60,13 @@ namespace Telbetor.Memory.Fullwypas.MPI52X
                                 {
                                     case RCDCurrentMultiplier.x05:
                                     case RCDCurrentMultiplier.x1:
-                                        format = ResultFormater.Format(MeterParams.MPI520RCDtaGeneralShort_x05_x1_Ranges, value);
+                                        format = ResultFormater.Format(MPI520Ranges.MPI520RCDtaGeneralShort_x05_x1_Ranges, value);
                                         break;
                                     case RCDCurrentMultiplier.x2:
-                                        format = ResultFormater.Format(MeterParams.MPI520RCDtaGeneralShort_x2_Ranges, value);
+                                        format = ResultFormater.Format(MPI520Ranges.MPI520RCDtaGeneralShort_x2_Ranges, value);
                                         break;
                                     case RCDCurrentMultiplier.x5:
-                                        format = ResultFormater.Format(MeterParams.MPI520RCDtaGeneralShort_x5_Ranges, value);
+                                        format = ResultFormater.Format(MPI520Ranges.MPI520RCDtaGeneralShort_x5_Ranges, value);
                                         break;
                                 }
                             }
@@ -78,32 +79,32 @@ namespace Telbetor.Memory.Fullwypas.MPI52X
                                 case RCDShapeType.SINUS:
                                     switch (Idn)
                                     {
-                                        case 10: ranges = MeterParams.MPI520RCDIaSin10mARanges; break;
-                                        case 30: ranges = MeterParams.MPI520RCDIaSin30mARanges; break;
-                                        case 100: ranges = MeterParams.MPI520RCDIaSin100mARanges; break;
-                                        case 300: ranges = MeterParams.MPI520RCDIaSin300mARanges; break;
-                                        case 500: ranges = MeterParams.MPI520RCDIaSin500mARanges; break;
-                                        case 1000: ranges = MeterParams.MPI520RCDIaSin1000mARanges; break;
+                                        case 10: ranges = MPI520Ranges.MPI520RCDIaSin10mARanges; break;
+                                        case 30: ranges = MPI520Ranges.MPI520RCDIaSin30mARanges; break;
+                                        case 100: ranges = MPI520Ranges.MPI520RCDIaSin100mARanges; break;
+                                        case 300: ranges = MPI520Ranges.MPI520RCDIaSin300mARanges; break;
+                                        case 500: ranges = MPI520Ranges.MPI520RCDIaSin500mARanges; break;
+                                        case 1000: ranges = MPI520Ranges.MPI520RCDIaSin1000mARanges; break;
                                     }
                                     break;
                                 case RCDShapeType.PULSE:
                                 case RCDShapeType.PULSE_DC:
                                     switch (Idn)
                                     {
-                                        case 10: ranges = MeterParams.MPI520RCDIaPuls10mARanges; break;
-                                        case 30: ranges = MeterParams.MPI520RCDIaPuls30mARanges; break;
-                                        case 100: ranges = MeterParams.MPI520RCDIaPuls100mARanges; break;
-                                        case 300: ranges = MeterParams.MPI520RCDIaPuls300mARanges; break;
-                                        case 500: ranges = MeterParams.MPI520RCDIaPuls500mARanges; break;
+                                        case 10: ranges = MPI520Ranges.MPI520RCDIaPuls10mARanges; break;
+                                        case 30: ranges = MPI520Ranges.MPI520RCDIaPuls30mARanges; break;
+                                        case 100: ranges = MPI520Ranges.MPI520RCDIaPuls100mARanges; break;
+                                        case 300: ranges = MPI520Ranges.MPI520RCDIaPuls300mARanges; break;
+                                        case 500: ranges = MPI520Ranges.MPI520RCDIaPuls500mARanges; break;
                                     }
                                     break;
                                 case RCDShapeType.DC:
                                     switch (Idn)
                                     {
-                                        case 10: ranges = MeterParams.MPI520RCDIaDC10mARanges; break;
-                                        case 30: ranges = MeterParams.MPI520RCDIaDC30mARanges; break;
-                                        case 100: ranges = MeterParams.MPI520RCDIaDC100mARanges; break;
-                                        case 300: ranges = MeterParams.MPI520RCDIaDC300mARanges; break;
+                                        case 10: ranges = MPI520Ranges.MPI520RCDIaDC10mARanges; break;
+                                        case 30: ranges = MPI520Ranges.MPI520RCDIaDC30mARanges; break;
+                                        case 100: ranges = MPI520Ranges.MPI520RCDIaDC100mARanges; break;
+                                        case 300: ranges = MPI520Ranges.MPI520RCDIaDC300mARanges; break;
                                     }
                                     break;
                             }
@@ -209,12 +210,12 @@ namespace Telbetor.Memory.Fullwypas.MPI52X
                 xmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!"), ((ResultSetMPI52XZL_PERCD)resultSet).Noise == NoiseMPI52X.DETECTED ? "YES" : "NO", "YES", "NO", null, 15024);
             }
 
-            format = ResultFormater.Format(MeterParams.MPI520ZsReRanges, zResult);
+            format = ResultFormater.Format(MPI520Ranges.MPI520ZsReRanges, zResult);
             xmlDocument.AddNumericResult(nameZ, zResult, "Ω", format.Value, format.Unit, format.Multiplicity, idZ);
 
             if (!float.IsNaN(resultSet.Ik))
             {
-                format = ResultFormater.Format(MeterParams.MPI520IkRanges, resultSet.Ik);
+                format = ResultFormater.Format(MPI520Ranges.MPI520IkRanges, resultSet.Ik);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("I", "K"), resultSet.Ik, "A", format.Value, format.Unit, format.Multiplicity, idIk);
             }
             else
@@ -231,15 +232,15 @@ namespace Telbetor.Memory.Fullwypas.MPI52X
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "n"), 0, "V", "----", "", 1, idUn);
             }
 
-            format = ResultFormater.Format(MeterParams.MPI520VoltageRanges, voltageResult);
+            format = ResultFormater.Format(MPI520Ranges.MPI520VoltageRanges, voltageResult);
             xmlDocument.AddNumericResult(nameU, voltageResult, "V", format.Value, format.Unit, format.Multiplicity, idU);
 
             if (zResult < 200.0f)
             {
-                format = ResultFormater.Format(MeterParams.MPI520RsXsRanges, resultSet.R);
+                format = ResultFormater.Format(MPI520Ranges.MPI520RsXsRanges, resultSet.R);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("R"), resultSet.R, "Ω", format.Value, format.Unit, format.Multiplicity, idRs);
 
-                format = ResultFormater.Format(MeterParams.MPI520RsXsRanges, resultSet.X);
+                format = ResultFormater.Format(MPI520Ranges.MPI520RsXsRanges, resultSet.X);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("X", "L"), resultSet.X, "Ω", format.Value, format.Unit, format.Multiplicity, idXs);
             }
             else

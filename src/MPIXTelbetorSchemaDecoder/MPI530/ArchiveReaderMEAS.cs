@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using Telbetor.Common.FileSystem;
 using MPIXTelbetorSchemaDecoder;
+using Telbetor.Memory.Fullwypas.MPI520;
 
 namespace Telbetor.Memory.Fullwypas.MPI530
 {
@@ -199,23 +200,23 @@ namespace Telbetor.Memory.Fullwypas.MPI530
 
             float result = reader.ReadSingle();
 
-            NumericResultFormat format = ResultFormater.Format(MeterParams.MPI520RcontRanges, result);
+            NumericResultFormat format = ResultFormater.Format(MPI520Ranges.MPI520RcontRanges, result);
             set.AddNumericResult(new ResultsXmlModel.NumericResult("RA", result, "Ω", format.Value, format.Unit, format.Multiplicity, 23215));
 
 
             result = reader.ReadSingle();
 
-            format = ResultFormater.Format(MeterParams.MPI520RcontRanges, result);
+            format = ResultFormater.Format(MPI520Ranges.MPI520RcontRanges, result);
             set.AddNumericResult(new ResultsXmlModel.NumericResult("R", result, "Ω", format.Value, format.Unit,format.Multiplicity, 23211));
 
             result = reader.ReadSingle();
 
-            format = ResultFormater.Format(MeterParams.MPI520RcontRanges, result);
+            format = ResultFormater.Format(MPI520Ranges.MPI520RcontRanges, result);
             set.AddNumericResult(new ResultsXmlModel.NumericResult("RF", result, "Ω", format.Value, format.Unit, format.Multiplicity, 23212));
 
             result = reader.ReadSingle();
 
-            format = ResultFormater.Format(MeterParams.MPI520RcontRanges, result);
+            format = ResultFormater.Format(MPI520Ranges.MPI520RcontRanges, result);
             set.AddNumericResult(new ResultsXmlModel.NumericResult("RR", result, "Ω", format.Value, format.Unit, format.Multiplicity, 23213));
 
             reader.Close();
@@ -245,12 +246,12 @@ namespace Telbetor.Memory.Fullwypas.MPI530
 
             float result = reader.ReadSingle();
 
-            NumericResultFormat format = ResultFormater.Format(MeterParams.MPI530LuxRanges, result);
+            NumericResultFormat format = ResultFormater.Format(MPI530Ranges.MPI530LuxRanges, result);
             set.AddNumericResult(new ResultsXmlModel.NumericResult("LA", result, "lx", format.Value.ToString(), format.Unit, format.Multiplicity, 23220));
 
             result = reader.ReadSingle();
 
-            format = ResultFormater.Format(MeterParams.MPI530LuxRanges, result);
+            format = ResultFormater.Format(MPI530Ranges.MPI530LuxRanges, result);
             set.AddNumericResult(new ResultsXmlModel.NumericResult("LX", result, "lx", format.Value.ToString(), format.Unit, format.Multiplicity, 23219));
 
             reader.Close();

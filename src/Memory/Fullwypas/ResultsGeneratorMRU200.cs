@@ -1,6 +1,7 @@
 using System;
 using Telbetor.Device;
 using Telbetor.Memory.BankCell;
+using Telbetor.Memory.Zalvadex.MRU200;
 
 namespace Telbetor.Memory.Fullwypas.MRU200
 {
@@ -15,7 +16,7 @@ namespace Telbetor.Memory.Fullwypas.MRU200
       {
         case DeviceID.MRU120: 
         {
-          formats = MeterParams.MRU120ANumericResultsFormats;
+          formats = MRU200Ranges.MRU120ANumericResultsFormats;
           break;
         }
         case DeviceID.MRU200:
@@ -26,11 +27,11 @@ namespace Telbetor.Memory.Fullwypas.MRU200
             meterSerialNumber = serialNumberRetriever.RetrieveSerialNumber();
           if (meterSerialNumber.CompareTo("700289") < 0)
           {//meter is MRU200_A
-            formats = MeterParams.MRU200ANumericResultsFormats;
+            formats = MRU200Ranges.MRU200ANumericResultsFormats;
           }
           else
           {//meter is MRU200_B
-            formats = MeterParams.MRU200BNumericResultsFormats;
+            formats = MRU200Ranges.MRU200BNumericResultsFormats;
           }
           break;
         }

@@ -40,39 +40,39 @@ namespace Telbetor.Memory.Fullwypas.MPI520
                     LoggerPhrases.ML_YES, LoggerPhrases.ML_NO, null, (int)ResultID.MPI520_RCONT_NOISE);
                 if (rcont.R < 0)
                 {
-                    nrf = ResultFormater.Format(MeterParams.MPI520RcontRanges, -rcont.R);
+                    nrf = ResultFormater.Format(MPI520Ranges.MPI520RcontRanges, -rcont.R);
                     if (nrf.Value != LoggerPhrases.OFL && nrf.Value != "0.00")
                         nrf.Value = "-" + nrf.Value;
                 }
                 else
                 {
-                    nrf = ResultFormater.Format(MeterParams.MPI520RcontRanges, rcont.R);
+                    nrf = ResultFormater.Format(MPI520Ranges.MPI520RcontRanges, rcont.R);
                     if (nrf.Value == LoggerPhrases.OFL)
                         nrf.Value = "> 400Ω";
                 }
                 xmlDocument.AddNumericResult(new TextWithSubscripts("R", null), rcont.R, "Ω", nrf.Value, nrf.Unit, 1, (int)ResultID.MPI520_RCONT_R);
                 if (rcont.RF < 0)
                 {
-                    nrf = ResultFormater.Format(MeterParams.MPI520RcontRanges, -rcont.RF);
+                    nrf = ResultFormater.Format(MPI520Ranges.MPI520RcontRanges, -rcont.RF);
                     if (nrf.Value != LoggerPhrases.OFL && nrf.Value != "0.00")
                         nrf.Value = "-" + nrf.Value;
                 }
                 else
                 {
-                    nrf = ResultFormater.Format(MeterParams.MPI520RcontRanges, rcont.RF);
+                    nrf = ResultFormater.Format(MPI520Ranges.MPI520RcontRanges, rcont.RF);
                     if (nrf.Value == LoggerPhrases.OFL)
                         nrf.Value = "> 400Ω";
                 }
                 xmlDocument.AddNumericResult(new TextWithSubscripts("R", "F"), rcont.RF, "Ω", nrf.Value, nrf.Unit, 1, (int)ResultID.MPI520_RCONT_RF);
                 if (rcont.RR < 0)
                 {
-                    nrf = ResultFormater.Format(MeterParams.MPI520RcontRanges, -rcont.RR);
+                    nrf = ResultFormater.Format(MPI520Ranges.MPI520RcontRanges, -rcont.RR);
                     if (nrf.Value != LoggerPhrases.OFL && nrf.Value != "0.00")
                         nrf.Value = "-" + nrf.Value;
                 }
                 else
                 {
-                    nrf = ResultFormater.Format(MeterParams.MPI520RcontRanges, rcont.RR);
+                    nrf = ResultFormater.Format(MPI520Ranges.MPI520RcontRanges, rcont.RR);
                     if (nrf.Value == LoggerPhrases.OFL)
                         nrf.Value = "> 400Ω";
                 }
@@ -92,19 +92,19 @@ namespace Telbetor.Memory.Fullwypas.MPI520
                     (re.Limit == MPI52X.LimitMPI52X.DETECTED) ? LoggerPhrases.ML_YES : LoggerPhrases.ML_NO,
                     LoggerPhrases.ML_YES, LoggerPhrases.ML_NO, null, (int)ResultID.MPI520_RE_LIMIT);
                 if (re.Re < 0) re.Re = 0;
-                nrf = ResultFormater.Format(MeterParams.MPI520Re3pRanges, re.Re);
+                nrf = ResultFormater.Format(MPI520Ranges.MPI520Re3pRanges, re.Re);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("RE", null), re.Re, "Ω", nrf.Value, nrf.Unit, nrf.Multiplicity, (int)ResultID.MPI520_RE_RE);
-                nrf = ResultFormater.Format(MeterParams.MPI520RHRSRanges, re.Rh);
+                nrf = ResultFormater.Format(MPI520Ranges.MPI520RHRSRanges, re.Rh);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("RH", null), re.Rh, "Ω", nrf.Value, nrf.Unit, nrf.Multiplicity, (int)ResultID.MPI520_RE_RH);
-                nrf = ResultFormater.Format(MeterParams.MPI520RHRSRanges, re.Rs);
+                nrf = ResultFormater.Format(MPI520Ranges.MPI520RHRSRanges, re.Rs);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("RS", null), re.Rs, "Ω", nrf.Value, nrf.Unit, nrf.Multiplicity, (int)ResultID.MPI520_RE_RS);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("δ", null), re.Delta, "%", re.Delta.ToString("#0"), "%", 1, (int)ResultID.MPI520_RE_DELTA);
                 float uprobe = ((re.UP == MPI52X.UpMPI52X.V25) ? 25 : 50);
-                nrf = ResultFormater.Format(MeterParams.MPI520NoiseVoltage, uprobe);
+                nrf = ResultFormater.Format(MPI520Ranges.MPI520NoiseVoltage, uprobe);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "P"), uprobe, LoggerPhrases.U_V, nrf.Value, nrf.Unit, nrf.Multiplicity, (int)ResultID.MPI520_RE_UP);
-                nrf = ResultFormater.Format(MeterParams.MPI520NoiseVoltage, re.UN);
+                nrf = ResultFormater.Format(MPI520Ranges.MPI520NoiseVoltage, re.UN);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "N"), re.UN, LoggerPhrases.U_V, nrf.Value, nrf.Unit, nrf.Multiplicity, (int)ResultID.MPI520_RE_UN);
-                nrf = ResultFormater.Format(MeterParams.MPI520Frequency, re.FN);
+                nrf = ResultFormater.Format(MPI520Ranges.MPI520Frequency, re.FN);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("f", "N"), re.FN, LoggerPhrases.U_Hz, nrf.Value, nrf.Unit, nrf.Multiplicity, (int)ResultID.MPI520_RE_FN);
                 if (re.TimeStamp > 0)
                     xmlDocument.AddTimeResult(new TextWithSubscripts(LoggerPhrases.ML_TIMESTAMP, null), re.TimeStamp.ToString(), LoggerPhrases.U_s, (int)ResultID.MPI52X_DATETIME_RECORD_RE);
@@ -117,27 +117,27 @@ namespace Telbetor.Memory.Fullwypas.MPI520
                 string ROverflowMsg = string.Empty;
                 if (riso.Up == 50.0)
                 {
-                    ranges = MeterParams.MPI520Riso250VRanges;
+                    ranges = MPI520Ranges.MPI520Riso250VRanges;
                     ROverflowMsg = LoggerPhrases.MPI520_250MOhm;
                 }
                 else if (riso.Up == 100.0)
                 {
-                    ranges = MeterParams.MPI520Riso500VRanges;
+                    ranges = MPI520Ranges.MPI520Riso500VRanges;
                     ROverflowMsg = LoggerPhrases.MPI520_500MOhm;
                 }
                 else if (riso.Up == 250.0)
                 {
-                    ranges = MeterParams.MPI520Riso250VRanges;
+                    ranges = MPI520Ranges.MPI520Riso250VRanges;
                     ROverflowMsg = LoggerPhrases.MPI520_1000MOhm;
                 }
                 else if (riso.Up == 500.0)
                 {
-                    ranges = MeterParams.MPI520Riso500VRanges;
+                    ranges = MPI520Ranges.MPI520Riso500VRanges;
                     ROverflowMsg = LoggerPhrases.MPI520_1999MOhm;
                 }
                 else if (riso.Up == 1000.0)
                 {
-                    ranges = MeterParams.MPI520Riso1000VRanges;
+                    ranges = MPI520Ranges.MPI520Riso1000VRanges;
                     ROverflowMsg = LoggerPhrases.MPI520_3GOhm;
                 }
                 else
@@ -187,35 +187,35 @@ namespace Telbetor.Memory.Fullwypas.MPI520
                 xmlDocument.AddNumericResult(new TextWithSubscripts("I", "Δn"), rcd.Idn, "mA", rcd.Idn.ToString("#0"), "mA", 1, (int)ResultID.MPI520_RCD_IDN);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "L"), ul, LoggerPhrases.U_V, ul.ToString("#0"), LoggerPhrases.U_V, 1, (int)ResultID.MPI520_RCD_UL);
                 if (rcd.Ub < 0) rcd.Ub = 0;
-                nrf = ResultFormater.Format(MeterParams.MPI520RCDUbRanges, rcd.Ub);
+                nrf = ResultFormater.Format(MPI520Ranges.MPI520RCDUbRanges, rcd.Ub);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "B"), rcd.Ub, LoggerPhrases.U_V, nrf.Value, nrf.Unit, nrf.Multiplicity, (int)ResultID.MPI520_RCD_UB);
                 xmlDocument.AddNumericResultFlag(new TextWithSubscripts("U", "B", " > U", "L"), (rcd.Ub > ul) ? LoggerPhrases.ML_YES : LoggerPhrases.ML_NO, LoggerPhrases.ML_YES, LoggerPhrases.ML_NO, null, (int)ResultID.MPI520_RCD_UBUL);
                 switch (rcd.Idn)
                 {
                     case 10:
-                        nrf = ResultFormater.Format(MeterParams.MPI520RCDRe10mARanges, rcd.Re);
+                        nrf = ResultFormater.Format(MPI520Ranges.MPI520RCDRe10mARanges, rcd.Re);
                         break;
                     case 30:
-                        nrf = ResultFormater.Format(MeterParams.MPI520RCDRe30mARanges, rcd.Re);
+                        nrf = ResultFormater.Format(MPI520Ranges.MPI520RCDRe30mARanges, rcd.Re);
                         break;
                     case 100:
-                        nrf = ResultFormater.Format(MeterParams.MPI520RCDRe100mARanges, rcd.Re);
+                        nrf = ResultFormater.Format(MPI520Ranges.MPI520RCDRe100mARanges, rcd.Re);
                         break;
                     case 300:
-                        nrf = ResultFormater.Format(MeterParams.MPI520RCDRe300mARanges, rcd.Re);
+                        nrf = ResultFormater.Format(MPI520Ranges.MPI520RCDRe300mARanges, rcd.Re);
                         break;
                     case 500:
-                        nrf = ResultFormater.Format(MeterParams.MPI520RCDRe500mARanges, rcd.Re);
+                        nrf = ResultFormater.Format(MPI520Ranges.MPI520RCDRe500mARanges, rcd.Re);
                         break;
                     case 1000:
-                        nrf = ResultFormater.Format(MeterParams.MPI520RCDRe1000mARanges, rcd.Re);
+                        nrf = ResultFormater.Format(MPI520Ranges.MPI520RCDRe1000mARanges, rcd.Re);
                         break;
                     default:
                         nrf = new NumericResultFormat("error", "unknown", 0.0f);
                         break;
                 }
                 xmlDocument.AddNumericResult(new TextWithSubscripts("R", "E"), rcd.Re, "Ω", nrf.Value, nrf.Unit, nrf.Multiplicity, (int)ResultID.MPI520_RCD_RE);
-                nrf = ResultFormater.Format(MeterParams.MPI520VoltageRanges, rcd.Ulpe);
+                nrf = ResultFormater.Format(MPI520Ranges.MPI520VoltageRanges, rcd.Ulpe);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "L-PE"), rcd.Ulpe, LoggerPhrases.U_V, nrf.Value, nrf.Unit, nrf.Multiplicity, (int)ResultID.MPI520_RCD_ULPE);
                 GenerateRCDResults_MPI_52X(rcd.SinusShape, Common.RCD.RCDShapeType.SINUS, rcd.Idn, rcd.RCDType, xmlDocument);
                 GenerateRCDResults_MPI_52X(rcd.PulseShape, Common.RCD.RCDShapeType.PULSE, rcd.Idn, rcd.RCDType, xmlDocument);
@@ -281,7 +281,7 @@ namespace Telbetor.Memory.Fullwypas.MPI520
                 if (nrf.Value == LoggerPhrases.OFL)
                     nrf.Value = ROverflowMsg;
                 xmlDocument.AddNumericResult(riso.PairName, riso.Riso, "Ω", nrf.Value, nrf.Unit, nrf.Multiplicity, (int)riso.BaseID);
-                nrf = ResultFormater.Format(MeterParams.MPI520RisoUisoRanges, riso.Uiso);
+                nrf = ResultFormater.Format(MPI520Ranges.MPI520RisoUisoRanges, riso.Uiso);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "ISO"), riso.Uiso, LoggerPhrases.U_V, nrf.Value, nrf.Unit, nrf.Multiplicity, (int)riso.BaseID + 1);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "P"), Up, LoggerPhrases.U_V, Up.ToString("#0"), "V", 1, (int)ResultID.MPI520_RISO_UP);
                 if (timeStamp > 0)

@@ -1,5 +1,6 @@
 using System;
 using System.Xml.Schema;
+using Telbetor.Memory.MPI51X;
 
 namespace Telbetor
 {
@@ -202,12 +203,12 @@ namespace Telbetor
                 m_XmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!", null), noise ? "YES" : "NO", "YES", "NO", null, 5024);
             }
 
-            NumericResultFormat rangeResult = ResultFormater.Format(MeterParams.MPI51XZsReRanges, ZsMag);
+            NumericResultFormat rangeResult = ResultFormater.Format(MPI51XRanges.MPI51XZsReRanges, ZsMag);
             m_XmlDocument.AddNumericResult(ZsResultTypeLine2, ZsMag, "Ω", rangeResult.Value, rangeResult.Unit, rangeResult.Multiplicity, ZsRealSubscriptOrdinal);
             if (ZsMag > 0 && ZsLine != 65535)
             {
                 Ispr = (float)(ZsLine / ZsMag);
-                rangeResult = ResultFormater.Format(MeterParams.MPI51XIkRanges, Ispr);
+                rangeResult = ResultFormater.Format(MPI51XRanges.MPI51XIkRanges, Ispr);
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("I", "K"), Ispr, "A", rangeResult.Value, rangeResult.Unit, rangeResult.Multiplicity, ZsImagSubscriptOrdinal);
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "n"), ZsLine, "V", ZsLine.ToString(), "V", 1, VoltageSubscriptOrdinal);
             }
@@ -216,23 +217,23 @@ namespace Telbetor
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("I", "K"), 0, "A", "----", "", 1, ZsImagSubscriptOrdinal);
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "n"), 0, "V", "----", "", 1, VoltageSubscriptOrdinal);
             }
-            rangeResult = ResultFormater.Format(MeterParams.MPI51XVoltageRanges, Un);
+            rangeResult = ResultFormater.Format(MPI51XRanges.MPI51XVoltageRanges, Un);
             m_XmlDocument.AddNumericResult(UnResultType, Un, "V", rangeResult.Value, rangeResult.Unit, rangeResult.Multiplicity, IsprSubscriptOrdinal);
 
             if (ZsMag < 200)
             {
                 ZsReal = (float)(ZsMag * System.Math.Cos(ZsAngle));
                 ZsImag = (float)(ZsMag * System.Math.Sin(ZsAngle));
-                rangeResult = ResultFormater.Format(MeterParams.MPI51XRsXsRanges, ZsReal);
+                rangeResult = ResultFormater.Format(MPI51XRanges.MPI51XRsXsRanges, ZsReal);
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("R", null), ZsReal, "Ω", rangeResult.Value, rangeResult.Unit, rangeResult.Multiplicity, SubscriptOrdinal);
                 if (ZsImag < 0)
                 {
-                    rangeResult = ResultFormater.Format(MeterParams.MPI51XRsXsRanges, -ZsImag);
+                    rangeResult = ResultFormater.Format(MPI51XRanges.MPI51XRsXsRanges, -ZsImag);
                     rangeResult.Value = "-" + rangeResult.Value;
                 }
                 else
                 {
-                    rangeResult = ResultFormater.Format(MeterParams.MPI51XRsXsRanges, ZsImag);
+                    rangeResult = ResultFormater.Format(MPI51XRanges.MPI51XRsXsRanges, ZsImag);
                 }
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("X", "L"), ZsImag, "Ω", rangeResult.Value, rangeResult.Unit, rangeResult.Multiplicity, subscriptIsOrdinal);
             }
@@ -259,7 +260,7 @@ namespace Telbetor
             {
                 Re = 0;
             }
-            NumericResultFormat rangeResult = ResultFormater.Format(MeterParams.MPI51XZsReRanges, Re);
+            NumericResultFormat rangeResult = ResultFormater.Format(MPI51XRanges.MPI51XZsReRanges, Re);
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("R", "E"), Re, "Ω", rangeResult.Value, rangeResult.Unit, rangeResult.Multiplicity, 5025);
         }
 
@@ -314,22 +315,22 @@ namespace Telbetor
             switch (Idn)
             {
                 case 10:
-                    RCDResistanceRangedFormat = ResultFormater.Format(MeterParams.MPI51XRCDRe10mARanges, Re);
+                    RCDResistanceRangedFormat = ResultFormater.Format(MPI51XRanges.MPI51XRCDRe10mARanges, Re);
                     break;
                 case 30:
-                    RCDResistanceRangedFormat = ResultFormater.Format(MeterParams.MPI51XRCDRe30mARanges, Re);
+                    RCDResistanceRangedFormat = ResultFormater.Format(MPI51XRanges.MPI51XRCDRe30mARanges, Re);
                     break;
                 case 100:
-                    RCDResistanceRangedFormat = ResultFormater.Format(MeterParams.MPI51XRCDRe100mARanges, Re);
+                    RCDResistanceRangedFormat = ResultFormater.Format(MPI51XRanges.MPI51XRCDRe100mARanges, Re);
                     break;
                 case 300:
-                    RCDResistanceRangedFormat = ResultFormater.Format(MeterParams.MPI51XRCDRe300mARanges, Re);
+                    RCDResistanceRangedFormat = ResultFormater.Format(MPI51XRanges.MPI51XRCDRe300mARanges, Re);
                     break;
                 case 500:
-                    RCDResistanceRangedFormat = ResultFormater.Format(MeterParams.MPI51XRCDRe500mARanges, Re);
+                    RCDResistanceRangedFormat = ResultFormater.Format(MPI51XRanges.MPI51XRCDRe500mARanges, Re);
                     break;
                 case 1000:
-                    RCDResistanceRangedFormat = ResultFormater.Format(MeterParams.MPI51XRCDRe1000mARanges, Re);
+                    RCDResistanceRangedFormat = ResultFormater.Format(MPI51XRanges.MPI51XRCDRe1000mARanges, Re);
                     break;
                 default:
                     RCDResistanceRangedFormat = new NumericResultFormat("error", "unknown", 0);
@@ -356,14 +357,14 @@ namespace Telbetor
             {
                 Ures = 0;
             }
-            NumericResultFormat rangeResult = ResultFormater.Format(MeterParams.MPI51XRCDUbRanges, Ures);
+            NumericResultFormat rangeResult = ResultFormater.Format(MPI51XRanges.MPI51XRCDUbRanges, Ures);
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "B"), Ures, "V", rangeResult.Value, rangeResult.Unit, rangeResult.Multiplicity, 5029);
 
             m_XmlDocument.AddNumericResultFlag(new TextWithSubscripts("U", "B", " > U", "L"), Ures > UL ? "YES" : "NO", "YES", "NO", null, 5030);
 
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("R", "E"), Re, "Ω", RCDResistanceRangedFormat.Value, RCDResistanceRangedFormat.Unit, RCDResistanceRangedFormat.Multiplicity, 5031);
 
-            rangeResult = ResultFormater.Format(MeterParams.MPI51XVoltageRanges, Un);
+            rangeResult = ResultFormater.Format(MPI51XRanges.MPI51XVoltageRanges, Un);
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "L-PE"), Un, "V", rangeResult.Value, rangeResult.Unit, rangeResult.Multiplicity, 5032);
             return Idn;
         }
@@ -407,12 +408,12 @@ namespace Telbetor
                         LabelOrdinal = 5099;
                         switch (Idn)
                         {
-                            case 10: measRanges = MeterParams.MPI51XRCDIaSin10mARanges; break;
-                            case 30: measRanges = MeterParams.MPI51XRCDIaSin30mARanges; break;
-                            case 100: measRanges = MeterParams.MPI51XRCDIaSin100mARanges; break;
-                            case 300: measRanges = MeterParams.MPI51XRCDIaSin300mARanges; break;
-                            case 500: measRanges = MeterParams.MPI51XRCDIaSin500mARanges; break;
-                            case 1000: measRanges = MeterParams.MPI51XRCDIaSin1000mARanges; break;
+                            case 10: measRanges = MPI51XRanges.MPI51XRCDIaSin10mARanges; break;
+                            case 30: measRanges = MPI51XRanges.MPI51XRCDIaSin30mARanges; break;
+                            case 100: measRanges = MPI51XRanges.MPI51XRCDIaSin100mARanges; break;
+                            case 300: measRanges = MPI51XRanges.MPI51XRCDIaSin300mARanges; break;
+                            case 500: measRanges = MPI51XRanges.MPI51XRCDIaSin500mARanges; break;
+                            case 1000: measRanges = MPI51XRanges.MPI51XRCDIaSin1000mARanges; break;
                             default: errorConfigAuto = true; break;
                         }
                         break;
@@ -422,12 +423,12 @@ namespace Telbetor
                         LabelOrdinal = 5103;
                         switch (Idn)
                         {
-                            case 10: measRanges = MeterParams.MPI51XRCDIaPuls10mARanges; break;
-                            case 30: measRanges = MeterParams.MPI51XRCDIaPuls30mARanges; break;
-                            case 100: measRanges = MeterParams.MPI51XRCDIaPuls100mARanges; break;
-                            case 300: measRanges = MeterParams.MPI51XRCDIaPuls300mARanges; break;
-                            case 500: measRanges = MeterParams.MPI51XRCDIaPuls500mARanges; break;
-                            case 1000: measRanges = MeterParams.MPI51XRCDIaPuls1000mARanges; break;
+                            case 10: measRanges = MPI51XRanges.MPI51XRCDIaPuls10mARanges; break;
+                            case 30: measRanges = MPI51XRanges.MPI51XRCDIaPuls30mARanges; break;
+                            case 100: measRanges = MPI51XRanges.MPI51XRCDIaPuls100mARanges; break;
+                            case 300: measRanges = MPI51XRanges.MPI51XRCDIaPuls300mARanges; break;
+                            case 500: measRanges = MPI51XRanges.MPI51XRCDIaPuls500mARanges; break;
+                            case 1000: measRanges = MPI51XRanges.MPI51XRCDIaPuls1000mARanges; break;
                             default: errorConfigAuto = true; break;
                         }
                         break;
@@ -437,12 +438,12 @@ namespace Telbetor
                         LabelOrdinal = 5107;
                         switch (Idn)
                         {
-                            case 10: measRanges = MeterParams.MPI51XRCDIaPuls10mARanges; break;
-                            case 30: measRanges = MeterParams.MPI51XRCDIaPuls30mARanges; break;
-                            case 100: measRanges = MeterParams.MPI51XRCDIaPuls100mARanges; break;
-                            case 300: measRanges = MeterParams.MPI51XRCDIaPuls300mARanges; break;
-                            case 500: measRanges = MeterParams.MPI51XRCDIaPuls500mARanges; break;
-                            case 1000: measRanges = MeterParams.MPI51XRCDIaPuls1000mARanges; break;
+                            case 10: measRanges = MPI51XRanges.MPI51XRCDIaPuls10mARanges; break;
+                            case 30: measRanges = MPI51XRanges.MPI51XRCDIaPuls30mARanges; break;
+                            case 100: measRanges = MPI51XRanges.MPI51XRCDIaPuls100mARanges; break;
+                            case 300: measRanges = MPI51XRanges.MPI51XRCDIaPuls300mARanges; break;
+                            case 500: measRanges = MPI51XRanges.MPI51XRCDIaPuls500mARanges; break;
+                            case 1000: measRanges = MPI51XRanges.MPI51XRCDIaPuls1000mARanges; break;
                             default: errorConfigAuto = true; break;
                         }
                         break;
@@ -452,10 +453,10 @@ namespace Telbetor
                         LabelOrdinal = 5111;
                         switch (Idn)
                         {
-                            case 10: measRanges = MeterParams.MPI51XRCDIaDC10mARanges; break;
-                            case 30: measRanges = MeterParams.MPI51XRCDIaDC30mARanges; break;
-                            case 100: measRanges = MeterParams.MPI51XRCDIaDC100mARanges; break;
-                            case 300: measRanges = MeterParams.MPI51XRCDIaDC300mARanges; break;
+                            case 10: measRanges = MPI51XRanges.MPI51XRCDIaDC10mARanges; break;
+                            case 30: measRanges = MPI51XRanges.MPI51XRCDIaDC30mARanges; break;
+                            case 100: measRanges = MPI51XRanges.MPI51XRCDIaDC100mARanges; break;
+                            case 300: measRanges = MPI51XRanges.MPI51XRCDIaDC300mARanges; break;
                             default: errorConfigAuto = true; break;
                         }
                         break;
@@ -495,12 +496,12 @@ namespace Telbetor
                         LabelOrdinal = 5101;
                         switch (Idn)
                         {
-                            case 10: measRanges = MeterParams.MPI51XRCDIaSin10mARanges; break;
-                            case 30: measRanges = MeterParams.MPI51XRCDIaSin30mARanges; break;
-                            case 100: measRanges = MeterParams.MPI51XRCDIaSin100mARanges; break;
-                            case 300: measRanges = MeterParams.MPI51XRCDIaSin300mARanges; break;
-                            case 500: measRanges = MeterParams.MPI51XRCDIaSin500mARanges; break;
-                            case 1000: measRanges = MeterParams.MPI51XRCDIaSin1000mARanges; break;
+                            case 10: measRanges = MPI51XRanges.MPI51XRCDIaSin10mARanges; break;
+                            case 30: measRanges = MPI51XRanges.MPI51XRCDIaSin30mARanges; break;
+                            case 100: measRanges = MPI51XRanges.MPI51XRCDIaSin100mARanges; break;
+                            case 300: measRanges = MPI51XRanges.MPI51XRCDIaSin300mARanges; break;
+                            case 500: measRanges = MPI51XRanges.MPI51XRCDIaSin500mARanges; break;
+                            case 1000: measRanges = MPI51XRanges.MPI51XRCDIaSin1000mARanges; break;
                             default: errorConfigAuto = true; break;
                         }
                         break;
@@ -510,12 +511,12 @@ namespace Telbetor
                         LabelOrdinal = 5105;
                         switch (Idn)
                         {
-                            case 10: measRanges = MeterParams.MPI51XRCDIaPuls10mARanges; break;
-                            case 30: measRanges = MeterParams.MPI51XRCDIaPuls30mARanges; break;
-                            case 100: measRanges = MeterParams.MPI51XRCDIaPuls100mARanges; break;
-                            case 300: measRanges = MeterParams.MPI51XRCDIaPuls300mARanges; break;
-                            case 500: measRanges = MeterParams.MPI51XRCDIaPuls500mARanges; break;
-                            case 1000: measRanges = MeterParams.MPI51XRCDIaPuls1000mARanges; break;
+                            case 10: measRanges = MPI51XRanges.MPI51XRCDIaPuls10mARanges; break;
+                            case 30: measRanges = MPI51XRanges.MPI51XRCDIaPuls30mARanges; break;
+                            case 100: measRanges = MPI51XRanges.MPI51XRCDIaPuls100mARanges; break;
+                            case 300: measRanges = MPI51XRanges.MPI51XRCDIaPuls300mARanges; break;
+                            case 500: measRanges = MPI51XRanges.MPI51XRCDIaPuls500mARanges; break;
+                            case 1000: measRanges = MPI51XRanges.MPI51XRCDIaPuls1000mARanges; break;
                             default: errorConfigAuto = true; break;
                         }
                         break;
@@ -525,12 +526,12 @@ namespace Telbetor
                         LabelOrdinal = 5109;
                         switch (Idn)
                         {
-                            case 10: measRanges = MeterParams.MPI51XRCDIaPuls10mARanges; break;
-                            case 30: measRanges = MeterParams.MPI51XRCDIaPuls30mARanges; break;
-                            case 100: measRanges = MeterParams.MPI51XRCDIaPuls100mARanges; break;
-                            case 300: measRanges = MeterParams.MPI51XRCDIaPuls300mARanges; break;
-                            case 500: measRanges = MeterParams.MPI51XRCDIaPuls500mARanges; break;
-                            case 1000: measRanges = MeterParams.MPI51XRCDIaPuls1000mARanges; break;
+                            case 10: measRanges = MPI51XRanges.MPI51XRCDIaPuls10mARanges; break;
+                            case 30: measRanges = MPI51XRanges.MPI51XRCDIaPuls30mARanges; break;
+                            case 100: measRanges = MPI51XRanges.MPI51XRCDIaPuls100mARanges; break;
+                            case 300: measRanges = MPI51XRanges.MPI51XRCDIaPuls300mARanges; break;
+                            case 500: measRanges = MPI51XRanges.MPI51XRCDIaPuls500mARanges; break;
+                            case 1000: measRanges = MPI51XRanges.MPI51XRCDIaPuls1000mARanges; break;
                             default: errorConfigAuto = true; break;
                         }
                         break;
@@ -540,10 +541,10 @@ namespace Telbetor
                         LabelOrdinal = 5113;
                         switch (Idn)
                         {
-                            case 10: measRanges = MeterParams.MPI51XRCDIaDC10mARanges; break;
-                            case 30: measRanges = MeterParams.MPI51XRCDIaDC30mARanges; break;
-                            case 100: measRanges = MeterParams.MPI51XRCDIaDC100mARanges; break;
-                            case 300: measRanges = MeterParams.MPI51XRCDIaDC300mARanges; break;
+                            case 10: measRanges = MPI51XRanges.MPI51XRCDIaDC10mARanges; break;
+                            case 30: measRanges = MPI51XRanges.MPI51XRCDIaDC30mARanges; break;
+                            case 100: measRanges = MPI51XRanges.MPI51XRCDIaDC100mARanges; break;
+                            case 300: measRanges = MPI51XRanges.MPI51XRCDIaDC300mARanges; break;
                             default: errorConfigAuto = true; break;
                         }
                         break;
@@ -685,7 +686,7 @@ namespace Telbetor
                 }
                 else
                 {
-                    rangeResult = ResultFormater.Format(MeterParams.MPI51XRCDtaRanges, ta);
+                    rangeResult = ResultFormater.Format(MPI51XRanges.MPI51XRCDtaRanges, ta);
                 }
                 m_XmlDocument.AddNumericResult(textWithSubs, ta, "s", rangeResult.Value, rangeResult.Unit, rangeResult.Multiplicity, SubscriptOrdinal);
                 m_XmlDocument.AddNumericResultFlag(new TextWithSubscripts("Auto", null), auto ? "YES" : "NO", "YES", "NO", null, LabelOrdinal);
@@ -786,7 +787,7 @@ namespace Telbetor
                 }
                 else
                 {
-                    rangeResult = ResultFormater.Format(MeterParams.MPI51XRCDtaRanges, ta);
+                    rangeResult = ResultFormater.Format(MPI51XRanges.MPI51XRCDtaRanges, ta);
                 }
                 m_XmlDocument.AddNumericResult(textWithSubs, ta, "s", rangeResult.Value, rangeResult.Unit, rangeResult.Multiplicity, SubscriptOrdinal);
                 m_XmlDocument.AddNumericResultFlag(new TextWithSubscripts("Auto", null), auto ? "YES" : "NO", "YES", "NO", null, LabelOrdinal);

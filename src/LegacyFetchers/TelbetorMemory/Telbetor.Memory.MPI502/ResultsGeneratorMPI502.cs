@@ -57,7 +57,7 @@ namespace Telbetor.Memory.MPI502
                 NumericResultFormat nrf = null;
                 if (rcontSet.R < 0)
                 {
-                    nrf = ResultFormater.Format(MeterParams.MPI502RcontRanges, -rcontSet.R);
+                    nrf = ResultFormater.Format(MPI502Ranges.MPI502RcontRanges, -rcontSet.R);
                     if (nrf.Value != "OFL" && nrf.Value != "0.00")
                     {
                         nrf.Value = "-" + nrf.Value;
@@ -65,7 +65,7 @@ namespace Telbetor.Memory.MPI502
                 }
                 else
                 {
-                    nrf = ResultFormater.Format(MeterParams.MPI502RcontRanges, rcontSet.R);
+                    nrf = ResultFormater.Format(MPI502Ranges.MPI502RcontRanges, rcontSet.R);
                     if (nrf.Value == "OFL")
                     {
                         nrf.Value = "> 400Ω";
@@ -76,7 +76,7 @@ namespace Telbetor.Memory.MPI502
                 // Rcont_F
                 if (rcontSet.RF < 0)
                 {
-                    nrf = ResultFormater.Format(MeterParams.MPI502RcontRanges, -rcontSet.RF);
+                    nrf = ResultFormater.Format(MPI502Ranges.MPI502RcontRanges, -rcontSet.RF);
                     if (nrf.Value != "OFL" && nrf.Value != "0.00")
                     {
                         nrf.Value = "-" + nrf.Value;
@@ -84,7 +84,7 @@ namespace Telbetor.Memory.MPI502
                 }
                 else
                 {
-                    nrf = ResultFormater.Format(MeterParams.MPI502RcontRanges, rcontSet.RF);
+                    nrf = ResultFormater.Format(MPI502Ranges.MPI502RcontRanges, rcontSet.RF);
                     if (nrf.Value == "OFL")
                     {
                         nrf.Value = "> 400Ω";
@@ -95,7 +95,7 @@ namespace Telbetor.Memory.MPI502
                 // Rcont_R
                 if (rcontSet.RR < 0)
                 {
-                    nrf = ResultFormater.Format(MeterParams.MPI502RcontRanges, -rcontSet.RR);
+                    nrf = ResultFormater.Format(MPI502Ranges.MPI502RcontRanges, -rcontSet.RR);
                     if (nrf.Value != "OFL" && nrf.Value != "0.00")
                     {
                         nrf.Value = "-" + nrf.Value;
@@ -103,7 +103,7 @@ namespace Telbetor.Memory.MPI502
                 }
                 else
                 {
-                    nrf = ResultFormater.Format(MeterParams.MPI502RcontRanges, rcontSet.RR);
+                    nrf = ResultFormater.Format(MPI502Ranges.MPI502RcontRanges, rcontSet.RR);
                     if (nrf.Value == "OFL")
                     {
                         nrf.Value = "> 400Ω";
@@ -134,26 +134,26 @@ namespace Telbetor.Memory.MPI502
                 {
                     rcd.Ub = 0;
                 }
-                NumericResultFormat nrf = ResultFormater.Format(MeterParams.MPI502RCDUbRanges, rcd.Ub);
+                NumericResultFormat nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDUbRanges, rcd.Ub);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "B"), rcd.Ub, "V", nrf.Value, nrf.Unit, nrf.Multiplicity, (int)ResultID.RCD_UB);
                 xmlDocument.AddNumericResultFlag(new TextWithSubscripts("U", "B", " > U", "L"), rcd.Ub > Uf ? "YES" : "NO", "YES", "NO", null, (int)ResultID.RCD_UBLIMIT);
 
                 switch (rcd.Idn)
                 {
                     case (int)RCDIdn.mA_10:
-                        nrf = ResultFormater.Format(MeterParams.MPI502RCDRe10mARanges, rcd.Re);
+                        nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDRe10mARanges, rcd.Re);
                         break;
                     case (int)RCDIdn.mA_30:
-                        nrf = ResultFormater.Format(MeterParams.MPI502RCDRe30mARanges, rcd.Re);
+                        nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDRe30mARanges, rcd.Re);
                         break;
                     case (int)RCDIdn.mA_100:
-                        nrf = ResultFormater.Format(MeterParams.MPI502RCDRe100mARanges, rcd.Re);
+                        nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDRe100mARanges, rcd.Re);
                         break;
                     case (int)RCDIdn.mA_300:
-                        nrf = ResultFormater.Format(MeterParams.MPI502RCDRe300mARanges, rcd.Re);
+                        nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDRe300mARanges, rcd.Re);
                         break;
                     case (int)RCDIdn.mA_500:
-                        nrf = ResultFormater.Format(MeterParams.MPI502RCDRe500mARanges, rcd.Re);
+                        nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDRe500mARanges, rcd.Re);
                         break;
                     default:
                         nrf = new NumericResultFormat("error", "unknown", 0f);
@@ -241,11 +241,11 @@ namespace Telbetor.Memory.MPI502
             {
                 xmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!"), zRCD.Noise == 0 ? "YES" : "NO", "YES", "NO", null, (int)ResultID.ZLRCD_NOISE);
             }
-            NumericResultFormat nrf = ResultFormater.Format(MeterParams.MPI502ZsReRanges, z);
+            NumericResultFormat nrf = ResultFormater.Format(MPI502Ranges.MPI502ZsReRanges, z);
             xmlDocument.AddNumericResult(zNameShort, z, "Ω", nrf.Value, nrf.Unit, nrf.Multiplicity, zNameResID);
             if (resultSet.Ik != null)
             {
-                nrf = ResultFormater.Format(MeterParams.MPI502IkRanges, resultSet.Ik.Value);
+                nrf = ResultFormater.Format(MPI502Ranges.MPI502IkRanges, resultSet.Ik.Value);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("I", "K"), resultSet.Ik.Value, "A", nrf.Value, nrf.Unit, nrf.Multiplicity, zNameShortResID);
             }
             else
@@ -261,11 +261,11 @@ namespace Telbetor.Memory.MPI502
             {
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "n"), 0, "V", "----", "", 1, unNameResID);
             }
-            nrf = ResultFormater.Format(MeterParams.MPI502VoltageRanges, u);
+            nrf = ResultFormater.Format(MPI502Ranges.MPI502VoltageRanges, u);
             xmlDocument.AddNumericResult(uUName, u, "V", nrf.Value, nrf.Unit, nrf.Multiplicity, uNameResID);
             if (resultSet.R != null)
             {
-                nrf = ResultFormater.Format(MeterParams.MPI502RsXsRanges, resultSet.R.Value);
+                nrf = ResultFormater.Format(MPI502Ranges.MPI502RsXsRanges, resultSet.R.Value);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("R"), resultSet.R.Value, "Ω", nrf.Value, nrf.Unit, nrf.Multiplicity, rShortResID);
             }
             else
@@ -274,7 +274,7 @@ namespace Telbetor.Memory.MPI502
             }
             if (resultSet.X != null)
             {
-                nrf = ResultFormater.Format(MeterParams.MPI502RsXsRanges, resultSet.X.Value);
+                nrf = ResultFormater.Format(MPI502Ranges.MPI502RsXsRanges, resultSet.X.Value);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("X", "L"), resultSet.X.Value, "Ω", nrf.Value, nrf.Unit, nrf.Multiplicity, xShortResID);
             }
             else
@@ -315,13 +315,13 @@ namespace Telbetor.Memory.MPI502
                                         {
                                             case RCDCurrentMultiplier.x05:
                                             case RCDCurrentMultiplier.x1:
-                                                nrf = ResultFormater.Format(MeterParams.MPI502RCDtaGeneralShort_x05_x1_Ranges, rr);
+                                                nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDtaGeneralShort_x05_x1_Ranges, rr);
                                                 break;
                                             case RCDCurrentMultiplier.x2:
-                                                nrf = ResultFormater.Format(MeterParams.MPI502RCDtaGeneralShort_x2_Ranges, rr);
+                                                nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDtaGeneralShort_x2_Ranges, rr);
                                                 break;
                                             case RCDCurrentMultiplier.x5:
-                                                nrf = ResultFormater.Format(MeterParams.MPI502RCDtaGeneralShort_x5_Ranges, rr);
+                                                nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDtaGeneralShort_x5_Ranges, rr);
                                                 break;
                                         }
                                         break;
@@ -330,13 +330,13 @@ namespace Telbetor.Memory.MPI502
                                         {
                                             case RCDCurrentMultiplier.x05:
                                             case RCDCurrentMultiplier.x1:
-                                                nrf = ResultFormater.Format(MeterParams.MPI502RCDtaSelective_x05_x1_Ranges, rr);
+                                                nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDtaSelective_x05_x1_Ranges, rr);
                                                 break;
                                             case RCDCurrentMultiplier.x2:
-                                                nrf = ResultFormater.Format(MeterParams.MPI502RCDtaSelective_x2_Ranges, rr);
+                                                nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDtaSelective_x2_Ranges, rr);
                                                 break;
                                             case RCDCurrentMultiplier.x5:
-                                                nrf = ResultFormater.Format(MeterParams.MPI502RCDtaSelective_x5_Ranges, rr);
+                                                nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDtaSelective_x5_Ranges, rr);
                                                 break;
                                         }
                                         break;
@@ -360,19 +360,19 @@ namespace Telbetor.Memory.MPI502
                                         switch (Idn)
                                         {
                                             case (int)RCDIdn.mA_10:
-                                                Ranges = MeterParams.MPI502RCDIaSin10mARanges;
+                                                Ranges = MPI502Ranges.MPI502RCDIaSin10mARanges;
                                                 break;
                                             case (int)RCDIdn.mA_30:
-                                                Ranges = MeterParams.MPI502RCDIaSin30mARanges;
+                                                Ranges = MPI502Ranges.MPI502RCDIaSin30mARanges;
                                                 break;
                                             case (int)RCDIdn.mA_100:
-                                                Ranges = MeterParams.MPI502RCDIaSin100mARanges;
+                                                Ranges = MPI502Ranges.MPI502RCDIaSin100mARanges;
                                                 break;
                                             case (int)RCDIdn.mA_300:
-                                                Ranges = MeterParams.MPI502RCDIaSin300mARanges;
+                                                Ranges = MPI502Ranges.MPI502RCDIaSin300mARanges;
                                                 break;
                                             case (int)RCDIdn.mA_500:
-                                                Ranges = MeterParams.MPI502RCDIaSin500mARanges;
+                                                Ranges = MPI502Ranges.MPI502RCDIaSin500mARanges;
                                                 break;
                                         }
                                         break;
@@ -380,16 +380,16 @@ namespace Telbetor.Memory.MPI502
                                         switch (Idn)
                                         {
                                             case (int)RCDIdn.mA_10:
-                                                Ranges = MeterParams.MPI502RCDIaPuls10mARanges;
+                                                Ranges = MPI502Ranges.MPI502RCDIaPuls10mARanges;
                                                 break;
                                             case (int)RCDIdn.mA_30:
-                                                Ranges = MeterParams.MPI502RCDIaPuls30mARanges;
+                                                Ranges = MPI502Ranges.MPI502RCDIaPuls30mARanges;
                                                 break;
                                             case (int)RCDIdn.mA_100:
-                                                Ranges = MeterParams.MPI502RCDIaPuls100mARanges;
+                                                Ranges = MPI502Ranges.MPI502RCDIaPuls100mARanges;
                                                 break;
                                             case (int)RCDIdn.mA_300:
-                                                Ranges = MeterParams.MPI502RCDIaPuls300mARanges;
+                                                Ranges = MPI502Ranges.MPI502RCDIaPuls300mARanges;
                                                 break;
                                         }
                                         break;
@@ -400,7 +400,7 @@ namespace Telbetor.Memory.MPI502
                             }
                             else
                             {
-                                nrf = ResultFormater.Format(MeterParams.MPI502RCDtaSelective_x05_x1_Ranges, rr);
+                                nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDtaSelective_x05_x1_Ranges, rr);
                                 xmlDocument.AddNumericResult(res.Name, rr, "s", nrf.Value, nrf.Unit, nrf.Multiplicity, (int)res.ID);
                             }
                         }

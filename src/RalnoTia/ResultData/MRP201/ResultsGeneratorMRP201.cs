@@ -5,6 +5,7 @@ using Telbetor.Memory.BankCell;
 using Telbetor.Memory.Common;
 using Telbetor.Memory.Common.RCD;
 using Telbetor.Memory.MRP201.RCD;
+using Telbetor.Memory.MPI502;
 
 namespace Telbetor.Memory.MRP201
 {
@@ -55,26 +56,26 @@ namespace Telbetor.Memory.MRP201
 			xmlDocument.AddNumericResult(new TextWithSubscripts("U", "L"), ul, "V", ul.ToString("#0"), "V", 1.0f, 22002);
 
 
-			NumericResultFormat nrf = ResultFormater.Format(MeterParams.MPI502RCDUbRanges, RCD.Ub);
+			NumericResultFormat nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDUbRanges, RCD.Ub);
 			xmlDocument.AddNumericResult(new TextWithSubscripts("U", "B"), RCD.Ub, "V", nrf.Value, nrf.Unit, nrf.Multiplicity, 22003);
 			xmlDocument.AddNumericResultFlag(new TextWithSubscripts("U", "B", " > U", "L"), RCD.Ub > ul ? "YES" : "NO", "YES", "NO", null, 22004);
 
 			switch ((int)RCD.Idn)
 			{
 			  case 10:
-				nrf = ResultFormater.Format(MeterParams.MPI502RCDRe10mARanges, RCD.Re);
+				nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDRe10mARanges, RCD.Re);
 				break;
 			  case 30:
-				nrf = ResultFormater.Format(MeterParams.MPI502RCDRe30mARanges, RCD.Re);
+				nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDRe30mARanges, RCD.Re);
 				break;
 			  case 100:
-				nrf = ResultFormater.Format(MeterParams.MPI502RCDRe100mARanges, RCD.Re);
+				nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDRe100mARanges, RCD.Re);
 				break;
 			  case 300:
-				nrf = ResultFormater.Format(MeterParams.MPI502RCDRe300mARanges, RCD.Re);
+				nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDRe300mARanges, RCD.Re);
 				break;
 			  case 500:
-				nrf = ResultFormater.Format(MeterParams.MPI502RCDRe500mARanges, RCD.Re);
+				nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDRe500mARanges, RCD.Re);
 				break;
 			  default:
 				nrf = new NumericResultFormat("error", "unknown", 0);
@@ -121,13 +122,13 @@ namespace Telbetor.Memory.MRP201
 							{
 							  case RCDCurrentMultiplier.x05:
 							  case RCDCurrentMultiplier.x1:
-								nrf = ResultFormater.Format(MeterParams.MPI502RCDtaSelective_x05_x1_Ranges, result);
+								nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDtaSelective_x05_x1_Ranges, result);
 								break;
 							  case RCDCurrentMultiplier.x2:
-								nrf = ResultFormater.Format(MeterParams.MPI502RCDtaSelective_x2_Ranges, result);
+								nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDtaSelective_x2_Ranges, result);
 								break;
 							  case RCDCurrentMultiplier.x5:
-								nrf = ResultFormater.Format(MeterParams.MPI502RCDtaSelective_x5_Ranges, result);
+								nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDtaSelective_x5_Ranges, result);
 								break;
 							}
 						  }
@@ -137,13 +138,13 @@ namespace Telbetor.Memory.MRP201
 							{
 							  case RCDCurrentMultiplier.x05:
 							  case RCDCurrentMultiplier.x1:
-								nrf = ResultFormater.Format(MeterParams.MPI502RCDtaGeneralShort_x05_x1_Ranges, result);
+								nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDtaGeneralShort_x05_x1_Ranges, result);
 								break;
 							  case RCDCurrentMultiplier.x2:
-								nrf = ResultFormater.Format(MeterParams.MPI502RCDtaGeneralShort_x2_Ranges, result);
+								nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDtaGeneralShort_x2_Ranges, result);
 								break;
 							  case RCDCurrentMultiplier.x5:
-								nrf = ResultFormater.Format(MeterParams.MPI502RCDtaGeneralShort_x5_Ranges, result);
+								nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDtaGeneralShort_x5_Ranges, result);
 								break;
 							}
 						  }
@@ -163,19 +164,19 @@ namespace Telbetor.Memory.MRP201
 							  switch (Idn)
 							  {
 								case 10:
-								  ranges = MeterParams.MPI502RCDIaSin10mARanges;
+								  ranges = MPI502Ranges.MPI502RCDIaSin10mARanges;
 								  break;
 								case 30:
-								  ranges = MeterParams.MPI502RCDIaSin30mARanges;
+								  ranges = MPI502Ranges.MPI502RCDIaSin30mARanges;
 								  break;
 								case 100:
-								  ranges = MeterParams.MPI502RCDIaSin100mARanges;
+								  ranges = MPI502Ranges.MPI502RCDIaSin100mARanges;
 								  break;
 								case 300:
-								  ranges = MeterParams.MPI502RCDIaSin300mARanges;
+								  ranges = MPI502Ranges.MPI502RCDIaSin300mARanges;
 								  break;
 								case 500:
-								  ranges = MeterParams.MPI502RCDIaSin500mARanges;
+								  ranges = MPI502Ranges.MPI502RCDIaSin500mARanges;
 								  break;
 							  }
 							  break;
@@ -184,16 +185,16 @@ namespace Telbetor.Memory.MRP201
 							  switch (Idn)
 							  {
 								case 10:
-								  ranges = MeterParams.MPI502RCDIaPuls10mARanges;
+								  ranges = MPI502Ranges.MPI502RCDIaPuls10mARanges;
 								  break;
 								case 30:
-								  ranges = MeterParams.MPI502RCDIaPuls30mARanges;
+								  ranges = MPI502Ranges.MPI502RCDIaPuls30mARanges;
 								  break;
 								case 100:
-								  ranges = MeterParams.MPI502RCDIaPuls100mARanges;
+								  ranges = MPI502Ranges.MPI502RCDIaPuls100mARanges;
 								  break;
 								case 300:
-								  ranges = MeterParams.MPI502RCDIaPuls300mARanges;
+								  ranges = MPI502Ranges.MPI502RCDIaPuls300mARanges;
 								  break;
 							  }
 							  break;
@@ -221,7 +222,7 @@ namespace Telbetor.Memory.MRP201
 						}
 						else
 						{
-						  nrf = ResultFormater.Format(MeterParams.MPI502RCDtaSelective_x05_x1_Ranges, result);
+						  nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDtaSelective_x05_x1_Ranges, result);
 						  xmlDocument.AddNumericResult(shapeResult.Name, result, "s", nrf.Value, nrf.Unit, nrf.Multiplicity, (int)shapeResult.ID);
 						}
 					  }

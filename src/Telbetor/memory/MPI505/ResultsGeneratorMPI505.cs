@@ -11,6 +11,7 @@ using Telbetor.Memory.MPI505.Z;
 using Telbetor.Memory.MPI505.Rcont;
 using Telbetor.Memory.MPI505.Riso;
 using Telbetor.Memory.MPI505.RCD;
+using Telbetor.Memory.MPI502;
 
 namespace Telbetor.Memory.MPI505 {
     internal class ResultsGeneratorMPI505 {
@@ -119,12 +120,12 @@ namespace Telbetor.Memory.MPI505 {
                 xmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!", null), (((ResultSetMPI505ZL_PERCD)r).m_Noise == ResultSetMPI505ZL_PERCD.Noise.NO) ? "YES" : "NO", "YES", "NO", null, 12024);
             }
             
-            NumericResultFormat numericFormat = ResultFormater.Format(MeterParams.MPI505ZsRanges, r.Zs);
+            NumericResultFormat numericFormat = ResultFormater.Format(MPI505Ranges.MPI505ZsRanges, r.Zs);
             xmlDocument.AddNumericResult(untran2, r.Zs, "Ω", numericFormat.Value, numericFormat.Unit, numericFormat.Multiplicity, zInsertPosition);
             if(r.Ik.HasValue) {
-                numericFormat = ResultFormater.Format(MeterParams.MPI505IkRanges, r.Ik.Value);
+                numericFormat = ResultFormater.Format(MPI505Ranges.MPI505IkRanges, r.Ik.Value);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("I", "K"), r.Ik.Value, "A", numericFormat.Value, numericFormat.Unit, numericFormat.Multiplicity, ikInsertPosition);
-                numericFormat = ResultFormater.Format(MeterParams.MPI505VoltageRanges, r.UN);
+                numericFormat = ResultFormater.Format(MPI505Ranges.MPI505VoltageRanges, r.UN);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "n"), r.UN, "V", numericFormat.Value, numericFormat.Unit, numericFormat.Multiplicity, unInsertPosition);
             }
             else {
@@ -132,20 +133,20 @@ namespace Telbetor.Memory.MPI505 {
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "n"), 0, "V", "----", "", 1, unInsertPosition);
             }
 
-            numericFormat = ResultFormater.Format(MeterParams.MPI505VoltageRanges, r.U);
+            numericFormat = ResultFormater.Format(MPI505Ranges.MPI505VoltageRanges, r.U);
             xmlDocument.AddNumericResult(untran3, r.U, "V", numericFormat.Value, numericFormat.Unit, numericFormat.Multiplicity, uInsertPosition);
 
             if(r.R.HasValue) {
-                numericFormat = ResultFormater.Format(MeterParams.MPI505RsXsRanges, r.R.Value);
+                numericFormat = ResultFormater.Format(MPI505Ranges.MPI505RsXsRanges, r.R.Value);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("R", null), r.R.Value, "Ω", numericFormat.Value, numericFormat.Unit, numericFormat.Multiplicity, rInsertPosition);
                 
                 if(r.X.HasValue) {
                     if(r.X.Value < 0) {
-                        numericFormat = ResultFormater.Format(MeterParams.MPI505RsXsRanges, -r.X.Value);
+                        numericFormat = ResultFormater.Format(MPI505Ranges.MPI505RsXsRanges, -r.X.Value);
                         numericFormat.Value = "-" + numericFormat.Value;
                     }
                     else {
-                        numericFormat = ResultFormater.Format(MeterParams.MPI505RsXsRanges, r.X.Value);
+                        numericFormat = ResultFormater.Format(MPI505Ranges.MPI505RsXsRanges, r.X.Value);
                     }
                     xmlDocument.AddNumericResult(new TextWithSubscripts("X", "L"), r.X.Value, "Ω", numericFormat.Value, numericFormat.Unit, numericFormat.Multiplicity, xInsertPosition);
                 }
@@ -165,7 +166,7 @@ namespace Telbetor.Memory.MPI505 {
             xmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!", null), (r.m_Noise == ResultSetMPI505RCONT.Noise.NO) ? "YES" : "NO", "YES", "NO", null, 12028);
 
             if (r.R < 0f) {
-                numberFormat = ResultFormater.Format(MeterParams.MPI505RcontRanges, -r.R);
+                numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RcontRanges, -r.R);
                 
                 if (numberFormat.Value == "OFL") {
                     numberFormat.Value = "< -400Ω";
@@ -177,7 +178,7 @@ namespace Telbetor.Memory.MPI505 {
                 }
             }
             else {
-                numberFormat = ResultFormater.Format(MeterParams.MPI505RcontRanges, r.R);
+                numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RcontRanges, r.R);
                 
                 if (numberFormat.Value == "OFL") {
                     numberFormat.Value = "> 400Ω";
@@ -187,7 +188,7 @@ namespace Telbetor.Memory.MPI505 {
             xmlDocument.AddNumericResult(new TextWithSubscripts("R", null), r.R, "Ω", numberFormat.Value, numberFormat.Unit, 1, 12025);
 
             if (r.RF < 0f) {
-                numberFormat = ResultFormater.Format(MeterParams.MPI505RcontRanges, -r.RF);
+                numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RcontRanges, -r.RF);
                 
                 if (numberFormat.Value == "OFL") {
                     numberFormat.Value = "< -400Ω";
@@ -198,7 +199,7 @@ namespace Telbetor.Memory.MPI505 {
                 }
             }
             else {
-                numberFormat = ResultFormater.Format(MeterParams.MPI505RcontRanges, r.RF);
+                numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RcontRanges, r.RF);
                 
                 if (numberFormat.Value == "OFL") {
                     numberFormat.Value = "> 400Ω";
@@ -208,7 +209,7 @@ namespace Telbetor.Memory.MPI505 {
             xmlDocument.AddNumericResult(new TextWithSubscripts("R", "F"), r.RF, "Ω", numberFormat.Value, numberFormat.Unit, 1, 12026);
 
             if (r.RR < 0f) {
-                numberFormat = ResultFormater.Format(MeterParams.MPI505RcontRanges, -r.RR);
+                numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RcontRanges, -r.RR);
                 
                 if (numberFormat.Value == "OFL") {
                     numberFormat.Value = "< -400Ω";
@@ -219,7 +220,7 @@ namespace Telbetor.Memory.MPI505 {
                 }
             }
             else {
-                numberFormat = ResultFormater.Format(MeterParams.MPI505RcontRanges, r.RR);
+                numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RcontRanges, r.RR);
                 
                 if (numberFormat.Value == "OFL") {
                     numberFormat.Value = "> 400Ω";
@@ -246,25 +247,25 @@ namespace Telbetor.Memory.MPI505 {
                     numberFormatUn = new NumericResultFormat("error", "unknown", 0);
                     break;
                 case 100:
-                    rangeArray = MeterParams.MPI505Riso100VRanges;
+                    rangeArray = MPI505Ranges.MPI505Riso100VRanges;
                     Risolimit = "> 500";
                     muLoMu = "MΩ";
                     numberFormatUn = new NumericResultFormat("100", "V", 1);
                     break;
                 case 250:
-                    rangeArray = MeterParams.MPI505Riso250VRanges;
+                    rangeArray = MPI505Ranges.MPI505Riso250VRanges;
                     Risolimit = "> 1000";
                     muLoMu = "MΩ";
                     numberFormatUn = new NumericResultFormat("250", "V", 1);
                     break;
                 case 500:
-                    rangeArray = MeterParams.MPI505Riso500VRanges;
+                    rangeArray = MPI505Ranges.MPI505Riso500VRanges;
                     Risolimit = "> 1999";
                     muLoMu = "MΩ";
                     numberFormatUn = new NumericResultFormat("500", "V", 1);
                     break;
                 case 1000:
-                    rangeArray = MeterParams.MPI505Riso1000VRanges;
+                    rangeArray = MPI505Ranges.MPI505Riso1000VRanges;
                     Risolimit = "> 3";
                     muLoMu = "GΩ";
                     numberFormatUn = new NumericResultFormat("1", "kV", 1000);
@@ -288,7 +289,7 @@ namespace Telbetor.Memory.MPI505 {
             }
             xmlDocument.AddNumericResult(new TextWithSubscripts("R", "ISO"), r.Riso, "Ω", (numberFormat.Value == "UFL")?("HiLE"):(numberFormat.Value), numberFormat.Unit, numberFormat.Multiplicity, 12029);
             
-            numberFormat = ResultFormater.Format(MeterParams.MPI505RisoUisoRanges, r.Uiso);
+            numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RisoUisoRanges, r.Uiso);
             xmlDocument.AddNumericResult(new TextWithSubscripts("U", "ISO"), r.Uiso, "V", numberFormat.Value, numberFormat.Unit, numberFormat.Multiplicity, 12030);
             
             xmlDocument.AddNumericResult(new TextWithSubscripts("U", "n"), r.Un, "V", numberFormatUn.Value, numberFormatUn.Unit, numberFormatUn.Multiplicity, 12031);
@@ -320,29 +321,29 @@ namespace Telbetor.Memory.MPI505 {
                 r.m_Ub = 0f;
             }
 
-            numberFormat = ResultFormater.Format(MeterParams.MPI502RCDUbRanges, r.m_Ub);
+            numberFormat = ResultFormater.Format(MPI502Ranges.MPI502RCDUbRanges, r.m_Ub);
             xmlDocument.AddNumericResult(new TextWithSubscripts("U", "B"), r.m_Ub, "V", numberFormat.Value, numberFormat.Unit, numberFormat.Multiplicity, 12038);
 
             xmlDocument.AddNumericResultFlag(new TextWithSubscripts("U", "B", " > U", "L"), (r.m_Ub > UL) ? "YES" : "NO", "YES", "NO", null, 12039);
 
             switch(r.m_Idn) {
                 case 10:
-                    numberFormat = ResultFormater.Format(MeterParams.MPI505RCDRe10mARanges, r.m_Re);
+                    numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RCDRe10mARanges, r.m_Re);
                     break;
                 case 30:
-                    numberFormat = ResultFormater.Format(MeterParams.MPI505RCDRe30mARanges, r.m_Re);
+                    numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RCDRe30mARanges, r.m_Re);
                     break;
                 case 100:
-                    numberFormat = ResultFormater.Format(MeterParams.MPI505RCDRe100mARanges, r.m_Re);
+                    numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RCDRe100mARanges, r.m_Re);
                     break;
                 case 300:
-                    numberFormat = ResultFormater.Format(MeterParams.MPI505RCDRe300mARanges, r.m_Re);
+                    numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RCDRe300mARanges, r.m_Re);
                     break;
                 case 500:
-                    numberFormat = ResultFormater.Format(MeterParams.MPI505RCDRe500mARanges, r.m_Re);
+                    numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RCDRe500mARanges, r.m_Re);
                     break;
                 case 1000:
-                    numberFormat = ResultFormater.Format(MeterParams.MPI505RCDRe1000mARanges, r.m_Re);
+                    numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RCDRe1000mARanges, r.m_Re);
                     break;
                 default:
                     numberFormat = new NumericResultFormat("error", "unknown", 0);
@@ -378,13 +379,13 @@ namespace Telbetor.Memory.MPI505 {
                                     switch(result.Multiplier) {
                                         case RCDCurrentMultiplier.x05:
                                         case RCDCurrentMultiplier.x1:
-                                            numberFormat = ResultFormater.Format(MeterParams.MPI505RCDtaGeneral_x05_x1_Ranges, resultValue);
+                                            numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RCDtaGeneral_x05_x1_Ranges, resultValue);
                                             break;
                                         case RCDCurrentMultiplier.x2:
-                                            numberFormat = ResultFormater.Format(MeterParams.MPI505RCDtaGeneral_x2_Ranges, resultValue);
+                                            numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RCDtaGeneral_x2_Ranges, resultValue);
                                             break;
                                         case RCDCurrentMultiplier.x5:
-                                            numberFormat = ResultFormater.Format(MeterParams.MPI505RCDtaGeneral_x5_Ranges, resultValue);
+                                            numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RCDtaGeneral_x5_Ranges, resultValue);
                                             break;
                                     }
                                 }
@@ -392,13 +393,13 @@ namespace Telbetor.Memory.MPI505 {
                                     switch(result.Multiplier) {
                                         case RCDCurrentMultiplier.x05:
                                         case RCDCurrentMultiplier.x1:
-                                            numberFormat = ResultFormater.Format(MeterParams.MPI505RCDtaSelective_x05_x1_Ranges, resultValue);
+                                            numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RCDtaSelective_x05_x1_Ranges, resultValue);
                                             break;
                                         case RCDCurrentMultiplier.x2:
-                                            numberFormat = ResultFormater.Format(MeterParams.MPI505RCDtaSelective_x2_Ranges, resultValue);
+                                            numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RCDtaSelective_x2_Ranges, resultValue);
                                             break;
                                         case RCDCurrentMultiplier.x5:
-                                            numberFormat = ResultFormater.Format(MeterParams.MPI505RCDtaSelective_x5_Ranges, resultValue);
+                                            numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RCDtaSelective_x5_Ranges, resultValue);
                                             break;
                                     }
                                 }
@@ -418,41 +419,41 @@ namespace Telbetor.Memory.MPI505 {
                                         case RCDShapeType.SINUS:
                                             switch(Idn) {
                                                 case 10:
-                                                    rangeArray = MeterParams.MPI505RCDIaSin10mARanges;
+                                                    rangeArray = MPI505Ranges.MPI505RCDIaSin10mARanges;
                                                     break;
                                                 case 30:
-                                                    rangeArray = MeterParams.MPI505RCDIaSin30mARanges;
+                                                    rangeArray = MPI505Ranges.MPI505RCDIaSin30mARanges;
                                                     break;
                                                 case 100:
-                                                    rangeArray = MeterParams.MPI505RCDIaSin100mARanges;
+                                                    rangeArray = MPI505Ranges.MPI505RCDIaSin100mARanges;
                                                     break;
                                                 case 300:
-                                                    rangeArray = MeterParams.MPI505RCDIaSin300mARanges;
+                                                    rangeArray = MPI505Ranges.MPI505RCDIaSin300mARanges;
                                                     break;
                                                 case 500:
-                                                    rangeArray = MeterParams.MPI505RCDIaSin500mARanges;
+                                                    rangeArray = MPI505Ranges.MPI505RCDIaSin500mARanges;
                                                     break;
                                                 case 1000:
-                                                    rangeArray = MeterParams.MPI505RCDIaSin1000mARanges;
+                                                    rangeArray = MPI505Ranges.MPI505RCDIaSin1000mARanges;
                                                     break;
                                             }
                                             break;
                                         case RCDShapeType.PULSE:
                                             switch(Idn) {
                                                 case 10:
-                                                    rangeArray = MeterParams.MPI505RCDIaPuls10mARanges;
+                                                    rangeArray = MPI505Ranges.MPI505RCDIaPuls10mARanges;
                                                     break;
                                                 case 30:
-                                                    rangeArray = MeterParams.MPI505RCDIaPuls30mARanges;
+                                                    rangeArray = MPI505Ranges.MPI505RCDIaPuls30mARanges;
                                                     break;
                                                 case 100:
-                                                    rangeArray = MeterParams.MPI505RCDIaPuls100mARanges;
+                                                    rangeArray = MPI505Ranges.MPI505RCDIaPuls100mARanges;
                                                     break;
                                                 case 300:
-                                                    rangeArray = MeterParams.MPI505RCDIaPuls300mARanges;
+                                                    rangeArray = MPI505Ranges.MPI505RCDIaPuls300mARanges;
                                                     break;
                                                 case 500:
-                                                    rangeArray = MeterParams.MPI505RCDIaPuls500mARanges;
+                                                    rangeArray = MPI505Ranges.MPI505RCDIaPuls500mARanges;
                                                     break;
                                             }
                                             break;
@@ -462,7 +463,7 @@ namespace Telbetor.Memory.MPI505 {
                                     xmlDocument.AddNumericResult(result.Name, resultValue, "A", numberFormat.Value, numberFormat.Unit, numberFormat.Multiplicity, (int)result.ID);
                                 }
                                 else {
-                                    numberFormat = ResultFormater.Format(MeterParams.MPI505RCDtaSelective_x05_x1_Ranges, resultValue);
+                                    numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RCDtaSelective_x05_x1_Ranges, resultValue);
                                     xmlDocument.AddNumericResult(result.Name, resultValue, "s", numberFormat.Value, numberFormat.Unit, numberFormat.Multiplicity, (int)result.ID);
                                 }
                             }

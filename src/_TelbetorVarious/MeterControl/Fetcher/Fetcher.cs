@@ -25,6 +25,7 @@ using Telbetor.Settings.PAT80X.AutoTest;
 using Telbetor.Settings.SettingsXmlModel;
 using Telbetor.Settings.PAT80X;
 using Telbetor.Settings;
+using Telbetor.Memory.MICXX00;
 
 
 namespace Telbetor
@@ -682,7 +683,7 @@ namespace Telbetor
                     {
                         m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "NOM"), UNominal, "V", UNominal.ToString(), "V", 1, (int)ResultID.MIC1000_RISO_UNOM);
                     }
-                    result = ResultFormater.FormatMIC(MeterParams.MIC1000UisoRanges, MeasuredVoltage);
+                    result = ResultFormater.FormatMIC(MICXX00Ranges.MIC1000UisoRanges, MeasuredVoltage);
                     m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "ISO"), MeasuredVoltage, "V", result.Value, result.Unit, result.Multiplicity, (int)ResultID.MIC1000_RISO_UISO);
                     for (int i = 0; i < RisoResult.Length && !HiLE; i++)
                     {
@@ -707,7 +708,7 @@ namespace Telbetor
                         }
                         else if (RisoResult[i] > 0f)
                         {
-                            result = ResultFormater.FormatMIC(MeterParams.MIC1000RisoRanges, RisoResult[i]);
+                            result = ResultFormater.FormatMIC(MICXX00Ranges.MIC1000RisoRanges, RisoResult[i]);
                             m_XmlDocument.AddNumericResult(new TextWithSubscripts("R", "T" + Convert.ToString(i + 1)), RisoResult[i], "Ω", result.Value, result.Unit, result.Multiplicity, (int)resultID);
                             IsValid[i] = true;
                         }
@@ -762,7 +763,7 @@ namespace Telbetor
                         AbResult[i] = (IsValid[i + 1] ? RisoResult[i + 1] : 0) / (IsValid[i] ? RisoResult[i] : 0);
                         if (AbResult[i] > 0 && !float.IsInfinity(AbResult[i]) && !float.IsNaN(AbResult[i]))
                         {
-                            result = ResultFormater.FormatMIC(MeterParams.MIC1000AbRanges, AbResult[i]);
+                            result = ResultFormater.FormatMIC(MICXX00Ranges.MIC1000AbRanges, AbResult[i]);
                             m_XmlDocument.AddNumericResult(new TextWithSubscripts("Ab", Convert.ToString(i + 1)), AbResult[i], "", (result.Value), (result.Unit), (result.Multiplicity), (int)resultID);
                         }
                     }
@@ -783,7 +784,7 @@ namespace Telbetor
                         MergeResistanceResult = 0;
                     }
                     m_XmlDocument.AddResultSet(new TextWithSubscripts("R", null));
-                    result = ResultFormater.FormatMIC(MeterParams.MIC1000RRanges, MergeResistanceResult);
+                    result = ResultFormater.FormatMIC(MICXX00Ranges.MIC1000RRanges, MergeResistanceResult);
                     m_XmlDocument.AddNumericResult(new TextWithSubscripts("R", null), MergeResistanceResult, "Ω", result.Value, result.Unit, result.Multiplicity, (int)ResultID.MIC1000_R);
                 }
                 else

@@ -7,6 +7,7 @@ using Telbetor.Common;
 using Telbetor.Common.FileSystem;
 using Telbetor.Memory.ResultsXmlModel;
 using Telbetor.Common.Progress;
+using Telbetor.Memory.MPI51X;
 
 namespace Telbetor.Logging.MPI530
 {
@@ -113,12 +114,12 @@ namespace Telbetor.Logging.MPI530
         /// Диапазоны округления групп статистических значений результатов измерений
         /// </summary>
         protected static NumericResultRangeFormat[][] GroupRanges = { 
-            MeterParams.MPI51XVoltageRanges, 
-            MeterParams.MPI51XLoggerIRanges, 
-            MeterParams.MPI51XLoggerPRanges, 
-            MeterParams.MPI51XLoggerQRanges, 
-            MeterParams.MPI51XLoggerSRanges,
-            MeterParams.MPI51XLoggerSRanges, 
+            MPI51XRanges.MPI51XVoltageRanges, 
+            MPI51XRanges.MPI51XLoggerIRanges, 
+            MPI51XRanges.MPI51XLoggerPRanges, 
+            MPI51XRanges.MPI51XLoggerQRanges, 
+            MPI51XRanges.MPI51XLoggerSRanges,
+            MPI51XRanges.MPI51XLoggerSRanges, 
             null, 
             null
         };
@@ -473,7 +474,7 @@ namespace Telbetor.Logging.MPI530
                 {
                     case ResultsGroup.THDU:
                         harmonics = new ResultsSet("U harmonics");
-                        NumericResult[] ur = GetHarmonics(rs.UH1_40, "UH", "V", MeterParams.MPI51XVoltageRanges, 23263);
+                        NumericResult[] ur = GetHarmonics(rs.UH1_40, "UH", "V", MPI51XRanges.MPI51XVoltageRanges, 23263);
                         foreach (NumericResult r in ur)
                         {
                             harmonics.AddNumericResult(r);
@@ -482,7 +483,7 @@ namespace Telbetor.Logging.MPI530
                         break;
                     case ResultsGroup.THDI:
                         harmonics = new ResultsSet("I harmonics");
-                        NumericResult[] ir = GetHarmonics(rs.IH1_40, "IH", "A", MeterParams.MPI51XLoggerIRanges, 23303);
+                        NumericResult[] ir = GetHarmonics(rs.IH1_40, "IH", "A", MPI51XRanges.MPI51XLoggerIRanges, 23303);
                         foreach (NumericResult r in ir)
                         {
                             harmonics.AddNumericResult(r);
@@ -535,44 +536,44 @@ namespace Telbetor.Logging.MPI530
                 switch (rg)
                 {
                     case ResultsGroup.U:
-                        format = ResultFormater.Format(MeterParams.MPI51XVoltageRanges, record.U);
+                        format = ResultFormater.Format(MPI51XRanges.MPI51XVoltageRanges, record.U);
                         profile.AddNumericResult(new NumericResult("U", record.U, "V", format, 23252));
 
-                        format = ResultFormater.Format(MeterParams.MPI51XLoggerFrequencyRanges, record.f);
+                        format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerFrequencyRanges, record.f);
                         profile.AddNumericResult(new NumericResult("f", record.f, "Hz", format, 23254));
                         break;
                     case ResultsGroup.I:
-                        format = ResultFormater.Format(MeterParams.MPI51XLoggerIRanges, record.I);
+                        format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerIRanges, record.I);
                         profile.AddNumericResult(new NumericResult("I", record.I, "A", format, 23253));
                         break;
                     case ResultsGroup.P:
-                        format = ResultFormater.Format(MeterParams.MPI51XLoggerPRanges, record.P);
+                        format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerPRanges, record.P);
                         profile.AddNumericResult(new NumericResult("P", record.P, "W", format, 23256));
                         break;
                     case ResultsGroup.Q1:
                         Single Q1 = S0 * (float)Math.Sin(record.φ);
-                        format = ResultFormater.Format(MeterParams.MPI51XLoggerQRanges, Q1);
+                        format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerQRanges, Q1);
                         profile.AddNumericResult(new NumericResult("Q1", Q1, "var", format, 23257));
                         break;
                     case ResultsGroup.S:
                         Single S = record.U * record.I;
-                        format = ResultFormater.Format(MeterParams.MPI51XLoggerSRanges, S);
+                        format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerSRanges, S);
                         profile.AddNumericResult(new NumericResult("S", S, "VA", format, 23258));
                         Single SN = (float)Math.Sqrt(S * S - S0 * S0);
-                        format = ResultFormater.Format(MeterParams.MPI51XLoggerSRanges, SN);
+                        format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerSRanges, SN);
                         profile.AddNumericResult(new NumericResult("SN", SN, "VA", format, 23259));
                         Single PF = record.P / S;
-                        format = ResultFormater.Format(MeterParams.MPI51XLoggercosfiRanges, PF);
+                        format = ResultFormater.Format(MPI51XRanges.MPI51XLoggercosfiRanges, PF);
                         profile.AddNumericResult(new NumericResult("PF", PF, "", format, 23260));
                         break;
                     case ResultsGroup.THDU:
                         Single THDU = CalculateTHD(record.UH1_40);
-                        format = ResultFormater.Format(MeterParams.MPI51XLoggercosfiRanges, THDU);
+                        format = ResultFormater.Format(MPI51XRanges.MPI51XLoggercosfiRanges, THDU);
                         profile.AddNumericResult(new NumericResult("THDU", THDU, "", format, 23261));
                         break;
                     case ResultsGroup.THDI:
                         Single THDI = CalculateTHD(record.IH1_40);
-                        format = ResultFormater.Format(MeterParams.MPI51XLoggercosfiRanges, THDI);
+                        format = ResultFormater.Format(MPI51XRanges.MPI51XLoggercosfiRanges, THDI);
                         profile.AddNumericResult(new NumericResult("THDI", THDI, "", format, 23262));
                         break;
                 }

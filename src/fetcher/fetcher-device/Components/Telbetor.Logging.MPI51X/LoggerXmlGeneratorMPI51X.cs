@@ -1,4 +1,5 @@
 using System;
+using Telbetor.Memory.MPI51X;
 
 namespace Telbetor.Logging.MPI51X
 {
@@ -60,7 +61,7 @@ namespace Telbetor.Logging.MPI51X
             switch (name)
             {
                 case "U":
-                    format = ResultFormater.Format(MeterParams.MPI51XVoltageRanges, value);
+                    format = ResultFormater.Format(MPI51XRanges.MPI51XVoltageRanges, value);
 
                     xmlDocument.AddNumericResult(new TextWithSubscripts(name, null),
                         value, "V", format.Value, format.Unit, 1,
@@ -68,7 +69,7 @@ namespace Telbetor.Logging.MPI51X
                     break;
 
                 case "I":
-                    format = ResultFormater.Format(MeterParams.MPI51XLoggerIRanges, value);
+                    format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerIRanges, value);
 
                     xmlDocument.AddNumericResult(new TextWithSubscripts(name, null),
                         value, "A", format.Value, format.Unit, 1,
@@ -76,7 +77,7 @@ namespace Telbetor.Logging.MPI51X
                     break;
 
                 case "f":
-                    format = ResultFormater.Format(MeterParams.MPI51XLoggerFrequencyRanges, (float)value);
+                    format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerFrequencyRanges, (float)value);
 
                     xmlDocument.AddNumericResult(new TextWithSubscripts(name, null),
                         value, "Hz", format.Value, format.Unit, 1,
@@ -86,13 +87,13 @@ namespace Telbetor.Logging.MPI51X
                 case "P":
                     if (value < 0)
                     {
-                        format = ResultFormater.Format(MeterParams.MPI51XLoggerPRanges, -value);
+                        format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerPRanges, -value);
 
                         if ((format.Value != "OFL") && (format.Value != "0.00"))
                             format.Value = "-" + format.Value;
                     }
                     else
-                        format = ResultFormater.Format(MeterParams.MPI51XLoggerPRanges, value);
+                        format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerPRanges, value);
 
                     xmlDocument.AddNumericResult(new TextWithSubscripts(name, null),
                         value, "W", format.Value, format.Unit, 1,
@@ -102,13 +103,13 @@ namespace Telbetor.Logging.MPI51X
                 case "S":
                     if (value < 0)
                     {
-                        format = ResultFormater.Format(MeterParams.MPI51XLoggerSRanges, -value);
+                        format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerSRanges, -value);
 
                         if ((format.Value != "OFL") && (format.Value != "0.00"))
                             format.Value = "-" + format.Value;
                     }
                     else
-                        format = ResultFormater.Format(MeterParams.MPI51XLoggerSRanges, value);
+                        format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerSRanges, value);
 
                     xmlDocument.AddNumericResult(new TextWithSubscripts(name, null),
                         value, "VA", format.Value, format.Unit, 1,
@@ -118,13 +119,13 @@ namespace Telbetor.Logging.MPI51X
                 case "Q":
                     if (value < 0)
                     {
-                        format = ResultFormater.Format(MeterParams.MPI51XLoggerQRanges, -value);
+                        format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerQRanges, -value);
 
                         if ((format.Value != "OFL") && (format.Value != "0.00"))
                             format.Value = "-" + format.Value;
                     }
                     else
-                        format = ResultFormater.Format(MeterParams.MPI51XLoggerQRanges, value);
+                        format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerQRanges, value);
 
                     xmlDocument.AddNumericResult(new TextWithSubscripts(name, null),
                         value, "var", format.Value, format.Unit, 1,
@@ -132,7 +133,7 @@ namespace Telbetor.Logging.MPI51X
                     break;
 
                 case "cos φ":
-                    format = ResultFormater.Format(MeterParams.MPI51XLoggercosfiRanges, value);
+                    format = ResultFormater.Format(MPI51XRanges.MPI51XLoggercosfiRanges, value);
 
                     xmlDocument.AddNumericResult(new TextWithSubscripts(name, null),
                         value, "", format.Value, format.Unit, 1,

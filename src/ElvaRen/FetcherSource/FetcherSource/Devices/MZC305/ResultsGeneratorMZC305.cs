@@ -139,16 +139,16 @@ namespace Telbetor.Memory.MZC305
                     (int)ResultID.MZC305_ZLPERCD_NOISE);
             }
 
-            NumericResultFormat nf = ResultFormater.Format(MeterParams.MPI505ZsRanges, r.Zs);
+            NumericResultFormat nf = ResultFormater.Format(MPI505Ranges.MPI505ZsRanges, r.Zs);
             xmlDocument.AddNumericResult(zx, r.Zs, "Ω", nf.Value, nf.Unit, nf.Multiplicity, idZs);
 
             if (r.Ik != null)
             {
-                nf = ResultFormater.Format(MeterParams.MPI505IkRanges, (float)r.Ik);
+                nf = ResultFormater.Format(MPI505Ranges.MPI505IkRanges, (float)r.Ik);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("I", "K"), (float)r.Ik,
                     "A", nf.Value, nf.Unit, nf.Multiplicity, idIk);
 
-                nf = ResultFormater.Format(MeterParams.MZC305VoltageRanges, r.UN);
+                nf = ResultFormater.Format(MZC305Ranges.MZC305VoltageRanges, r.UN);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "n"), r.UN,
                     "V", nf.Value, nf.Unit, nf.Multiplicity, idUn);
             }
@@ -161,12 +161,12 @@ namespace Telbetor.Memory.MZC305
                     "V", "----", "", 1.0f, idUn);
             }
 
-            nf = ResultFormater.Format(MeterParams.MZC305VoltageRanges, r.U);
+            nf = ResultFormater.Format(MZC305Ranges.MZC305VoltageRanges, r.U);
             xmlDocument.AddNumericResult(ux, r.U, "V", nf.Value, nf.Unit, nf.Multiplicity, idUs);
 
             if (r.R != null)
             {
-                nf = ResultFormater.Format(MeterParams.MPI505RsXsRanges, (float)r.R);
+                nf = ResultFormater.Format(MPI505Ranges.MPI505RsXsRanges, (float)r.R);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("R", null),
                     (float)r.R, "Ω", nf.Value, nf.Unit, nf.Multiplicity, idRs);
 
@@ -174,12 +174,12 @@ namespace Telbetor.Memory.MZC305
                 {
                     if (r.X < 0.0f)
                     {
-                        nf = ResultFormater.Format(MeterParams.MPI505RsXsRanges, (float)(-r.X));
+                        nf = ResultFormater.Format(MPI505Ranges.MPI505RsXsRanges, (float)(-r.X));
                         nf.Value = "-" + nf.Value;
                     }
                     else
                     {
-                        nf = ResultFormater.Format(MeterParams.MPI505RsXsRanges, (float)r.X);
+                        nf = ResultFormater.Format(MPI505Ranges.MPI505RsXsRanges, (float)r.X);
                     }
 
                     xmlDocument.AddNumericResult(new TextWithSubscripts("X", "L"),

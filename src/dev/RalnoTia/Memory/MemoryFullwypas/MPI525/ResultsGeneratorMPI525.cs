@@ -11,6 +11,7 @@ using Telbetor.Memory.Fullwypas.MPI52X;
 using Telbetor.Memory.Fullwypas.MPI52X.Rcont;
 using Telbetor.Memory.Fullwypas.MPI52X.RE;
 using Telbetor.Memory.Fullwypas.MPI52X.RCD;
+using Telbetor.Memory.Fullwypas.MPI520;
 
 namespace Telbetor.Memory.Fullwypas.MPI525
 {
@@ -54,7 +55,7 @@ namespace Telbetor.Memory.Fullwypas.MPI525
 
                 if (rcont.R < 0)
                 {
-                    numericResultFormat = ResultFormater.Format(MeterParams.MPI520RcontRanges, -(float)rcont.R);
+                    numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520RcontRanges, -(float)rcont.R);
 
                     if (numericResultFormat.Value != "OFL" && numericResultFormat.Value != "0.00")
                     {
@@ -64,7 +65,7 @@ namespace Telbetor.Memory.Fullwypas.MPI525
                 }
                 else
                 {
-                    numericResultFormat = ResultFormater.Format(MeterParams.MPI520RcontRanges, rcont.R);
+                    numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520RcontRanges, rcont.R);
 
                     if (numericResultFormat.Value == "OFL")
                     {
@@ -77,7 +78,7 @@ namespace Telbetor.Memory.Fullwypas.MPI525
 
                 if (rcont.RF < 0)
                 {
-                    numericResultFormat = ResultFormater.Format(MeterParams.MPI520RcontRanges, -rcont.RF);
+                    numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520RcontRanges, -rcont.RF);
 
                     if (numericResultFormat.Value != "OFL" && numericResultFormat.Value != "0.00")
                     {
@@ -87,7 +88,7 @@ namespace Telbetor.Memory.Fullwypas.MPI525
                 }
                 else
                 {
-                    numericResultFormat = ResultFormater.Format(MeterParams.MPI520RcontRanges, rcont.RF);
+                    numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520RcontRanges, rcont.RF);
 
                     if (numericResultFormat.Value == "OFL")
                     {
@@ -99,7 +100,7 @@ namespace Telbetor.Memory.Fullwypas.MPI525
 
                 if (rcont.RR < 0)
                 {
-                    numericResultFormat = ResultFormater.Format(MeterParams.MPI520RcontRanges, -rcont.RR);
+                    numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520RcontRanges, -rcont.RR);
 
                     if (numericResultFormat.Value != "OFL" && numericResultFormat.Value != "0.00")
                     {
@@ -109,7 +110,7 @@ namespace Telbetor.Memory.Fullwypas.MPI525
                 }
                 else
                 {
-                    numericResultFormat = ResultFormater.Format(MeterParams.MPI520RcontRanges, rcont.RR);
+                    numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520RcontRanges, rcont.RR);
 
                     if (numericResultFormat.Value == "OFL")
                     {
@@ -139,26 +140,26 @@ namespace Telbetor.Memory.Fullwypas.MPI525
                     re.Re = 0;
                 }
 
-                numericResultFormat = ResultFormater.Format(MeterParams.MPI520Re3pRanges, re.Re);
+                numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520Re3pRanges, re.Re);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("RE"), re.Re, "Ω", numericResultFormat.Value, numericResultFormat.Unit, numericResultFormat.Multiplicity, 15025);
 
 
-                numericResultFormat = ResultFormater.Format(MeterParams.MPI520RHRSRanges, re.Rh);
+                numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520RHRSRanges, re.Rh);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("RH"), re.Rh, "Ω", numericResultFormat.Value, numericResultFormat.Unit, numericResultFormat.Multiplicity, 15026);
 
-                numericResultFormat = ResultFormater.Format(MeterParams.MPI520RHRSRanges, re.Rs);
+                numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520RHRSRanges, re.Rs);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("RS"), re.Rs, "Ω", numericResultFormat.Value, numericResultFormat.Unit, numericResultFormat.Multiplicity, 15027);
 
                 xmlDocument.AddNumericResult(new TextWithSubscripts("δ"), re.Delta, "%", re.Delta.ToString("#0"), "%", 1.0f, 15028);
 
                 float Up = (re.UP == UpMPI52X.UP25) ? 25 : 50;
-                numericResultFormat = ResultFormater.Format(MeterParams.MPI520NoiseVoltage, Up);
+                numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520NoiseVoltage, Up);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "P"), Up, "V", numericResultFormat.Value, numericResultFormat.Unit, numericResultFormat.Multiplicity, 15033);
 
-                numericResultFormat = ResultFormater.Format(MeterParams.MPI520NoiseVoltage, re.UN);
+                numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520NoiseVoltage, re.UN);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "N"), re.UN, "V", numericResultFormat.Value, numericResultFormat.Unit, numericResultFormat.Multiplicity, 15031);
 
-                numericResultFormat = ResultFormater.Format(MeterParams.MPI520Frequency, re.FN);
+                numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520Frequency, re.FN);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("f", "N"), re.FN, "Hz", numericResultFormat.Value, numericResultFormat.Unit, numericResultFormat.Multiplicity, 15032);
 
                 if (re.TimeStamp > 0)
@@ -174,27 +175,27 @@ namespace Telbetor.Memory.Fullwypas.MPI525
 
                 if (riso.Up == 50.0)
                 {
-                    ranges = MeterParams.MPI520Riso50VRanges;
+                    ranges = MPI520Ranges.MPI520Riso50VRanges;
                 }
                 else if (riso.Up == 100.0)
                 {
-                    ranges = MeterParams.MPI520Riso100VRanges;
+                    ranges = MPI520Ranges.MPI520Riso100VRanges;
                 }
                 else if (riso.Up == 250.0)
                 {
-                    ranges = MeterParams.MPI520Riso250VRanges;
+                    ranges = MPI520Ranges.MPI520Riso250VRanges;
                 }
                 else if (riso.Up == 500)
                 {
-                    ranges = MeterParams.MPI520Riso500VRanges;
+                    ranges = MPI520Ranges.MPI520Riso500VRanges;
                 }
                 else if (riso.Up == 1000.0)
                 {
-                    ranges = MeterParams.MPI520Riso1000VRanges;
+                    ranges = MPI520Ranges.MPI520Riso1000VRanges;
                 }
                 else if (riso.Up == 2500.0)
                 {
-                    ranges = MeterParams.MPI525Riso2500VRanges;
+                    ranges = MPI525Ranges.MPI525Riso2500VRanges;
                 }
                 else
                 {
@@ -275,7 +276,7 @@ namespace Telbetor.Memory.Fullwypas.MPI525
                     rcd.Ub = 0;
                 }
 
-                numericResultFormat = ResultFormater.Format(MeterParams.MPI520RCDUbRanges, rcd.Ub);
+                numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520RCDUbRanges, rcd.Ub);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "B"), rcd.Ub, "V", numericResultFormat.Value, numericResultFormat.Unit, numericResultFormat.Multiplicity, 15037);
 
 
@@ -284,29 +285,29 @@ namespace Telbetor.Memory.Fullwypas.MPI525
                 switch (rcd.Idn)
                 {
                     case 10:
-                        numericResultFormat = ResultFormater.Format(MeterParams.MPI520RCDRe10mARanges, rcd.Re);
+                        numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520RCDRe10mARanges, rcd.Re);
                         break;
                     case 30:
-                        numericResultFormat = ResultFormater.Format(MeterParams.MPI520RCDRe30mARanges, rcd.Re);
+                        numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520RCDRe30mARanges, rcd.Re);
                         break;
                     case 100:
-                        numericResultFormat = ResultFormater.Format(MeterParams.MPI520RCDRe100mARanges, rcd.Re);
+                        numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520RCDRe100mARanges, rcd.Re);
                         break;
                     case 300:
-                        numericResultFormat = ResultFormater.Format(MeterParams.MPI520RCDRe300mARanges, rcd.Re);
+                        numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520RCDRe300mARanges, rcd.Re);
                         break;
                     case 500:
-                        numericResultFormat = ResultFormater.Format(MeterParams.MPI520RCDRe500mARanges, rcd.Re);
+                        numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520RCDRe500mARanges, rcd.Re);
                         break;
                     case 1000:
-                        numericResultFormat = ResultFormater.Format(MeterParams.MPI520RCDRe1000mARanges, rcd.Re);
+                        numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520RCDRe1000mARanges, rcd.Re);
                         break;
                     default:
                         numericResultFormat = new NumericResultFormat("error", "unknown", 0.0f);
                         break;
                 }
                 xmlDocument.AddNumericResult(new TextWithSubscripts("R", "E"), rcd.Re, "Ω", numericResultFormat.Value, numericResultFormat.Unit, numericResultFormat.Multiplicity, 15039);
-                numericResultFormat = ResultFormater.Format(MeterParams.MPI520VoltageRanges, rcd.Ulpe);
+                numericResultFormat = ResultFormater.Format(MPI520Ranges.MPI520VoltageRanges, rcd.Ulpe);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "L-PE"), rcd.Ulpe, "V", numericResultFormat.Value, numericResultFormat.Unit, numericResultFormat.Multiplicity, 15040);
 
                 // Generowanie wyników dla każdego kształtu RCD osobno
@@ -424,7 +425,7 @@ namespace Telbetor.Memory.Fullwypas.MPI525
 
                 if (pair.AB1 != null)
                 {
-                    numericResultFormat = ResultFormater.Format(MeterParams.MPI525RisoAB1AB2DARPIRanges, pair.AB1.Value);
+                    numericResultFormat = ResultFormater.Format(MPI525Ranges.MPI525RisoAB1AB2DARPIRanges, pair.AB1.Value);
                     xmlDocument.AddNumericResult(new TextWithSubscripts("AB1"), pair.AB1.Value, "", numericResultFormat.Value, numericResultFormat.Unit, numericResultFormat.Multiplicity, (int)baseID + 10);
                 }
                 else
@@ -434,7 +435,7 @@ namespace Telbetor.Memory.Fullwypas.MPI525
 
                 if (pair.AB2 != null)
                 {
-                    numericResultFormat = ResultFormater.Format(MeterParams.MPI525RisoAB1AB2DARPIRanges, pair.AB2.Value);
+                    numericResultFormat = ResultFormater.Format(MPI525Ranges.MPI525RisoAB1AB2DARPIRanges, pair.AB2.Value);
                     xmlDocument.AddNumericResult(new TextWithSubscripts("AB2"), pair.AB2.Value, "", numericResultFormat.Value, numericResultFormat.Unit, numericResultFormat.Multiplicity, (int)baseID + 11);
                 }
                 else
@@ -443,7 +444,7 @@ namespace Telbetor.Memory.Fullwypas.MPI525
                 }
 
 
-                numericResultFormat = ResultFormater.Format(MeterParams.MPI525RisoUisoRanges, pair.Uiso);
+                numericResultFormat = ResultFormater.Format(MPI525Ranges.MPI525RisoUisoRanges, pair.Uiso);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "ISO"), pair.Uiso, "V", numericResultFormat.Value, numericResultFormat.Unit, numericResultFormat.Multiplicity, (int)baseID + 1);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "P"), Up, "V", Up.ToString("#0"), "V", 1.0f, 17005);
 
