@@ -24,18 +24,18 @@ namespace Telbetor.Memory.MRU10X
 		{
 			if (!m_LastWrittenCell.HasValue)
 			{
-				int lastWrittenCell = TelbetorSettings.Meters.Meters.CellCounts[m_MeterID - 1];
+				int lastWrittenCell = MeterParams.CellCounts[m_MeterID - 1];
 				byte[] reply = null;
 
 				reply = m_Query(m_SerialPort,
 								Crc.Add((byte)Command.STORE_ALL_CELLS_PAGINATED_SERVICE_COMMAND,
 										(byte)Command.LAST_WRITTEN_CELL_QUERY_COMMAND,
 										(byte)Command.MEM_USAGE_PERCENT_QUERY_COMMAND),
-								new int[] { TelbetorSettings.Meters.Meters.OCommandReplyLength[m_MeterID - 1] },
-								TelbetorSettings.Meters.Meters.LastWrittenCellQueryTimeout,
-								TelbetorSettings.Meters.Meters.QueryDelay[m_MeterID - 1],
+								new int[] { MeterParams.OCommandReplyLength[m_MeterID - 1] },
+								MeterParams.LastWrittenCellQueryTimeout,
+								MeterParams.QueryDelay[m_MeterID - 1],
 								true,
-								TelbetorSettings.Meters.Meters.DoubleByteProtocol[m_MeterID - 1]);
+								MeterParams.DoubleByteProtocol[m_MeterID - 1]);
 
 				if (reply != null && reply.Length > 0)
 				{
@@ -73,11 +73,11 @@ namespace Telbetor.Memory.MRU10X
 							Crc.Add((byte)Command.DISPLAY_CELL_COMMAND,
 									(byte)cell,
 									(byte)(cell >> 8)),
-							new int[] { TelbetorSettings.Meters.Meters.FetchCellReplyDataLength[m_MeterID - 1] },
-							TelbetorSettings.Meters.Meters.ReadTimeout,
-							TelbetorSettings.Meters.Meters.QueryDelay[m_MeterID - 1],
+							new int[] { MeterParams.FetchCellReplyDataLength[m_MeterID - 1] },
+							MeterParams.ReadTimeout,
+							MeterParams.QueryDelay[m_MeterID - 1],
 							true,
-							TelbetorSettings.Meters.Meters.DoubleByteProtocol[m_MeterID - 1]);
+							MeterParams.DoubleByteProtocol[m_MeterID - 1]);
 		}
 
 		#endregion

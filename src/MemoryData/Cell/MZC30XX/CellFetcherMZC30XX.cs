@@ -23,7 +23,7 @@ namespace Telbetor.Memory.MZC30XX
 		{
 			if (!m_LastWrittenCell[bank].HasValue)
 			{
-				int lastWrittenCell = TelbetorSettings.Meters.Meters.CellCounts[m_MeterID - 1];
+				int lastWrittenCell = MeterParams.CellCounts[m_MeterID - 1];
 				byte[] reply = null;
 
 				switch (m_MeterID)
@@ -34,21 +34,21 @@ namespace Telbetor.Memory.MZC30XX
 										Crc.Add((byte)Command.STORE_ALL_CELLS_PAGINATED_SERVICE_COMMAND,
 												(byte)Command.LAST_WRITTEN_CELL_QUERY_COMMAND,
 												(byte)Command.MEM_USAGE_PERCENT_QUERY_COMMAND),
-										new int[] { TelbetorSettings.Meters.Meters.OCommandReplyLength[m_MeterID - 1] },
-										TelbetorSettings.Meters.Meters.LastWrittenCellQueryTimeout,
-										TelbetorSettings.Meters.Meters.QueryDelay[m_MeterID - 1],
+										new int[] { MeterParams.OCommandReplyLength[m_MeterID - 1] },
+										MeterParams.LastWrittenCellQueryTimeout,
+										MeterParams.QueryDelay[m_MeterID - 1],
 										true,
-										TelbetorSettings.Meters.Meters.DoubleByteProtocol[m_MeterID - 1]);
+										MeterParams.DoubleByteProtocol[m_MeterID - 1]);
 						break;
 					default:
 						reply = m_Query(m_SerialPort,
 										Crc.Add((byte)Command.CLEAR_STORE_SERVICE_COMMAND,
 												(byte)bank),
-										new int[] { TelbetorSettings.Meters.Meters.OCommandReplyLength[m_MeterID - 1] },
-										TelbetorSettings.Meters.Meters.LastWrittenCellQueryTimeout,
-										TelbetorSettings.Meters.Meters.QueryDelay[m_MeterID - 1],
+										new int[] { MeterParams.OCommandReplyLength[m_MeterID - 1] },
+										MeterParams.LastWrittenCellQueryTimeout,
+										MeterParams.QueryDelay[m_MeterID - 1],
 										true,
-										TelbetorSettings.Meters.Meters.DoubleByteProtocol[m_MeterID - 1]);
+										MeterParams.DoubleByteProtocol[m_MeterID - 1]);
 						break;
 				}
 
@@ -87,11 +87,11 @@ namespace Telbetor.Memory.MZC30XX
 		{
 			return m_Query(m_SerialPort,
 				GetDCommand(bankNumber, cellNumber),
-				new int[] { TelbetorSettings.Meters.Meters.FetchCellReplyDataLength[m_MeterID - 1] },
-				TelbetorSettings.Meters.Meters.ReadTimeout,
-				TelbetorSettings.Meters.Meters.QueryDelay[m_MeterID - 1],
+				new int[] { MeterParams.FetchCellReplyDataLength[m_MeterID - 1] },
+				MeterParams.ReadTimeout,
+				MeterParams.QueryDelay[m_MeterID - 1],
 				true, 
-				TelbetorSettings.Meters.Meters.DoubleByteProtocol[m_MeterID - 1]);
+				MeterParams.DoubleByteProtocol[m_MeterID - 1]);
 		}
 
 		protected byte[] GetDCommand(int bank, int cell)

@@ -23,16 +23,16 @@ namespace Telbetor.Memory.MZC310S
     {
       if (!m_LastWrittenCell[bank - 1].HasValue)
       {
-        int lastWrittenCell = TelbetorSettings.Meters.Meters.CellCounts[m_MeterID - 1];
+        int lastWrittenCell = MeterParams.CellCounts[m_MeterID - 1];
         
         byte[] reply = m_Query(m_SerialPort,
                         Crc.Add((byte)Command.AUTO_OSCOPE_BANK_FETCHING_SERVICE_COMMAND,
 																(byte)((int)Command.CLEAR_STORE_SERVICE_COMMAND + bank - 1)),
-                        new int[] { TelbetorSettings.Meters.Meters.OCommandReplyLength[m_MeterID - 1] },
-                        TelbetorSettings.Meters.Meters.LastWrittenCellQueryTimeout,
-                        TelbetorSettings.Meters.Meters.QueryDelay[m_MeterID - 1],
+                        new int[] { MeterParams.OCommandReplyLength[m_MeterID - 1] },
+                        MeterParams.LastWrittenCellQueryTimeout,
+                        MeterParams.QueryDelay[m_MeterID - 1],
                         true,
-                        TelbetorSettings.Meters.Meters.DoubleByteProtocol[m_MeterID - 1]);
+                        MeterParams.DoubleByteProtocol[m_MeterID - 1]);
 
         if (reply != null && reply.Length > 0)
         {
@@ -72,11 +72,11 @@ namespace Telbetor.Memory.MZC310S
                 Crc.Add((byte)Command.DISPLAY_CELL_COMMAND,
                         (byte)bank,
                         (byte)cell),
-                new int[] { TelbetorSettings.Meters.Meters.OPartCommandReplyLength[m_MeterID - 1], TelbetorSettings.Meters.Meters.FetchCellReplyDataLength[m_MeterID - 1] },
-                TelbetorSettings.Meters.Meters.ReadTimeout,
-                TelbetorSettings.Meters.Meters.QueryDelay[m_MeterID - 1],
+                new int[] { MeterParams.OPartCommandReplyLength[m_MeterID - 1], MeterParams.FetchCellReplyDataLength[m_MeterID - 1] },
+                MeterParams.ReadTimeout,
+                MeterParams.QueryDelay[m_MeterID - 1],
                 true,
-                TelbetorSettings.Meters.Meters.DoubleByteProtocol[m_MeterID - 1]);
+                MeterParams.DoubleByteProtocol[m_MeterID - 1]);
     }
 
     #endregion
