@@ -10,7 +10,7 @@ namespace Telbetor.Memory.MIC2510.Basic
         public bool AutoIso;
         public int CharateristicPointsCount;
         public bool Empty;
-        public Telbetor.Memory.Common.FAC Fac;
+        public Telbetor.Memory.MIC2510.FAC Fac;
         public bool RcontMeasured;
         public bool RisoMeasured;
         public bool TemperatureMeasured;
@@ -25,7 +25,7 @@ namespace Telbetor.Memory.MIC2510.Basic
             }
             short i = BitConverter.ToInt16(data, 0);
             this.Empty = (((i) & 0xc000) >> 14 > 0);
-            Fac = (Telbetor.Memory.Common.FAC)(((i) & 0x800) >> 11 > 0 ? 1 : 0);
+            Fac = (Telbetor.Memory.MIC2510.FAC)(((i) & 0x800) >> 11 > 0 ? 1 : 0);
             this.TempScale = (Telbetor.Memory.MIC2510.Temp.TemperatureScale)((((i) & 0x400) >> 10 > 0) ? 0 : 1);
             this.AutoIso = (((i) & 0x200) >> 9 > 0);
             this.TemperatureMeasured = (((i) & 0x100) >> 8 > 0);

@@ -5,7 +5,6 @@ using Telbetor.Memory.Fullwypas.MPI52X.Z;
 
 namespace Telbetor.Memory.Fullwypas.MPI520
 {
-    using Riso = Telbetor.Memory.Fullwypas.MPI520.Riso;
     using MPI52X = Telbetor.Memory.Fullwypas.MPI52X;
 
     internal class ResultSetMPI520
