@@ -2571,6 +2571,10 @@ namespace Telbetor
         MPI530_LOGGER_IHARM39 = 23341,
         MPI530_LOGGER_IHARM40 = 23342,
         MPI530_LOGGER_UOSC = 23343,
-        MPI530_LOGGER_IOSC = 23344
+        MPI530_LOGGER_IOSC = 23344,
+        /// <summary>
+        /// MPI-530 - UNISHUKO RLN-PE (7 IDs from here on, as for every wire pair)
+        /// </summary>
+        MPI530_UNISHUKO_LNPE_RISO = 23345
     }
 }

@@ -1,7 +1,3 @@
-using Telbetor.Common.Resources;
-using CommonResources = Telbetor.Common.Resources.CommonResources;
-using Settings = Telbetor.Common.Settings.MyApplicationSettings;
-using DeviceResources = Telbetor.Device.Resources.DeviceResources;
 
 namespace Telbetor.Device.Common
 {

@@ -1,7 +1,6 @@
 using System;
 using Telbetor.Common;
 
-using DeviceResources = Telbetor.Device.Resources.DeviceResources;
 using Telbetor.Memory.MRU21;
 using Telbetor.Device.Common;
 

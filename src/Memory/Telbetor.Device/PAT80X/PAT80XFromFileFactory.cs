@@ -1,9 +1,5 @@
 using System;
-using Telbetor.Common.Resources;
 
-using DeviceDataResources = Telbetor.Device.Resources.DeviceDataResources;
-using DeviceResources = Telbetor.Device.Resources.DeviceResources;
-using Settings = Telbetor.Common.Settings.MyApplicationSettings;
 using Telbetor.Common;
 using Telbetor.Memory.PAT80X;
 using Telbetor.Device.Common;

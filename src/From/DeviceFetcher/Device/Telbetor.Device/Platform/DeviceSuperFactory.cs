@@ -1,9 +1,6 @@
-using Telbetor.Common.Resources;
 using Telbetor.Device.Common;
 
-using CommonResources = Telbetor.Common.Resources.CommonResources;
 
-using Settings = Telbetor.Common.Settings.MyApplicationSettings;
 using static Telbetor.Common.Progress;
 using Telbetor.Common;
 

@@ -6,6 +6,12 @@ namespace Telbetor.Memory.Fullwypas.MPI52X
     internal enum NoiseMPI52X
     {
         NOT_DETECTED,
-        DETECTED
+        DETECTED,
+        Detected = DETECTED,
+        NotDetected = NOT_DETECTED,
+        Occured = DETECTED,
+        NotOccured = NOT_DETECTED,
+        NOISE = DETECTED,
+        NO_NOISE = NOT_DETECTED
     }
 }

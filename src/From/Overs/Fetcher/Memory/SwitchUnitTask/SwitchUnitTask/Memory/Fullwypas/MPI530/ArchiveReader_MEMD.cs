@@ -6,8 +6,6 @@ using Telbetor.Memory.Fullwypas.MPI530;
 using Telbetor.Common.FileSystem;
 using Telbetor.Memory.Tree.ResultsXmlModel;
 using static Telbetor.Common.Progress;
-using CommonResources = Telbetor.Common.Resources.CommonResources;
-using MemoryResources = Telbetor.Common.Resources.MemoryXmlResources;
 
 namespace Telbetor.Memory.Fullwypas.MPI530
 {
