@@ -457,7 +457,7 @@ namespace Telbetor
 
                 formatedValue = ResultFormater.Format(MRU10XRanges.MRU10XElectrodeDistance, electrodeDistance);
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("Distance"), electrodeDistance, "m", formatedValue.Value,
-                                                formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MRU101_RE_DISTANCE);
+                                                formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MRU101_RE_DIST);
 			}
 			else
 			{
@@ -510,7 +510,7 @@ namespace Telbetor
 
                 formatedValue = ResultFormater.Format(MRU10XRanges.MRU10XElectrodeDistance, electrodeDistance);
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("Distance"), electrodeDistance, "m", formatedValue.Value,
-                                                formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MRU103_RE_DISTANCE);
+                                                formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MRU103_RE_DIST);
 			}
 			else
 			{

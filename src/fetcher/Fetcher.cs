@@ -203,11 +203,11 @@ namespace Telbetor
                 if (DeviceEnumerator.OR1DetectedDevices.Length > 0 &&
                     DeviceEnumerator.IsPortDongleOR1(device.SerialPortName))
                 {
-                    foreach (DeviceID item in DeviceEnumerator.OR1DetectedDevices)
+                    foreach (DeviceID dongle in DeviceEnumerator.OR1DetectedDevices)
                     {
-                        if (item.SerialPortName == device.SerialPortName)
+                        if (dongle.SerialPortName == device.SerialPortName)
                         {
-                            DongleOR1SerialPort port = new DongleOR1SerialPort(item.SerialPortName,
+                            DongleOR1SerialPort port = new DongleOR1SerialPort(dongle.SerialPortName,
                                 new DongleOR1SerialPort.QueryDelegate(DongleOR1Query));
 
                             deviceIds = port.ListDevices();

@@ -785,7 +785,7 @@ namespace Telbetor
                     }
                     m_XmlDocument.AddResultSet(new TextWithSubscripts("R", null));
                     result = ResultFormater.FormatMIC(MICXX00Ranges.MIC1000RRanges, MergeResistanceResult);
-                    m_XmlDocument.AddNumericResult(new TextWithSubscripts("R", null), MergeResistanceResult, "Ω", result.Value, result.Unit, result.Multiplicity, (int)ResultID.MIC1000_R);
+                    m_XmlDocument.AddNumericResult(new TextWithSubscripts("R", null), MergeResistanceResult, "Ω", result.Value, result.Unit, result.Multiplicity, (int)ResultID.MIC1000_R_R);
                 }
                 else
                 {

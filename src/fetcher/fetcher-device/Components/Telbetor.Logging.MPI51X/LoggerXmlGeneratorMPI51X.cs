@@ -16,7 +16,7 @@ namespace Telbetor.Logging.MPI51X
                 
                 GenerateLoggerNumericResult(set.Results[0].Name, set.Results[0].Value, xmlDocument);
             }
-            else if (set.Type == LoggerResultSet.ResultSetType.P)
+            else if (set.Type == LoggerResultSet.ResultSetType.ALL)
             {
                 xmlDocument.AddResultSet(new TextWithSubscripts("ALL", null));
 
