@@ -14,12 +14,12 @@ namespace Telbetor.Memory.Fullwypas.MRU200
 
       switch (device.ID)
       {
-        case DeviceID.MRU120: 
+        case (int)MeterModel.MRU120: 
         {
           formats = MRU200Ranges.MRU120ANumericResultsFormats;
           break;
         }
-        case DeviceID.MRU200:
+        case (int)MeterModel.MRU200:
         {
           string meterSerialNumber = string.Empty;
           ISerialNumberRetreiver serialNumberRetriever = deviceFactory.GetSerialNumberRetriever();
@@ -49,7 +49,7 @@ namespace Telbetor.Memory.Fullwypas.MRU200
         return;
       }
 
-      Common.ResultsSetData rawResultSetData = cell.Slots[0];
+      ResultsSetData rawResultSetData = cell.Slots[0];
       ResultSetMRU200 resultSet = new ResultSetMRU200(rawResultSetData.Data, rawResultSetData.TimeStamp, device.SoftwareVersion);
       ResultSetMRU200.ResultType? resultType = resultSet.Type;
       if ((resultType == ResultSetMRU200.ResultType.EMPTY) && resultType.HasValue)
@@ -79,14 +79,14 @@ namespace Telbetor.Memory.Fullwypas.MRU200
       {
         xmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!"), 
           resultSet.Noise.Value == ResultSetMRU200.ResultNoise.DETECTED ? "YES" : "NO", "YES", "NO", 
-          null, (int)ResultID.MRU200_NOISE_FLAG_RCONT);
+          null, (int)ResultID.MRU200_NOISE);
       }
       //LIMIT flags
       if (resultSet.Limit.HasValue)
       {
         xmlDocument.AddLogicalResult(new TextWithSubscripts("LIMIT!"),
           resultSet.Limit.Value == ResultSetMRU200.ResultLimit.DETECTED ? "YES" : "NO", "YES", "NO", 
-          null, (int)ResultID.MRU200_LIMIT_FLAG_RCONT);
+          null, (int)ResultID.MRU200_LIMIT);
       }
 
       NumericResultFormat formattedResultR = null;
@@ -99,7 +99,7 @@ namespace Telbetor.Memory.Fullwypas.MRU200
         //AUTOZERO flag
         xmlDocument.AddNumericResultFlag(new TextWithSubscripts("AUTOZERO"), 
           resultSet.AutoZero.Value == ResultSetMRU200.ResultAutoZero.ON ? "YES" : "NO", "YES", "NO",
-          null, (int)ResultID.MRU200_AUTOZERO_FLAG_RCONT);
+          null, (int)ResultID.MRU200_RCONT_AUTO_ZERO);
       }
 
       if(resultSet.Re.HasValue)
@@ -137,7 +137,7 @@ namespace Telbetor.Memory.Fullwypas.MRU200
         string unitRo = null;
         string unitElectrodeDist = null;
 
-        if (resultSet.ResistivityUnit.Value == ResultSetMRU200.ResultResistivityUnit.OHM_M)
+        if (resultSet.ResistivityUnit.Value == ResultSetMRU200.ResultResistivityUnit.OHMOMETERS)
         {
           formattedResultR = ResultFormater.Format(formats[(int)NumericResultRangeFormats.Ro_am], resultSet.Ro.Value);
           unitRo = "Ωm";
@@ -149,9 +149,9 @@ namespace Telbetor.Memory.Fullwypas.MRU200
         }
         xmlDocument.AddNumericResult(new TextWithSubscripts("ρ"), resultSet.Ro.Value,
           unitRo, formattedResultR.Value, formattedResultR.Unit, formattedResultR.Multiplicity, 
-          (int)ResultID.MRU200_RO);
+          (int)ResultID.MRU200_RESISTIVITY_RO);
 
-        if (resultSet.ElectrodeDistanceUnit.Value == ResultSetMRU200.ResultElectrodeDistanceUnit.M)
+        if (resultSet.ElectrodeDistanceUnit.Value == ResultSetMRU200.ResultElectrodeDistanceUnit.METERS)
         {
           formattedResultR = ResultFormater.Format(formats[(int)NumericResultRangeFormats.Ro_m], resultSet.ElectrodeDistance.Value);
           unitElectrodeDist = "m";
@@ -163,23 +163,23 @@ namespace Telbetor.Memory.Fullwypas.MRU200
         }
         xmlDocument.AddNumericResult(new TextWithSubscripts("l"), resultSet.ElectrodeDistance.Value,
           unitElectrodeDist, formattedResultR.Value, formattedResultR.Unit, formattedResultR.Multiplicity, 
-          (int)ResultID.MRU200_l);
+          (int)ResultID.MRU200_RESISTIVITY_DISTANCE);
       }
 
       //Un
       if (resultSet.Un.HasValue)
       {
-        float un = (resultSet.Un.Value == ResultSetMRU200.ResultVoltage.UN_25V) ? 25.0f : 50.0f;
+        float un = (resultSet.Un.Value == ResultSetMRU200.ResultMeasurementVoltage.U25V) ? 25.0f : 50.0f;
         formattedResultR = ResultFormater.Format(formats[(int)NumericResultRangeFormats.Un], un);
         xmlDocument.AddNumericResult(new TextWithSubscripts("U", "n"), un,
           "V", formattedResultR.Value, formattedResultR.Unit, formattedResultR.Multiplicity, 
-          (int)ResultID.MRU200_Un);
+          (int)ResultID.MRU200_UP);
       }
 
       //fn
       if (resultSet.fn.HasValue)
       {
-        if (resultSet.fn != ResultSetMRU200.ResultMeasurementFrequency.RC)
+        if (resultSet.fn != ResultSetMRU200.ResultMeasurementFrequency.VALUE_NOT_USED)
         {
           float fn = 0.0f;
           switch (resultSet.fn.Value)
@@ -200,7 +200,7 @@ namespace Telbetor.Memory.Fullwypas.MRU200
           formattedResultR = ResultFormater.Format(formats[(int)NumericResultRangeFormats.fn], fn);
           xmlDocument.AddNumericResult(new TextWithSubscripts("f", "n"), fn,
             "Hz", formattedResultR.Value, formattedResultR.Unit, formattedResultR.Multiplicity,
-            (int)ResultID.MRU200_fn);
+            (int)ResultID.MRU200_FP);
         }
       }
 
@@ -223,13 +223,13 @@ namespace Telbetor.Memory.Fullwypas.MRU200
         formattedResultR = ResultFormater.Format(formats[(int)NumericResultRangeFormats.t], tp);
         xmlDocument.AddNumericResult(new TextWithSubscripts("t", "p"), tp,
           "s", formattedResultR.Value, formattedResultR.Unit, formattedResultR.Multiplicity, 
-          (int)ResultID.MRU200_fn);
+          (int)ResultID.MRU200_RE_IMPACT_PULSE_TIME);
       }
 
       if (resultSet.Delta.HasValue)
       {
         xmlDocument.AddNumericResult(new TextWithSubscripts("δ"), resultSet.Delta.Value,
-          "%", resultSet.Delta.Value.ToString(), "%", 1.0f, (int)ResultID.MRU200_DELTA_RISO);
+          "%", resultSet.Delta.Value.ToString(), "%", 1.0f, (int)ResultID.MRU200_RE_DELTA);
       }
 
       //Rh - usable only in Rs+Rh+Re mode
@@ -238,7 +238,7 @@ namespace Telbetor.Memory.Fullwypas.MRU200
         formattedResultR = ResultFormater.Format(formats[(int)NumericResultRangeFormats.Rhs], resultSet.Rh.Value);
         xmlDocument.AddNumericResult(new TextWithSubscripts("R", "H"), resultSet.Rh.Value,
           "Ω", formattedResultR.Value, formattedResultR.Unit, formattedResultR.Multiplicity, 
-          (int)ResultID.MRU200_RH);
+          (int)ResultID.MRU200_RE_RH);
       }
       //Rs - usable only in Rs+Rh+Re mode
       if (resultSet.Rs.HasValue)
@@ -246,7 +246,7 @@ namespace Telbetor.Memory.Fullwypas.MRU200
         formattedResultR = ResultFormater.Format(formats[(int)NumericResultRangeFormats.Rhs], resultSet.Rs.Value);
         xmlDocument.AddNumericResult(new TextWithSubscripts("R", "S"), resultSet.Rs.Value,
           "Ω", formattedResultR.Value, formattedResultR.Unit, formattedResultR.Multiplicity,
-          (int)ResultID.MRU200_RS);
+          (int)ResultID.MRU200_RE_RS);
       }
 
       //UN - usable only in Rs+Rh+Re mode
@@ -271,11 +271,11 @@ namespace Telbetor.Memory.Fullwypas.MRU200
         formattedResultR = ResultFormater.Format(formats[(int)NumericResultRangeFormats.Il], resultSet.Il.Value);
         xmlDocument.AddNumericResult(new TextWithSubscripts("I", "L"), resultSet.Il.Value,
           "A", formattedResultR.Value, formattedResultR.Unit, formattedResultR.Multiplicity,
-          (int)ResultID.MRU200_IL);
+          (int)ResultID.MRU200_RE_IL);
       }
 
       if (resultSet.TimeStamp > 0L)
-        xmlDocument.AddTimeResult(new TextWithSubscripts("time stamp"), resultSet.TimeStamp.ToString(), "s", (int)ResultID.MRU200_TIMESTAMP);
+        xmlDocument.AddTimeResult(new TextWithSubscripts("time stamp"), resultSet.TimeStamp.ToString(), "s", (int)ResultID.MRU200_MEASUREMENT_TIME_STAMP);
     }
   }
 }

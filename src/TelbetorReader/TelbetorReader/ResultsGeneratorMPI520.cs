@@ -78,7 +78,7 @@ namespace Telbetor.Memory.Fullwypas.MPI520
                 }
                 xmlDocument.AddNumericResult(new TextWithSubscripts("R", "R"), rcont.RR, "Ω", nrf.Value, nrf.Unit, 1, (int)ResultID.MPI520_RCONT_RR);
                 if (rcont.TimeStamp > 0)
-                    xmlDocument.AddTimeResult(new TextWithSubscripts(LoggerPhrases.ML_TIMESTAMP, null), rcont.TimeStamp.ToString(), LoggerPhrases.U_s, (int)ResultID.MPI52X_DATETIME_RECORD_RCONT);
+                    xmlDocument.AddTimeResult(new TextWithSubscripts(LoggerPhrases.ML_TIMESTAMP, null), rcont.TimeStamp.ToString(), LoggerPhrases.U_s, (int)ResultID.MPI520_RCONT_MEASUREMENT_TIME_STAMP);
             }
 
             if (rs.RE != null)
@@ -107,7 +107,7 @@ namespace Telbetor.Memory.Fullwypas.MPI520
                 nrf = ResultFormater.Format(MPI520Ranges.MPI520Frequency, re.FN);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("f", "N"), re.FN, LoggerPhrases.U_Hz, nrf.Value, nrf.Unit, nrf.Multiplicity, (int)ResultID.MPI520_RE_FN);
                 if (re.TimeStamp > 0)
-                    xmlDocument.AddTimeResult(new TextWithSubscripts(LoggerPhrases.ML_TIMESTAMP, null), re.TimeStamp.ToString(), LoggerPhrases.U_s, (int)ResultID.MPI52X_DATETIME_RECORD_RE);
+                    xmlDocument.AddTimeResult(new TextWithSubscripts(LoggerPhrases.ML_TIMESTAMP, null), re.TimeStamp.ToString(), LoggerPhrases.U_s, (int)ResultID.MPI520_RE_MEASUREMENT_TIME_STAMP);
             }
 
             if (rs.RISO != null)
@@ -180,16 +180,16 @@ namespace Telbetor.Memory.Fullwypas.MPI520
                 MPI52X.RCD.ResultSetMPI52XRCD rcd = rs.RCD;
                 xmlDocument.AddResultSet(new TextWithSubscripts(LoggerPhrases.ML_RCD, null));
                 string auto = (rcd.Auto) ? ((rcd.Verdict.Value == VerdictMPI52X.GOOD) ? LoggerPhrases.ML_GOOD : LoggerPhrases.ML_BAD) : LoggerPhrases.ML_NOAUTO;
-                string RCDType = (rcd.RCDType == RCDTypeMPI52X.GENERALPURPOSE) ? "[ ]" : ((rcd.RCDType == RCDTypeMPI52X.SELECTIVE) ? "[S]" : "[G]");
-                float ul = (rcd.ULVoltage == ULVoltageMPI52X.UL12V) ? 12.5f : ((rcd.ULVoltage == ULVoltageMPI52X.UL25V) ? 25 : 50);
-                xmlDocument.AddLogicalResult(new TextWithSubscripts(LoggerPhrases.ML_Auto, null), auto, LoggerPhrases.ML_GOOD, LoggerPhrases.ML_BAD, LoggerPhrases.ML_NOAUTO, (int)ResultID.MPI520_RCD_AUTO);
-                xmlDocument.AddLogicalResult(new TextWithSubscripts(LoggerPhrases.ML_RCDType, null), RCDType, "[ ]", "[S]", "[G]", (int)ResultID.MPI520_RCD_TYPE);
+                string RCDType = (rcd.RCDType == RCDTypeMPI52X.GENERAL_PURPOSE) ? "[ ]" : ((rcd.RCDType == RCDTypeMPI52X.SELECTIVE) ? "[S]" : "[G]");
+                float ul = (rcd.ULVoltage == ULVoltageMPI52X.UL12_5) ? 12.5f : ((rcd.ULVoltage == ULVoltageMPI52X.UL25V) ? 25 : 50);
+                xmlDocument.AddLogicalResult(new TextWithSubscripts(LoggerPhrases.ML_Auto, null), auto, LoggerPhrases.ML_GOOD, LoggerPhrases.ML_BAD, LoggerPhrases.ML_NOAUTO, (int)ResultID.MPI520_RCD_AUTORESULT);
+                xmlDocument.AddLogicalResult(new TextWithSubscripts(LoggerPhrases.ML_RCDType, null), RCDType, "[ ]", "[S]", "[G]", (int)ResultID.MPI520_RCD_RCD_TYPE);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("I", "Δn"), rcd.Idn, "mA", rcd.Idn.ToString("#0"), "mA", 1, (int)ResultID.MPI520_RCD_IDN);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "L"), ul, LoggerPhrases.U_V, ul.ToString("#0"), LoggerPhrases.U_V, 1, (int)ResultID.MPI520_RCD_UL);
                 if (rcd.Ub < 0) rcd.Ub = 0;
                 nrf = ResultFormater.Format(MPI520Ranges.MPI520RCDUbRanges, rcd.Ub);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "B"), rcd.Ub, LoggerPhrases.U_V, nrf.Value, nrf.Unit, nrf.Multiplicity, (int)ResultID.MPI520_RCD_UB);
-                xmlDocument.AddNumericResultFlag(new TextWithSubscripts("U", "B", " > U", "L"), (rcd.Ub > ul) ? LoggerPhrases.ML_YES : LoggerPhrases.ML_NO, LoggerPhrases.ML_YES, LoggerPhrases.ML_NO, null, (int)ResultID.MPI520_RCD_UBUL);
+                xmlDocument.AddNumericResultFlag(new TextWithSubscripts("U", "B", " > U", "L"), (rcd.Ub > ul) ? LoggerPhrases.ML_YES : LoggerPhrases.ML_NO, LoggerPhrases.ML_YES, LoggerPhrases.ML_NO, null, (int)ResultID.MPI520_RCD_UB_GTUL);
                 switch (rcd.Idn)
                 {
                     case 10:
@@ -222,7 +222,7 @@ namespace Telbetor.Memory.Fullwypas.MPI520
                 GenerateRCDResults_MPI_52X(rcd.PulseDCShape, Common.RCD.RCDShapeType.PULSE_DC, rcd.Idn, rcd.RCDType, xmlDocument);
                 GenerateRCDResults_MPI_52X(rcd.DCShape, Common.RCD.RCDShapeType.DC, rcd.Idn, rcd.RCDType, xmlDocument);
                 if (rcd.TimeStamp > 0)
-                    xmlDocument.AddTimeResult(new TextWithSubscripts(LoggerPhrases.ML_TIMESTAMP, null), rcd.TimeStamp.ToString(), LoggerPhrases.U_s, (int)ResultID.MPI52X_DATETIME_RECORD_RCD);
+                    xmlDocument.AddTimeResult(new TextWithSubscripts(LoggerPhrases.ML_TIMESTAMP, null), rcd.TimeStamp.ToString(), LoggerPhrases.U_s, (int)ResultID.MPI520_RCD_MEASUREMENT_TIME_STAMP);
             }
 
             if (rs.ZLN_LL != null)
@@ -283,11 +283,11 @@ namespace Telbetor.Memory.Fullwypas.MPI520
                 xmlDocument.AddNumericResult(riso.PairName, riso.Riso, "Ω", nrf.Value, nrf.Unit, nrf.Multiplicity, (int)riso.BaseID);
                 nrf = ResultFormater.Format(MPI520Ranges.MPI520RisoUisoRanges, riso.Uiso);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("U", "ISO"), riso.Uiso, LoggerPhrases.U_V, nrf.Value, nrf.Unit, nrf.Multiplicity, (int)riso.BaseID + 1);
-                xmlDocument.AddNumericResult(new TextWithSubscripts("U", "P"), Up, LoggerPhrases.U_V, Up.ToString("#0"), "V", 1, (int)ResultID.MPI520_RISO_UP);
+                xmlDocument.AddNumericResult(new TextWithSubscripts("U", "P"), Up, LoggerPhrases.U_V, Up.ToString("#0"), "V", 1, (int)ResultID.MPI520_RISO_UN);
                 if (timeStamp > 0)
                 {
-                    int timeStampID = (cable == MPI520.Riso.RisoWiresMPI520.WIRE_2WIRE) ? (int)ResultID.MPI52X_DATETIME_RECORD_RISO :
-                                          (int)ResultID.MPI52X_DATETIME_RECORD_AUTOISO;
+                    int timeStampID = (cable == MPI520.Riso.RisoWiresMPI520.WIRE_2WIRE) ? (int)ResultID.MPI520_RISO_MEASUREMENT_TIME_STAMP :
+                                          (int)ResultID.MPI520_AUTOISO_MEASUREMENT_TIME_STAMP;
                     xmlDocument.AddTimeResult(new TextWithSubscripts(LoggerPhrases.ML_TIMESTAMP, null), timeStamp.ToString(), LoggerPhrases.U_s, timeStampID);
                 }
             }

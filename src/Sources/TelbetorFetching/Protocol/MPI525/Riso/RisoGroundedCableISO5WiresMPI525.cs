@@ -5,7 +5,7 @@ namespace Telbetor.Memory.Fullwypas.MPI525.Riso
     {
         #region Constructors
         public RisoGroundedCableISO5WiresMPI525(RisoWiresPairMPI525[] wires) :
-            base(wires, (int)ResultID.MPI525_AUTOISO_RNPE_RISO)
+            base(wires, ResultID.MPI525_AUTOISO_RNPE_RISO)
         {
             m_WiresPairs[0].PairName = new TextWithSubscripts("R", "L1-G");
             m_WiresPairs[1].PairName = new TextWithSubscripts("R", "L2-G");

@@ -262,8 +262,8 @@ namespace Telbetor.Memory.Fullwypas.MPI525
                 }
 
                 string autoResult = rcd.Auto ? (rcd.Verdict.Value == Telbetor.Memory.Fullwypas.MPI52X.RCD.VerdictMPI52X.GOOD ? "GOOD" : "BAD") : "NOAUTO";
-                string rcdTypeLabel = (rcd.RCDType == RCDTypeMPI52X.NOSELEKTYWNY_AC) ? "[ ]" : (rcd.RCDType == RCDTypeMPI52X.SELECTIVE ? "[S]" : "[G]");
-                float ulVoltage = rcd.ULVoltage == ULVoltageMPI52X.UL12_5V ? 12.5f : rcd.ULVoltage == ULVoltageMPI52X.UL25V ? 25.0f : 50.0f;
+                string rcdTypeLabel = (rcd.RCDType == RCDTypeMPI52X.GENERAL_PURPOSE) ? "[ ]" : (rcd.RCDType == RCDTypeMPI52X.SELECTIVE ? "[S]" : "[G]");
+                float ulVoltage = rcd.ULVoltage == ULVoltageMPI52X.UL12_5 ? 12.5f : rcd.ULVoltage == ULVoltageMPI52X.UL25V ? 25.0f : 50.0f;
 
                 xmlDocument.AddLogicalResult(new TextWithSubscripts("Auto"), autoResult, "GOOD", "BAD", "NOAUTO", 15034);
                 xmlDocument.AddLogicalResult(new TextWithSubscripts("RCD type"), rcdTypeLabel, "[ ]", "[S]", "[G]", 15041);
@@ -367,7 +367,7 @@ namespace Telbetor.Memory.Fullwypas.MPI525
 
             foreach (RisoWiresPairMPI525 pair in pairs)
             {
-                BaseResultID baseID = pair.BaseID;
+                ResultID baseID = pair.BaseID;
 
                 NumericResultFormat numericResultFormat;
                 int imageNumber = 0;
