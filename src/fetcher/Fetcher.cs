@@ -78,7 +78,7 @@ namespace Telbetor
                 bool listRegistrations = (m_CellsToFetchList.Count == 0 && device.ID == 20);
                 if (device.Connection == DeviceID.ConnectionType.SDSFILE)
                 {
-                    drive = device.SourcePath + Path.DirectorySeparatorChar;
+                    drive = device.SourcePath;
                 }
                 else
                 {

@@ -94,7 +94,7 @@ namespace Telbetor.Device.Fullwypas.MPI530
             {
                 if (entry.Type == EntryType.Directory)
                 {
-                    lst.Add(m_Path + entry.Path + Path.DirectorySeparatorChar);
+                    lst.Add(Path.Combine(m_Path, entry.Path) + Path.DirectorySeparatorChar);
                 }
             }
             lst.Sort();
