@@ -51,7 +51,7 @@ namespace Telbetor.Memory.MPI502
 
                 //Вывод результатов Rcont
                 xmlDocument.AddResultSet(new TextWithSubscripts("R(cont) ±200mA"));
-                xmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!"), rcontSet.Noise == 0 ? "YES" : "NO", "YES", "NO", null, (int)ResultID.RCONT_NOISE);
+                xmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!"), rcontSet.Noise == 0 ? "YES" : "NO", "YES", "NO", null, (int)ResultID.MPI502_RCONT_NOISE);
 
                 // Rcont
                 NumericResultFormat nrf = null;
@@ -71,7 +71,7 @@ namespace Telbetor.Memory.MPI502
                         nrf.Value = "> 400Ω";
                     }
                 }
-                xmlDocument.AddNumericResult(new TextWithSubscripts("R"), rcontSet.R, "Ω", nrf.Value, nrf.Unit, 1, (int)ResultID.R_CONT);
+                xmlDocument.AddNumericResult(new TextWithSubscripts("R"), rcontSet.R, "Ω", nrf.Value, nrf.Unit, 1, (int)ResultID.MPI502_RCONT_R);
 
                 // Rcont_F
                 if (rcontSet.RF < 0)
@@ -90,7 +90,7 @@ namespace Telbetor.Memory.MPI502
                         nrf.Value = "> 400Ω";
                     }
                 }
-                xmlDocument.AddNumericResult(new TextWithSubscripts("R", "F"), rcontSet.RF, "Ω", nrf.Value, nrf.Unit, 1, (int)ResultID.R_CONT_F);
+                xmlDocument.AddNumericResult(new TextWithSubscripts("R", "F"), rcontSet.RF, "Ω", nrf.Value, nrf.Unit, 1, (int)ResultID.MPI502_RCONT_RF);
 
                 // Rcont_R
                 if (rcontSet.RR < 0)
@@ -109,7 +109,7 @@ namespace Telbetor.Memory.MPI502
                         nrf.Value = "> 400Ω";
                     }
                 }
-                xmlDocument.AddNumericResult(new TextWithSubscripts("R", "R"), rcontSet.RR, "Ω", nrf.Value, nrf.Unit, 1, (int)ResultID.R_CONT_R);
+                xmlDocument.AddNumericResult(new TextWithSubscripts("R", "R"), rcontSet.RR, "Ω", nrf.Value, nrf.Unit, 1, (int)ResultID.MPI502_RCONT_RR);
             }
 
             // RCD
@@ -119,24 +119,24 @@ namespace Telbetor.Memory.MPI502
 
                 //Вывод результатов RCD
                 xmlDocument.AddResultSet(new TextWithSubscripts("RCD"));
-                String RCD_Auto = rcd.AutoMode == AutoMode.NO ? "NOAUTO" : rcd.Verdict == Verdict.GOOD ? "GOOD" : "BAD";
-                String RCD_Type = rcd.RCDType == RCDType.NO ? "[ ]" : rcd.RCDType == RCDType.SELECTIVE ? "[S]" : "[G]";
-                float Uf = rcd.ULVoltage == ULVoltage.UL12V ? 12.5f : rcd.ULVoltage == ULVoltage.UL25V ? 25f : 50f;
-                xmlDocument.AddLogicalResult(new TextWithSubscripts("Auto"), RCD_Auto, "GOOD", "BAD", "NOAUTO", (int)ResultID.RCD_AUTO_VERDICT);
-                xmlDocument.AddLogicalResult(new TextWithSubscripts("RCD type"), RCD_Type, "[ ]", "[S]", "[G]", (int)ResultID.RCD_SELECTIVE);
+                String RCD_Auto = rcd.AutoMode == AutoMode.MANUAL ? "NOAUTO" : rcd.Verdict == Verdict.GOOD ? "GOOD" : "BAD";
+                String RCD_Type = rcd.RCDType == RCDType.GENERAL_PURPOSE ? "[ ]" : rcd.RCDType == RCDType.SELECTIVE ? "[S]" : "[G]";
+                float Uf = rcd.ULVoltage == ULVoltage.UL12_5 ? 12.5f : rcd.ULVoltage == ULVoltage.UL25V ? 25f : 50f;
+                xmlDocument.AddLogicalResult(new TextWithSubscripts("Auto"), RCD_Auto, "GOOD", "BAD", "NOAUTO", (int)ResultID.MPI502_RCD_AUTORESULT);
+                xmlDocument.AddLogicalResult(new TextWithSubscripts("RCD type"), RCD_Type, "[ ]", "[S]", "[G]", (int)ResultID.MPI502_RCD_RCD_TYPE);
                 if (rcd.AutoMode == AutoMode.AUTO_FULL)
                 {
-                    xmlDocument.AddLogicalResult(new TextWithSubscripts("RCD kind"), rcd.RCDShapeType.ToString(), "A", "AC", " ", (int)ResultID.RCD_KIND);
+                    xmlDocument.AddLogicalResult(new TextWithSubscripts("RCD kind"), rcd.RCDShapeType.ToString(), "A", "AC", " ", (int)ResultID.MPI502_RCD_RCD_KIND);
                 }
-                xmlDocument.AddNumericResult(new TextWithSubscripts("I", "Δn"), (float)rcd.Idn, "mA", rcd.Idn.ToString("#0"), "mA", 1, (int)ResultID.RCD_IDN);
-                xmlDocument.AddNumericResult(new TextWithSubscripts("U", "L"), Uf, "V", Uf.ToString("#0"), "V", 1, (int)ResultID.RCD_UL);
+                xmlDocument.AddNumericResult(new TextWithSubscripts("I", "Δn"), (float)rcd.Idn, "mA", rcd.Idn.ToString("#0"), "mA", 1, (int)ResultID.MPI502_RCD_IDN);
+                xmlDocument.AddNumericResult(new TextWithSubscripts("U", "L"), Uf, "V", Uf.ToString("#0"), "V", 1, (int)ResultID.MPI502_RCD_UL);
                 if (rcd.Ub < 0)
                 {
                     rcd.Ub = 0;
                 }
                 NumericResultFormat nrf = ResultFormater.Format(MPI502Ranges.MPI502RCDUbRanges, rcd.Ub);
-                xmlDocument.AddNumericResult(new TextWithSubscripts("U", "B"), rcd.Ub, "V", nrf.Value, nrf.Unit, nrf.Multiplicity, (int)ResultID.RCD_UB);
-                xmlDocument.AddNumericResultFlag(new TextWithSubscripts("U", "B", " > U", "L"), rcd.Ub > Uf ? "YES" : "NO", "YES", "NO", null, (int)ResultID.RCD_UBLIMIT);
+                xmlDocument.AddNumericResult(new TextWithSubscripts("U", "B"), rcd.Ub, "V", nrf.Value, nrf.Unit, nrf.Multiplicity, (int)ResultID.MPI502_RCD_UB);
+                xmlDocument.AddNumericResultFlag(new TextWithSubscripts("U", "B", " > U", "L"), rcd.Ub > Uf ? "YES" : "NO", "YES", "NO", null, (int)ResultID.MPI502_RCD_UB_GTUL);
 
                 switch (rcd.Idn)
                 {
@@ -159,7 +159,7 @@ namespace Telbetor.Memory.MPI502
                         nrf = new NumericResultFormat("error", "unknown", 0f);
                         break;
                 }
-                xmlDocument.AddNumericResult(new TextWithSubscripts("R", "E"), rcd.Re, "Ω", nrf.Value, nrf.Unit, nrf.Multiplicity, (int)ResultID.RCD_RE);
+                xmlDocument.AddNumericResult(new TextWithSubscripts("R", "E"), rcd.Re, "Ω", nrf.Value, nrf.Unit, nrf.Multiplicity, (int)ResultID.MPI502_RCD_RE);
 
                 GenerateRCDResults_MPI_502(rcd.SinusShape, RCDShapeType.SINUS, rcd.Idn, rcd.RCDType, xmlDocument);
                 GenerateRCDResults_MPI_502(rcd.PulseShape, RCDShapeType.PULSE, rcd.Idn, rcd.RCDType, xmlDocument);
@@ -177,29 +177,29 @@ namespace Telbetor.Memory.MPI502
             ResultSetMPI502ZL_N zN = resultSet as ResultSetMPI502ZL_N;
             if (zN != null)
             {
-                if (zN.Mains == MainsType.DIRECT)
+                if (zN.Mains == MainsType.LL)
                 {
                     zName = new TextWithSubscripts("Z", "L-L");
                     zNameShort = new TextWithSubscripts("Z", "L-L");
                     uUName = new TextWithSubscripts("U", "L-L");
-                    zNameResID = (int)ResultID.ZLL;
-                    zNameShortResID = (int)ResultID.ZLSHORTLL;
-                    rShortResID = (int)ResultID.ZLMINUS_RSHORTLL;
-                    xShortResID = (int)ResultID.ZLMINUS_XSHORTLL;
-                    uNameResID = (int)ResultID.ULL;
-                    unNameResID = (int)ResultID.UNDIRECT;
+                    zNameResID = (int)ResultID.MPI502_ZLL_ZLL;
+                    zNameShortResID = (int)ResultID.MPI502_ZLL_IK;
+                    rShortResID = (int)ResultID.MPI502_ZLL_R;
+                    xShortResID = (int)ResultID.MPI502_ZLL_XL;
+                    uNameResID = (int)ResultID.MPI502_ZLL_ULL;
+                    unNameResID = (int)ResultID.MPI502_ZLL_UN;
                 }
                 else
                 {
                     zName = new TextWithSubscripts("Z", "L-N");
                     zNameShort = new TextWithSubscripts("Z", "L-N");
                     uUName = new TextWithSubscripts("U", "L-N");
-                    zNameResID = (int)ResultID.ZLN;
-                    zNameShortResID = (int)ResultID.ZLSHORTLN;
-                    rShortResID = (int)ResultID.ZLMINUS_RSHORTLN;
-                    xShortResID = (int)ResultID.ZLMINUS_XSHORTLN;
-                    uNameResID = (int)ResultID.ULN;
-                    unNameResID = (int)ResultID.UNREVERSE;
+                    zNameResID = (int)ResultID.MPI502_ZLN_ZLN;
+                    zNameShortResID = (int)ResultID.MPI502_ZLN_IK;
+                    rShortResID = (int)ResultID.MPI502_ZLN_R;
+                    xShortResID = (int)ResultID.MPI502_ZLN_XL;
+                    uNameResID = (int)ResultID.MPI502_ZLN_ULN;
+                    unNameResID = (int)ResultID.MPI502_ZLN_UN;
                 }
                 z = zN.ZL_NL_L;
                 u = zN.UL_N;
@@ -210,12 +210,12 @@ namespace Telbetor.Memory.MPI502
                 zName = new TextWithSubscripts("Z", "L-PE");
                 zNameShort = new TextWithSubscripts("Z", "L-PE");
                 uUName = new TextWithSubscripts("U", "L-PE");
-                zNameResID = (int)ResultID.ZLPE;
-                zNameShortResID = (int)ResultID.ZLSHORTLPE;
-                rShortResID = (int)ResultID.ZLMINUS_RSHORTLPE;
-                xShortResID = (int)ResultID.ZLMINUS_XSHORTLPE;
-                uNameResID = (int)ResultID.ULPE;
-                unNameResID = (int)ResultID.UNLPE;
+                zNameResID = (int)ResultID.MPI502_ZLPE_ZLPE;
+                zNameShortResID = (int)ResultID.MPI502_ZLPE_IK;
+                rShortResID = (int)ResultID.MPI502_ZLPE_R;
+                xShortResID = (int)ResultID.MPI502_ZLPE_XL;
+                uNameResID = (int)ResultID.MPI502_ZLPE_ULPE;
+                unNameResID = (int)ResultID.MPI502_ZLPE_UN;
                 z = zPE.ZL_PE;
                 u = zPE.UL_PE;
             }
@@ -225,12 +225,12 @@ namespace Telbetor.Memory.MPI502
                 zName = new TextWithSubscripts("Z", "L-PE", "(RCD)");
                 zNameShort = new TextWithSubscripts("Z", "L-PE");
                 uUName = new TextWithSubscripts("U", "L-PE");
-                zNameResID = (int)ResultID.ZLPERCD;
-                zNameShortResID = (int)ResultID.ZLRCDMINUS_ZLSHORTRCDLPE;
-                rShortResID = (int)ResultID.ZLRCDMINUS_RSHORTRCDLPE;
-                xShortResID = (int)ResultID.ZLRCDMINUS_XSHORTRCDLPE;
-                uNameResID = (int)ResultID.ULPERCD;
-                unNameResID = (int)ResultID.UNLPERCD;
+                zNameResID = (int)ResultID.MPI502_ZLPERCD_ZLPE;
+                zNameShortResID = (int)ResultID.MPI502_ZLPERCD_IK;
+                rShortResID = (int)ResultID.MPI502_ZLPERCD_R;
+                xShortResID = (int)ResultID.MPI502_ZLPERCD_XL;
+                uNameResID = (int)ResultID.MPI502_ZLPERCD_ULPE;
+                unNameResID = (int)ResultID.MPI502_ZLPERCD_UN;
                 z = zRCD.ZL_PE;
                 u = zRCD.UL_PE;
             }
@@ -239,7 +239,7 @@ namespace Telbetor.Memory.MPI502
             xmlDocument.AddResultSet(zName);
             if (zRCD != null)
             {
-                xmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!"), zRCD.Noise == 0 ? "YES" : "NO", "YES", "NO", null, (int)ResultID.ZLRCD_NOISE);
+                xmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!"), zRCD.Noise == 0 ? "YES" : "NO", "YES", "NO", null, (int)ResultID.MPI502_ZLPERCD_NOISE);
             }
             NumericResultFormat nrf = ResultFormater.Format(MPI502Ranges.MPI502ZsReRanges, z);
             xmlDocument.AddNumericResult(zNameShort, z, "Ω", nrf.Value, nrf.Unit, nrf.Multiplicity, zNameResID);
@@ -296,7 +296,7 @@ namespace Telbetor.Memory.MPI502
 
                         NumericResultFormat nrf = null;
                         float rr = res.Result;
-                        if (!res.RCDSwitchedOff && res.Multiplier != RCDCurrentMultiplier.OFF)
+                        if (!res.RCDSwitchedOff && res.Multiplier != RCDCurrentMultiplier.x05)
                         {
                             nrf = new NumericResultFormat("RCD!", "", 1f);
                             rr = 0f;
@@ -309,7 +309,7 @@ namespace Telbetor.Memory.MPI502
                             {
                                 switch (rCDType)
                                 {
-                                    case RCDType.GENERAL:
+                                    case RCDType.GENERAL_PURPOSE:
                                     default:
                                         switch (res.Multiplier)
                                         {
@@ -341,7 +341,7 @@ namespace Telbetor.Memory.MPI502
                                         }
                                         break;
                                 }
-                                if (res.Multiplier == RCDCurrentMultiplier.OFF && res.RCDSwitchedOff == true)
+                                if (res.Multiplier == RCDCurrentMultiplier.x05 && res.RCDSwitchedOff == true)
                                 {
                                     xmlDocument.AddNumericResult(res.Name, rr, "s", nrf.Value + "!", nrf.Unit, nrf.Multiplicity, (int)res.ID);
                                 }
