@@ -8,8 +8,8 @@ namespace Telbetor.Memory.MRU21.RCONT
         
         public float R = 0;
         
-        public ResultSetMRU21.AutoZero AutoZeroResult = null;
-        public ResultSetMRU21.Noise NoiseResult = null;
+        public ResultSetMRU21.AutoZero AutoZeroResult = default;
+        public ResultSetMRU21.Noise NoiseResult = default;
 
         public ResultSetMRU21RCONT(byte[] data, string softwareVersion)
             : base(data, softwareVersion)
