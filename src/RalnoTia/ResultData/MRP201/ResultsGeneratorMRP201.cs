@@ -42,9 +42,9 @@ namespace Telbetor.Memory.MRP201
 			xmlDocument.AddResultSet(new TextWithSubscripts("RCD"));
 
 
-			string auto = RCD.AutoMode == AutoMode.NO_AUTO ? "NOAUTO" : RCD.Verdict == Verdict.GOOD ? "GOOD" : "BAD";
-			string type = RCD.RCDType == RCDType.GENERAL ? "[ ]" : RCD.RCDType == RCDType.SELECTIVE ? "[S]" : "[G]";
-			float ul = RCD.ULVoltage == ULVoltage.UL12_5V ? 12.5f : RCD.ULVoltage == ULVoltage.UL25V ? 25.0f : 50;
+			string auto = RCD.AutoMode == AutoMode.MANUAL ? "NOAUTO" : RCD.Verdict == Verdict.GOOD ? "GOOD" : "BAD";
+			string type = RCD.RCDType == RCDType.GENERAL_PURPOSE ? "[ ]" : RCD.RCDType == RCDType.SELECTIVE ? "[S]" : "[G]";
+			float ul = RCD.ULVoltage == ULVoltage.UL12_5 ? 12.5f : RCD.ULVoltage == ULVoltage.UL25V ? 25.0f : 50;
 			xmlDocument.AddLogicalResult(new TextWithSubscripts("Auto"), auto, "GOOD", "BAD", "NOAUTO", 22000);
 			xmlDocument.AddLogicalResult(new TextWithSubscripts("RCD type"), type, "[ ]", "[S]", "[G]", 22006);
 

@@ -20,7 +20,7 @@ namespace Telbetor.Memory.MRP201.RCD
 					{
 						byte[] resultData = new byte[16];
 					  int offset = (i / 2) * resultData.Length;
-					  RCDPolarity polarity = (i % 2 == 0) ? RCDPolarity.Positive : RCDPolarity.Negative;
+					  RCDPolarity polarity = (i % 2 == 0) ? RCDPolarity.POSITIVE : RCDPolarity.NEGATIVE;
 
 					  System.Array.Copy(data, offset, resultData, 0, resultData.Length);
 

@@ -36,7 +36,7 @@ namespace Telbetor.Memory.MRP201.RCD
             int index = (int)shape * ResultsPerShape + (int)multiplier * ResultsPerMultiplier + (int)polarity;
             ResultID resultID = (ResultID)(22008 + index);
             TextWithSubscripts name = new TextWithSubscripts(RCDNames[index]);
-            int valueOffset = (int)(polarity == RCDPolarity.PLUS ? 4 : 8);
+            int valueOffset = (int)(polarity == RCDPolarity.POSITIVE ? 4 : 8);
             float resultMs = BitConverter.ToSingle(data, valueOffset);
 
             // convert us to ms
@@ -48,8 +48,8 @@ namespace Telbetor.Memory.MRP201.RCD
             BitVector32.Section insideSoeCurrentMinusPolarityTrueAndPlusPolarityFalse = BitVector32.CreateSection(1, polarityDoFail);
             BitVector32.Section doFailPlusPolarityTrueAndMinusPolarityFalse = BitVector32.CreateSection(1, insideSoeCurrentMinusPolarityTrueAndPlusPolarityFalse);
 
-            bool insideSoeCurrent = flags[polarity == RCDPolarity.PLUS ? doFailPlusPolarityTrueAndMinusPolarityFalse : insideSoeCurrentMinusPolarityTrueAndPlusPolarityFalse] > 0? true : false;
-            bool doFail = flags[polarity == RCDPolarity.PLUS ? polarityDoFail : polarityLimitOutside] > 0 ? true : false;
+            bool insideSoeCurrent = flags[polarity == RCDPolarity.POSITIVE ? doFailPlusPolarityTrueAndMinusPolarityFalse : insideSoeCurrentMinusPolarityTrueAndPlusPolarityFalse] > 0? true : false;
+            bool doFail = flags[polarity == RCDPolarity.POSITIVE ? polarityDoFail : polarityLimitOutside] > 0 ? true : false;
             
             RCDShapeResultMRP201 result = new RCDShapeResultMRP201(resultID, name, resultMs, multiplier, doFail, rcdAuto, insideSoeCurrent);
             return result;
