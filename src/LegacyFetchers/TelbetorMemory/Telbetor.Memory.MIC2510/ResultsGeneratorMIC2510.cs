@@ -61,7 +61,7 @@ namespace Telbetor.Memory.MIC2510
                     }
                 }
 
-                xmlDocument.AddNumericResult(new TextWithSubscripts("R"), rcontSet.R, "Ω", nrf.Value, nrf.Unit, 1f, (int)ResultID.MIC2510_RCONT);
+                xmlDocument.AddNumericResult(new TextWithSubscripts("R"), rcontSet.R, "Ω", nrf.Value, nrf.Unit, 1f, (int)ResultID.MIC2510_RCONT_R);
             }
 
             // RISO
@@ -72,7 +72,7 @@ namespace Telbetor.Memory.MIC2510
 
                 #region Определяем диапазон в зависимости от выставленного напряжения
                 float voltage = mic2510Results.VOLTAGE.Voltage;
-                if (risoSet.Wires == RisoWiresMIC2510.TWO)
+                if (risoSet.Wires == RisoWiresMIC2510.WIRE_2WIRE)
                 {
                     if (voltage <= 100)
                     {
@@ -105,7 +105,7 @@ namespace Telbetor.Memory.MIC2510
                 // Проходим в цикле по всем парам жил. Выполняем код, одинаковый для данных, не зависящих от типа измерения;
 
                 #region 2 провода
-                if (risoSet.Wires == RisoWiresMIC2510.TWO)
+                if (risoSet.Wires == RisoWiresMIC2510.WIRE_2WIRE)
                 {
                     GenerateRISOResults_MIC_2510(risoSet.Cable.WiresPairs[0], risoSet.Wires, Ranges, xmlDocument);
                     MeasurementPoint[] charPoints = ((RisoCable2WiresMIC2510)(risoSet.Cable)).Characteristic;
@@ -114,7 +114,7 @@ namespace Telbetor.Memory.MIC2510
                         int i = 0;
                         foreach (MeasurementPoint point in charPoints)
                         {
-                            GenerateRISOPointResults_MIC_2510(point, (ResultID)(ResultID.MIC2510_RISO_PAIR_1_T1 + i * 3), Ranges, xmlDocument, true);
+                            GenerateRISOPointResults_MIC_2510(point, (ResultID)(ResultID.MIC2510_RISO_CHAR_RISO_t1 + i * 3), Ranges, xmlDocument, true);
                             i++;
                         }
                     }
@@ -148,7 +148,7 @@ namespace Telbetor.Memory.MIC2510
                 {
                     nrf = ResultFormater.Format(MIC2510Ranges.MIC2510TemperatureFahrenheitRanges, mic2510Results.TEMP.Degrees);
                 }
-                xmlDocument.AddNumericResult(new TextWithSubscripts("Temperature"), mic2510Results.TEMP.Degrees, nrf.Unit, nrf.Value, nrf.Unit, nrf.Multiplicity, (int)ResultID.MIC2510_TEMPERATURE);
+                xmlDocument.AddNumericResult(new TextWithSubscripts("Temperature"), mic2510Results.TEMP.Degrees, nrf.Unit, nrf.Value, nrf.Unit, nrf.Multiplicity, (int)ResultID.MIC2510_TEMPERATURE_TEMP);
             }
         }
 
@@ -198,7 +198,7 @@ namespace Telbetor.Memory.MIC2510
             int pppsc;
             int pppMinpsc;
             int ABsc;
-            if (wires == RisoWiresMIC2510.TWO)
+            if (wires == RisoWiresMIC2510.WIRE_2WIRE)
             {
                 pppsc = 7;
                 pppMinpsc = 6;

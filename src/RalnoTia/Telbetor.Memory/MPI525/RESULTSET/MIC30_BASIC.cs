@@ -32,7 +32,7 @@ namespace Telbetor.Memory.MIC2510.Basic
             this.RcontMeasured = (((i) & 0x80) >> 7 > 0);
             this.RisoMeasured = (((i) & 0x40) >> 6 > 0);
             this.CharateristicPointsCount = this.AutoIso ? 0 : ((i) & 0x3f);
-            this.Wires = this.AutoIso ? ((RisoWiresMIC2510) (((i) & 0x3f))) : RisoWiresMIC2510.RWM_NONE;
+            this.Wires = this.AutoIso ? ((RisoWiresMIC2510) (((i) & 0x3f))) : RisoWiresMIC2510.WIRE_2WIRE;
         }
     }
 }

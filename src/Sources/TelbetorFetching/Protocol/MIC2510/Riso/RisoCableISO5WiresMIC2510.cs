@@ -22,7 +22,7 @@ namespace Telbetor.Memory.MIC2510.Riso
 
         #region Constructors
         public RisoCableISO5WiresMIC2510(RisoWiresPairMIC2510[] wires, int resultsCountPerWiresPair) :
-            base(wires, (int)ResultID.MIC2510_AUTOISO_L1L2_RISO, resultsCountPerWiresPair)
+            base(wires, ResultID.MIC2510_AUTOISO_L1L2_RISO, resultsCountPerWiresPair)
         {
             /* Set properties */
             m_Name = "5-wire AUTO-ISO®";

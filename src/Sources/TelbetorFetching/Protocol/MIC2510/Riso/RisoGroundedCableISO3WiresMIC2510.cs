@@ -15,7 +15,7 @@ namespace Telbetor.Memory.MIC2510.Riso
 
         #region Constructors
         public RisoGroundedCableISO3WiresMIC2510(RisoWiresPairMIC2510[] wires, int resultsCountPerWiresPair) :
-            base(wires, (int)ResultID.MIC2510_AUTOISO_NPE_RISO, resultsCountPerWiresPair)
+            base(wires, ResultID.MIC2510_AUTOISO_NPE_RISO, resultsCountPerWiresPair)
         {
             /* Set properties */
             m_Name = "Cable 3-wire AUTO-ISO®";
