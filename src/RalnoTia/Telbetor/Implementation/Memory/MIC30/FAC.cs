@@ -6,6 +6,7 @@ namespace Telbetor.Memory.MIC30
     internal enum FAC
     {
         AB1_AB2,
-        PI_DAR
+        PI_DAR,
+        SCAN
     }
 }
