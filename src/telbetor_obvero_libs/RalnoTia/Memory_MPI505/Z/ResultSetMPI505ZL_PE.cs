@@ -26,7 +26,7 @@ namespace Telbetor.Memory.MPI505.Z
 		public Noise m_Noise;
 		public ResultSetMPI505ZL_PERCD( byte[] data, int timeStamp, string softwareVersion ): base( data, timeStamp, softwareVersion)
 		{
-			m_Noise = (Noise)~( ( data[1] & ( 1 << 7 ) ) >> 7 );
+			m_Noise = (Noise)( ( data[1] & ( 1 << 7 ) ) >> 7 );
 		}
 	}
 }
