@@ -2575,6 +2575,34 @@ namespace Telbetor
         /// <summary>
         /// MPI-530 - UNISHUKO RLN-PE (7 IDs from here on, as for every wire pair)
         /// </summary>
-        MPI530_UNISHUKO_LNPE_RISO = 23345
+        MPI530_UNISHUKO_LNPE_RISO = 23345,
+        /// <summary>
+        /// MZC-305 - ZLL, ZLN, ZLPERCD, ZLPE
+        /// </summary>
+        MZC305_ZLL_ZSLL = 23352,
+        MZC305_ZLL_IKLL = 23353,
+        MZC305_ZLL_RSLL = 23354,
+        MZC305_ZLL_XSLL = 23355,
+        MZC305_ZLL_UNLL = 23356,
+        MZC305_ZLL_USLL = 23357,
+        MZC305_ZLN_ZSLN = 23358,
+        MZC305_ZLN_IKLN = 23359,
+        MZC305_ZLN_RSLN = 23360,
+        MZC305_ZLN_XSLN = 23361,
+        MZC305_ZLN_UNLN = 23362,
+        MZC305_ZLN_USLN = 23363,
+        MZC305_ZLPERCD_ZSLPERCD = 23364,
+        MZC305_ZLPERCD_IKLPERCD = 23365,
+        MZC305_ZLPERCD_RSLPERCD = 23366,
+        MZC305_ZLPERCD_XSLPERCD = 23367,
+        MZC305_ZLPERCD_UNLPERCD = 23368,
+        MZC305_ZLPERCD_USLPERCD = 23369,
+        MZC305_ZLPERCD_NOISE = 23370,
+        MZC305_ZLPE_ZSLPE = 23371,
+        MZC305_ZLPE_IKLPE = 23372,
+        MZC305_ZLPE_RSLPE = 23373,
+        MZC305_ZLPE_XSLPE = 23374,
+        MZC305_ZLPE_UNLPE = 23375,
+        MZC305_ZLPE_USLPE = 23376
     }
 }

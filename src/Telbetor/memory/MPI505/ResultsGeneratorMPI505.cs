@@ -61,7 +61,7 @@ namespace Telbetor.Memory.MPI505 {
             TextWithSubscripts untran3 = null;
             
             if(r is ResultSetMPI505ZL_N) {
-                if(r.Mains == ResultSetMPI505ZL_N.Ln.L_L) {
+                if(r.Mains == Z.MainsType.LL) {
                     untran1 = new TextWithSubscripts("Z", "L-L");
                     untran2 = new TextWithSubscripts("Z", "L-L");
                     untran3 = new TextWithSubscripts("U", "L-L");
@@ -117,7 +117,7 @@ namespace Telbetor.Memory.MPI505 {
             xmlDocument.AddResultSet(untran1);
 
             if(r is ResultSetMPI505ZL_PERCD) {
-                xmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!", null), (((ResultSetMPI505ZL_PERCD)r).m_Noise == ResultSetMPI505ZL_PERCD.Noise.NO) ? "YES" : "NO", "YES", "NO", null, 12024);
+                xmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!", null), (((ResultSetMPI505ZL_PERCD)r).m_Noise == Z.Noise.DETECTED) ? "YES" : "NO", "YES", "NO", null, 12024);
             }
             
             NumericResultFormat numericFormat = ResultFormater.Format(MPI505Ranges.MPI505ZsRanges, r.Zs);
@@ -163,7 +163,7 @@ namespace Telbetor.Memory.MPI505 {
 
             NumericResultFormat numberFormat;
 
-            xmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!", null), (r.m_Noise == ResultSetMPI505RCONT.Noise.NO) ? "YES" : "NO", "YES", "NO", null, 12028);
+            xmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!", null), (r.m_Noise == Rcont.Noise.DETECTED) ? "YES" : "NO", "YES", "NO", null, 12028);
 
             if (r.R < 0f) {
                 numberFormat = ResultFormater.Format(MPI505Ranges.MPI505RcontRanges, -r.R);
@@ -274,9 +274,9 @@ namespace Telbetor.Memory.MPI505 {
             
             xmlDocument.AddResultSet(new TextWithSubscripts("R", "ISO"));
 
-            xmlDocument.AddLogicalResult(new TextWithSubscripts("LIMIT I!", null), (r.m_Limit == ResultSetMPI505RISO.Limit.YES) ? "YES" : "NO", "YES", "NO", null, 12032);
-            xmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!", null), (r.m_Noise == ResultSetMPI505RISO.Noise.NO) ? "YES" : "NO", "YES", "NO", null, 12033);
-            xmlDocument.AddLogicalResult(new TextWithSubscripts("Last wire", null), (r.m_T123 == ResultSetMPI505RISO.T123.NO) ? "YES" : "NO", "YES", "NO", null, 12034);
+            xmlDocument.AddLogicalResult(new TextWithSubscripts("LIMIT I!", null), (r.m_Limit == Riso.Limit.DETECTED) ? "YES" : "NO", "YES", "NO", null, 12032);
+            xmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!", null), (r.m_Noise == Riso.Noise.DETECTED) ? "YES" : "NO", "YES", "NO", null, 12033);
+            xmlDocument.AddLogicalResult(new TextWithSubscripts("Last wire", null), (r.m_T123 == Riso.T123.SET) ? "YES" : "NO", "YES", "NO", null, 12034);
             
             if(null == rangeArray) {
                 numberFormat = new NumericResultFormat("error", "unknown", 0);
@@ -368,7 +368,7 @@ namespace Telbetor.Memory.MPI505 {
                         NumericResultFormat numberFormat = null;
                         float resultValue = result.Result;
                         
-                        if(!result.RCDSwitchedOff && result.Multiplier != RCDCurrentMultiplier.Error) {
+                        if(!result.RCDSwitchedOff && result.Multiplier != RCDCurrentMultiplier.x05) {
                             numberFormat = new NumericResultFormat("RCD!", "", 1);
                             resultValue = 0f;
                             xmlDocument.AddNumericResult(result.Name, resultValue, "s", numberFormat.Value, numberFormat.Unit, numberFormat.Multiplicity, (int)result.ID);
@@ -404,7 +404,7 @@ namespace Telbetor.Memory.MPI505 {
                                     }
                                 }
                                 
-                                if(result.Multiplier == RCDCurrentMultiplier.Error && result.RCDSwitchedOff) {
+                                if(result.Multiplier == RCDCurrentMultiplier.x05 && result.RCDSwitchedOff) {
                                     xmlDocument.AddNumericResult(result.Name, resultValue, "s", (numberFormat.Value + "!"), numberFormat.Unit, numberFormat.Multiplicity, (int)result.ID);
                                 }
                                 else {

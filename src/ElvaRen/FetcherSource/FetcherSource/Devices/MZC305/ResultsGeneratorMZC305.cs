@@ -74,7 +74,7 @@ namespace Telbetor.Memory.MZC305
 
             if (r is ResultSetMPI505ZL_N)
             {
-                if (r.Mains == MainsType.L_L)
+                if (r.Mains == MainsType.LL)
                 {
                     zxn = new TextWithSubscripts("Z", "L-L");
                     zx = new TextWithSubscripts("Z", "L-L");
@@ -134,7 +134,7 @@ namespace Telbetor.Memory.MZC305
             {
                 xmlDocument.AddLogicalResult(
                     new TextWithSubscripts("NOISE!", null),
-                    (((ResultSetMPI505ZL_PERCD)r).m_Noise == Noise.CONNECTED) ? "YES" : "NO",
+                    (((ResultSetMPI505ZL_PERCD)r).m_Noise == Noise.DETECTED) ? "YES" : "NO",
                     "YES", "NO", null,
                     (int)ResultID.MZC305_ZLPERCD_NOISE);
             }
