@@ -802,7 +802,6 @@ namespace Telbetor
                     tp = tpSet[k];
                     serialPort = new FetcherSerialPort();
 
-                    serialPort.PortName = detectedIDs[i].SerialPortName;
                     serialPort.BaudRate = tp.BaudRate;
                     serialPort.DataBits = tp.DataBits;
                     serialPort.StopBits = tp.StopBits;
@@ -812,6 +811,7 @@ namespace Telbetor
                     {
                         try
                         {
+                            serialPort.PortName = detectedIDs[i].SerialPortName;
                             serialPort.Open();
                         }
                         catch (Exception) { readBuffer = null; continue; }
