@@ -201,50 +201,43 @@ namespace Telbetor.Tests
 
         #endregion
 
-        /// <summary>Saves, validates against the results schema and loads the document.</summary>
-        private static XElement SaveAndValidate(FetcherXmlDocument document)
+        /// <summary>Runs a fetch job through the public Fetcher, as a host does, and loads the XML it wrote.</summary>
+        private static XElement Fetch(Action<Fetcher, string> job)
         {
-            string path = Path.GetTempFileName();
-            document.Save(path);
-            Assert.True(FetcherXmlDocument.ValidateXmlFile(path));
-            return XElement.Load(path);
+            string xml = Path.GetTempFileName();
+            FetcherHost host = new FetcherHost().Run(f => job(f, xml));
+            Assert.Equal("FetchCompleted", host.Ending);
+            Assert.True(FetcherXmlDocument.ValidateXmlFile(xml));
+            return XElement.Load(xml);
         }
 
-        /// <summary>The cell loop of FetchResults ("Memory") for PAT-800/805 from a file, bank 1.</summary>
+        /// <summary>J1 from a PAT-805 memory dump, bank 1, cells 1 to cellTo.</summary>
         private static XElement FetchPat80xCells(string dumpPath, int cellTo)
         {
-            DeviceID device = new DeviceID();
-            device.ID = 35;
-            FetcherXmlDocument document = new FetcherXmlDocument("PAT-805", "");
-            PAT80XFromFileFactory factory = new PAT80XFromFileFactory(dumpPath);
-            document.AddBank(1);
-            int lastWrittenCell = ((ICellDataFetcher)factory.GetDataFetcher(MemoryType.BANKSANDCELLS)).GetLastWrittenCell(1);
-            for (int cell = 1; cell <= cellTo; cell++)
-            {
-                document.AddCell(cell);
-                if (lastWrittenCell == 0 || cell > lastWrittenCell)
-                {
-                    document.AddCellComment("Empty cell");
-                }
-                else
-                {
-                    ResultsGeneratorPAT80X.GenerateCellResults_PAT80X(1, cell, device, document, factory);
-                }
-            }
-            return SaveAndValidate(document);
+            return Fetch((f, xml) => f.FetchCellsToXmlFile(35, dumpPath, "", "", xml, new[] { 1 }, new[] { 1 }, new[] { cellTo }, "Memory"));
+        }
+
+        /// <summary>J2/J3 from an MPI-530 folder: all zeros for the list, else one registration or snapshot.</summary>
+        private static XElement FetchMpi530(string root, string storage, int number, int from, int to)
+        {
+            return Fetch((f, xml) => f.FetchCellsToXmlFile(20, root, "", "", xml, new[] { number }, new[] { from }, new[] { to }, storage));
         }
 
         /// <summary>
-        /// One FetchTree or FetchResults ("Logger", "Snapshot") job of MPI-530 on the folder, the way the worker
-        /// builds the factory for it (folder path ending with a separator).
+        /// J4 below the Fetcher: FetchTreeToXmlFile takes the meter from what autodetection found, and no
+        /// detection here reports an MPI-530 (see the tree test), so the tree is read the way FetchTree reads it.
         /// </summary>
-        private static XElement FetchMpi530(string root, Action<DeviceID, FetcherXmlDocument, IDeviceFactory> generate)
+        private static XElement FetchMpi530Tree(string root, Action<DeviceID, FetcherXmlDocument, IDeviceFactory> generate)
         {
             DeviceID device = new DeviceID();
             device.ID = 20;
             FetcherXmlDocument document = new FetcherXmlDocument("MPI-530", "");
-            generate(device, document, new MPI530FromWindowsFileSystemFactory(root + Path.DirectorySeparatorChar, p => true));
-            return SaveAndValidate(document);
+            generate(device, document, DeviceSuperFactory.CreateDeviceFactory(MeterModel.MPI530, DeviceID.ConnectionType.SDSFILE,
+                root + Path.DirectorySeparatorChar, p => true));
+            string path = Path.GetTempFileName();
+            document.Save(path);
+            Assert.True(FetcherXmlDocument.ValidateXmlFile(path));
+            return XElement.Load(path);
         }
 
         private static string[] Values(XElement set, string kind, string child)
@@ -298,20 +291,25 @@ namespace Telbetor.Tests
         public void Pat80xCellOfInvalidTestTypeEndsTheJob()
         {
             string dump = BuildPat80xDump(Pat80xCell(0x20, 0x01, 0x01, null));
-            FetchException error = Assert.Throws<FetchException>(() => FetchPat80xCells(dump, 1));
-            Assert.Equal(ErrorID.INVALIDPARAMETERS, error.Error);
+            FetcherHost host = new FetcherHost().Run(f => f.FetchCellsToXmlFile(35, dump, "", "", Path.GetTempFileName(), new[] { 1 }, new[] { 1 }, new[] { 1 }, "Memory"));
+            Assert.Equal(ErrorID.INVALIDPARAMETERS, host.Error);
         }
 
         [Fact]
         public void Mpi530FolderGivesClientListThenOneClient()
         {
             string root = BuildMpi530Folder();
-            XElement[] clients = FetchMpi530(root, ResultsXmlGenerator.GenerateTreeRoot).Elements(Ns + "client").ToArray();
+            // through the public Fetcher the tree job needs a detected MPI-530; none is detected here
+            FetchException notPresent = Assert.Throws<FetchException>(() =>
+                new Fetcher().FetchTreeToXmlFile(20, root, "", "", Path.GetTempFileName(), ""));
+            Assert.Equal(ErrorID.METERNOTPRESENT, notPresent.Error);
+
+            XElement[] clients = FetchMpi530Tree(root, ResultsXmlGenerator.GenerateTreeRoot).Elements(Ns + "client").ToArray();
             Assert.Equal(10, clients.Length);
             Assert.Equal(new[] { "ACME", "Factory", "Main 1", "Lodz", "90-001" },
                 new[] { "name", "description", "address", "city", "zipcode" }.Select(a => (string)clients[1].Attribute(a)));
 
-            XElement client = FetchMpi530(root, (d, x, f) => ResultsXmlGenerator.GenerateClientResults("Customer_001", d, x, f)).Element(Ns + "client");
+            XElement client = FetchMpi530Tree(root, (d, x, f) => ResultsXmlGenerator.GenerateClientResults("Customer_001", d, x, f)).Element(Ns + "client");
             Assert.Equal("ACME", (string)client.Attribute("name"));
             XElement measurementObject = client.Element(Ns + "measurementObject");
             Assert.Equal("Hall", (string)measurementObject.Attribute("description"));
@@ -332,11 +330,11 @@ namespace Telbetor.Tests
         public void Mpi530FolderGivesRegistrationsListThenOneRegistration()
         {
             string root = BuildMpi530Folder();
-            XElement listed = FetchMpi530(root, ResultsXmlGenerator.GenerateRegistrationsList).Element(Ns + "registration");
+            XElement listed = FetchMpi530(root, "Logger", 0, 0, 0).Element(Ns + "registration");
             Assert.Equal(new[] { "1", "3" }, new[] { (string)listed.Attribute("number"), (string)listed.Attribute("recordsCount") });
 
-            XElement registration = FetchMpi530(root, (d, x, f) => ResultsXmlGenerator.GenerateRegistrationResults(root, 0, 1, 2, d, x, f)).Element(Ns + "registration");
-            Assert.Equal(new[] { "0", "3" }, new[] { (string)registration.Attribute("number"), (string)registration.Attribute("recordsCount") });
+            XElement registration = FetchMpi530(root, "Logger", 1, 1, 2).Element(Ns + "registration");
+            Assert.Equal(new[] { "1", "3" }, new[] { (string)registration.Attribute("number"), (string)registration.Attribute("recordsCount") });
             XElement header = registration.Element(Ns + "resultSet");
             Assert.Equal("Uf", header.Element(Ns + "name").Value);
             Assert.Equal(new[] { "230", "220", "240" }, Values(header, "numericResult", "value"));
@@ -352,13 +350,13 @@ namespace Telbetor.Tests
         public void Mpi530FolderGivesSnapshotsListThenOneSnapshot()
         {
             string root = BuildMpi530Folder();
-            XElement listed = FetchMpi530(root, ResultsXmlGenerator.GenerateSnapshotsList).Element(Ns + "snapshot");
+            XElement listed = FetchMpi530(root, "Snapshot", 0, 0, 0).Element(Ns + "snapshot");
             Assert.Equal("1", (string)listed.Attribute("number"));
             Assert.Equal(new[] { "Uf" }, listed.Elements(Ns + "resultSet").Select(r => r.Element(Ns + "name").Value));
             Assert.Equal("1700001000", (string)listed.Descendants(Ns + "timeResult").Single().Element(Ns + "value"));
 
-            XElement snapshot = FetchMpi530(root, (d, x, f) => ResultsXmlGenerator.GenerateSnapshotResults(root, 0, 0, 0, d, x, f)).Element(Ns + "snapshot");
-            Assert.Equal("0", (string)snapshot.Attribute("number"));
+            XElement snapshot = FetchMpi530(root, "Snapshot", 1, 0, 0).Element(Ns + "snapshot");
+            Assert.Equal("1", (string)snapshot.Attribute("number"));
             XElement[] sets = snapshot.Elements(Ns + "resultSet").ToArray();
             Assert.Equal(new[] { "Uf", "single results", "oscillogram" }, sets.Select(r => r.Element(Ns + "name").Value));
             Assert.Equal(new[] { "231", "50.0" }, Values(sets[1], "numericResult", "value"));

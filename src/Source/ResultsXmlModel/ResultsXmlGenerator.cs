@@ -31,11 +31,11 @@ namespace Telbetor.Memory.ResultsXmlModel
         public static void GenerateSnapshotResults(string path, int registrationNumber, int recordNumberFrom, int recordNumberTo, DeviceID deviceID, FetcherXmlDocument xmlDocument, Device.IDeviceFactory deviceFactory)
         {
             var snapshotFetcher = (ISnapshotFetcher)deviceFactory.GetDataFetcher(MemoryType.SNAPSHOT);
-            ResultsSnapshot snapshot = snapshotFetcher.FetchSnapshot(registrationNumber);
+            ResultsSnapshot snapshot = snapshotFetcher.FetchSnapshot(registrationNumber - 1);
 
             if (snapshot != null)
             {
-                xmlDocument.AddSnapshot(snapshot.Number);
+                xmlDocument.AddSnapshot(snapshot.Number + 1);
 
                 if (snapshot.ResultSets != null)
                 {
@@ -65,11 +65,11 @@ namespace Telbetor.Memory.ResultsXmlModel
         public static void GenerateRegistrationResults(string path, int registrationNumber, int recordNumberFrom, int recordNumberTo, DeviceID deviceID, FetcherXmlDocument xmlDocument, Device.IDeviceFactory deviceFactory)
         {
             var registrationFetcher = (IRegistrationFetcher)deviceFactory.GetDataFetcher(MemoryType.LOGGER);
-            ResultsRegistration registration = registrationFetcher.FetchRegistration(registrationNumber, recordNumberFrom, recordNumberTo);
+            ResultsRegistration registration = registrationFetcher.FetchRegistration(registrationNumber - 1, recordNumberFrom, recordNumberTo);
 
             if (registration != null)
             {
-                xmlDocument.AddRegistration(registration.Number, registration.RecordsCount);
+                xmlDocument.AddRegistration(registration.Number + 1, registration.RecordsCount);
 
                 if (registration.ResultSets != null)
                 {
