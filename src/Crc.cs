@@ -30,7 +30,7 @@ namespace Telbetor
             return (ushort)(TempCRC & 0xffff);
         }
 
-        public static byte[] Add(byte[] Data)
+        public static byte[] Add(params byte[] Data)
         {
             return Add(Data, 0, Data.Length);
         }

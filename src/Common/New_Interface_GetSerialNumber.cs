@@ -1,7 +1,6 @@
 using System.IO.Ports;
 using Telbetor.Common;
 using Telbetor.Common.FileSystem;
-using Telbetor.Common.FileSystem.FileSystemSerialAccess;
 using Telbetor.Common.FileSystem.SDS;
 using static Telbetor.Common.Progress;
 

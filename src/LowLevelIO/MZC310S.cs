@@ -55,9 +55,9 @@ namespace Telbetor.Memory.MZC310S
                 float rs            = Fetcher.MsbBytesToFloat(data, 24);
                 float xs            = Fetcher.MsbBytesToFloat(data, 28);
 
-                xmlDocument.AddResultSet(new Common.TextWithSubscripts("Z", "S"));
+                xmlDocument.AddResultSet(new TextWithSubscripts("Z", "S"));
 
-                xmlDocument.AddLogicalResult(new Common.TextWithSubscripts("U", null), (voltageREF == 0x00 ? "220/380V" : "230/400V"), null, null, null, 11000);
+                xmlDocument.AddLogicalResult(new TextWithSubscripts("U", null), (voltageREF == 0x00 ? "220/380V" : "230/400V"), null, null, null, 11000);
 
                 NumericResultFormat voltageFormat;
                 if (voltage == 220.0f || voltage == 230.0f || voltage == 380.0f || voltage == 400.0f)
@@ -69,42 +69,42 @@ namespace Telbetor.Memory.MZC310S
                     voltageFormat = new NumericResultFormat("error", "unknown", 0.0f);
                 }
 
-                xmlDocument.AddNumericResult(new Common.TextWithSubscripts("U", "n"), voltage, "V", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11001);
+                xmlDocument.AddNumericResult(new TextWithSubscripts("U", "n"), voltage, "V", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11001);
                 voltageFormat = ResultFormater.Format(MZC310SRanges.MZC310SVoltageRanges, voltageLLorLN);
                 switch ((int)voltage)
                 {
                     case 220:
                     case 230:
-                        xmlDocument.AddNumericResult(new Common.TextWithSubscripts("U", "LN"), voltageLLorLN, "V", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11002);
+                        xmlDocument.AddNumericResult(new TextWithSubscripts("U", "LN"), voltageLLorLN, "V", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11002);
                         isSll = false;
                         break;
                     case 380:
                     case 400:
-                        xmlDocument.AddNumericResult(new Common.TextWithSubscripts("U", "LL"), voltageLLorLN, "V", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11003);
+                        xmlDocument.AddNumericResult(new TextWithSubscripts("U", "LL"), voltageLLorLN, "V", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11003);
                         isSll = true;
                         break;
                     default:
-                        xmlDocument.AddNumericResult(new Common.TextWithSubscripts("unknown", null), voltageLLorLN, "V", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 0);
+                        xmlDocument.AddNumericResult(new TextWithSubscripts("unknown", null), voltageLLorLN, "V", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 0);
                         isSll = null;
                         break;
                 }
 
                 voltageFormat = ResultFormater.Format(MZC310SRanges.MZC310SFrequencyRanges, frequency);
-                xmlDocument.AddNumericResult(new Common.TextWithSubscripts("f", null), frequency, "Hz", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11004);
+                xmlDocument.AddNumericResult(new TextWithSubscripts("f", null), frequency, "Hz", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11004);
 
                 if ((data[1] & 0x1) != 0)
                 {//2P
                     voltageFormat = ResultFormater.Format(MZC310SRanges.MZC310SIk2PRanges, ik);
-                    xmlDocument.AddNumericResult(new Common.TextWithSubscripts("I", "K"), ik, "A", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11005);
+                    xmlDocument.AddNumericResult(new TextWithSubscripts("I", "K"), ik, "A", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11005);
 
                     voltageFormat = ResultFormater.Format(MZC310SRanges.MZC310SZsRsXs2PRanges, zs);
-                    xmlDocument.AddNumericResult(new Common.TextWithSubscripts("Z", null), zs, "Ω", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11006);
+                    xmlDocument.AddNumericResult(new TextWithSubscripts("Z", null), zs, "Ω", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11006);
 
                     voltageFormat = ResultFormater.Format(MZC310SRanges.MZC310SZsRsXs2PRanges, rs);
-                    xmlDocument.AddNumericResult(new Common.TextWithSubscripts("R", null), rs, "Ω", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11007);
+                    xmlDocument.AddNumericResult(new TextWithSubscripts("R", null), rs, "Ω", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11007);
 
                     voltageFormat = ResultFormater.Format(MZC310SRanges.MZC310SZsRsXs2PRanges, xs);
-                    xmlDocument.AddNumericResult(new Common.TextWithSubscripts("X", "L"), xs, "Ω", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11008);
+                    xmlDocument.AddNumericResult(new TextWithSubscripts("X", "L"), xs, "Ω", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11008);
                 }
                 else if ((data[1] & 0x2) != 0)
                 {//4P
@@ -124,11 +124,11 @@ namespace Telbetor.Memory.MZC310S
                         }
                         if ((data[0] & 0x2) == 0)
                         {
-                            xmlDocument.AddNumericResult(new Common.TextWithSubscripts("U", subscript), noise, "V", noise.ToString(), "V", 1.0f, soonumberDataname);
+                            xmlDocument.AddNumericResult(new TextWithSubscripts("U", subscript), noise, "V", noise.ToString(), "V", 1.0f, soonumberDataname);
                         }
                         else
                         {
-                            xmlDocument.AddNumericResult(new Common.TextWithSubscripts("U", subscript), 0, "V", "NOISE!", null, 1.0f, soonumberDataname);
+                            xmlDocument.AddNumericResult(new TextWithSubscripts("U", subscript), 0, "V", "NOISE!", null, 1.0f, soonumberDataname);
                         }
                     }
 
@@ -144,16 +144,16 @@ namespace Telbetor.Memory.MZC310S
                     {
                         voltageFormat = ResultFormater.Format(MZC310SRanges.MZC310SIk4PUlnRanges, ik);
                     }
-                    xmlDocument.AddNumericResult(new Common.TextWithSubscripts("I", "K"), ik, "A", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11009);
+                    xmlDocument.AddNumericResult(new TextWithSubscripts("I", "K"), ik, "A", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11009);
 
                     voltageFormat = ResultFormater.Format(MZC310SRanges.MZC310SZsRsXs4PRanges, zs);
-                    xmlDocument.AddNumericResult(new Common.TextWithSubscripts("Z", null), zs, "Ω", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11010);
+                    xmlDocument.AddNumericResult(new TextWithSubscripts("Z", null), zs, "Ω", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11010);
 
                     voltageFormat = ResultFormater.Format(MZC310SRanges.MZC310SZsRsXs4PRanges, rs);
-                    xmlDocument.AddNumericResult(new Common.TextWithSubscripts("R", null), rs, "Ω", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11011);
+                    xmlDocument.AddNumericResult(new TextWithSubscripts("R", null), rs, "Ω", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11011);
 
                     voltageFormat = ResultFormater.Format(MZC310SRanges.MZC310SZsRsXs4PRanges, xs);
-                    xmlDocument.AddNumericResult(new Common.TextWithSubscripts("X", "L"), xs, "Ω", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11012);
+                    xmlDocument.AddNumericResult(new TextWithSubscripts("X", "L"), xs, "Ω", voltageFormat.Value, voltageFormat.Unit, voltageFormat.Multiplicity, 11012);
                 }
             }
         }

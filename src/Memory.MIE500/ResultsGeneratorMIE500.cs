@@ -12,7 +12,7 @@ namespace Telbetor.Memory.MIE500
 		/// <param name="cellNumber">The cell number.</param>
 		/// <param name="xmlDocument">The XML document.</param>
 		/// <param name="deviceFactory">The device factory.</param>
-		public void GenerateCellResults(int bankNumber, int cellNumber, int totalCellsToFetchCount, Telbetor.Device.DeviceID deviceID, FetcherXmlDocument xmlDocument, Telbetor.Device.IDeviceFactory deviceFactory)
+		public void GenerateCellResults(int bankNumber, int cellNumber, int totalCellsToFetchCount, Telbetor.DeviceID deviceID, FetcherXmlDocument xmlDocument, Telbetor.Device.IDeviceFactory deviceFactory)
 		{
 			// To samo co dla bankow i komorek
 			Telbetor.Memory.BankCell.ICellDataFetcher dataFetcher = (Telbetor.Memory.BankCell.ICellDataFetcher)deviceFactory.GetDataFetcher(MemoryType.CELLS);
@@ -49,7 +49,7 @@ namespace Telbetor.Memory.MIE500
 
 		protected static void GenerateCellResults_MIE500(byte[] data, String meterSoftwareVersion, FetcherXmlDocument xmlDocument)
 		{
-			UInt16 flags = Telbetor.Memory.Fetcher.LsbBytesToUshort(data, 0);
+			UInt16 flags = Telbetor.Fetcher.LsbBytesToUshort(data, 0);
 			float floatResult;
 			string textResult;
 
@@ -70,7 +70,7 @@ namespace Telbetor.Memory.MIE500
 				xmlDocument.AddResultSet(new TextWithSubscripts("RCD"));
 
 				//<!-- 06 2 bajty S RCD d AutoSIn, wartosci: RCD, YES, NO -->
-				if (MakeMIE500Result(Telbetor.Memory.Fetcher.LsbBytesToUshort(data, 2), out textResult, out floatResult))
+				if (MakeMIE500Result(Telbetor.Fetcher.LsbBytesToUshort(data, 2), out textResult, out floatResult))
 				{
 					if (textResult == null)
 					{
@@ -85,7 +85,7 @@ namespace Telbetor.Memory.MIE500
 					textResult, "YES", "NO", "NOAUTO", 8002);
 
 				// 	<!-- 30 2 bajty S RCD d AutoPuls, wartosci: RCD, YES, NO -->
-				if (MakeMIE500Result(Telbetor.Memory.Fetcher.LsbBytesToUshort(data, 24), out textResult, out floatResult))
+				if (MakeMIE500Result(Telbetor.Fetcher.LsbBytesToUshort(data, 24), out textResult, out floatResult))
 				{
 					if (textResult == null)
 					{
@@ -182,7 +182,7 @@ namespace Telbetor.Memory.MIE500
 				xmlDocument.AddNumericResult(new TextWithSubscripts("U", "L"), floatResult, "V", textResult, "V", 1f, 8005);
 
 				// 	<!-- 24 2 bajty U RCD d UB, wartosci odczytu na wyswietlaczu -->
-				if (MakeMIE500Result(Telbetor.Memory.Fetcher.LsbBytesToUshort(data, 46), out textResult, out floatResult))
+				if (MakeMIE500Result(Telbetor.Fetcher.LsbBytesToUshort(data, 46), out textResult, out floatResult))
 				{
 					if (textResult != null)
 					{
@@ -197,7 +197,7 @@ namespace Telbetor.Memory.MIE500
 				}
 
 				// 	<!-- 25 2 bajty S RCD d Re, wartosci odczytu na wyswietlaczu -->
-				if (MakeMIE500Result(Telbetor.Memory.Fetcher.LsbBytesToUshort(data, 48), out textResult, out floatResult))
+				if (MakeMIE500Result(Telbetor.Fetcher.LsbBytesToUshort(data, 48), out textResult, out floatResult))
 				{
 					if (textResult != null)
 					{
@@ -459,7 +459,7 @@ namespace Telbetor.Memory.MIE500
 							break;
 					}
 
-					if (MakeMIE500Result(Telbetor.Memory.Fetcher.LsbBytesToUshort(data, wtf), out textResult, out floatResult))
+					if (MakeMIE500Result(Telbetor.Fetcher.LsbBytesToUshort(data, wtf), out textResult, out floatResult))
 					{
 						if (textResult != null)
 						{
@@ -495,7 +495,7 @@ namespace Telbetor.Memory.MIE500
 				xmlDocument.AddResultSet(new TextWithSubscripts("Z", "S"));
 
 				// 27 2 bajty S Zs,  mieraPomiaru S wartosci odczytu na wyswietlaczu
-				if (MakeMIE500Result(Telbetor.Memory.Fetcher.LsbBytesToUshort(data, data.Length - 4), out textResult, out floatResult))
+				if (MakeMIE500Result(Telbetor.Fetcher.LsbBytesToUshort(data, data.Length - 4), out textResult, out floatResult))
 				{
 					if (textResult != null)
 					{
@@ -510,7 +510,7 @@ namespace Telbetor.Memory.MIE500
 				}
 
 				// 27 2 bajty S Ik,  wartosci odczytu na wyswietlaczu
-				if (MakeMIE500Result(Telbetor.Memory.Fetcher.LsbBytesToUshort(data, data.Length - 2), out textResult, out floatResult))
+				if (MakeMIE500Result(Telbetor.Fetcher.LsbBytesToUshort(data, data.Length - 2), out textResult, out floatResult))
 				{
 					if (textResult != null)
 					{

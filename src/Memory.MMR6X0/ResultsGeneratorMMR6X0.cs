@@ -12,7 +12,7 @@ namespace Telbetor.Memory.MMR6X0
 		/// <param name="cellNumber">The cell number.</param>
 		/// <param name="xmlDocument">The XML document.</param>
 		/// <param name="deviceFactory">The device factory.</param>
-		public void GenerateCellResults(int bankNumber, int cellNumber, int totalCellsToFetchCount, Telbetor.Device.DeviceID deviceID, FetcherXmlDocument xmlDocument, Telbetor.Device.IDeviceFactory deviceFactory)
+		public void GenerateCellResults(int bankNumber, int cellNumber, int totalCellsToFetchCount, Telbetor.DeviceID deviceID, FetcherXmlDocument xmlDocument, Telbetor.Device.IDeviceFactory deviceFactory)
 		{
 			Telbetor.Memory.BankCell.ICellDataFetcher dataFetcher = (Telbetor.Memory.BankCell.ICellDataFetcher)deviceFactory.GetDataFetcher(MemoryType.BANKSANDCELLS);
 
@@ -64,9 +64,9 @@ namespace Telbetor.Memory.MMR6X0
 			String I_t = String.Empty;
 			float I_multi = 0.0f;
 			String I_multi_t = String.Empty;
-			float Rl = Telbetor.Memory.Fetcher.MsbBytesToFloat(data, 4);
-			float Rl2 = Telbetor.Memory.Fetcher.MsbBytesToFloat(data, 8);
-			float Rr = Telbetor.Memory.Fetcher.MsbBytesToFloat(data, 12);
+			float Rl = Telbetor.Fetcher.MsbBytesToFloat(data, 4);
+			float Rl2 = Telbetor.Fetcher.MsbBytesToFloat(data, 8);
+			float Rr = Telbetor.Fetcher.MsbBytesToFloat(data, 12);
 			bool N = ((data[0] & 0x01) != 0) ? false : true;
 			bool R = ((data[0] & 0x02) != 0) ? true : false;
 			bool NOISE = ((data[0] & 0x04) != 0) ? true : false;

@@ -2575,6 +2575,18 @@ namespace Telbetor
         /// <summary>
         /// MPI-530 - UNISHUKO RLN-PE (7 IDs from here on, as for every wire pair)
         /// </summary>
-        MPI530_UNISHUKO_LNPE_RISO = 23345
+        MPI530_UNISHUKO_LNPE_RISO = 23345,
+        /// <summary>
+        /// MIC-10k1 - DD of the wire pairs N-PE ... L3-PE (10 IDs from here on, in PairNames.WiresName order)
+        /// </summary>
+        MIC10k1_DD_DDNPE = 24000,
+        /// <summary>
+        /// MIC-10k1 - DD of the cables L1-G ... PE-G (5 IDs from here on, in PairNames.CableName order)
+        /// </summary>
+        MIC10k1_DD_DDL1G = 24010,
+        /// <summary>
+        /// MIC-10k1 - DD of the insulation of two wires
+        /// </summary>
+        MIC10k1_DD_DDISO = 24015
     }
 }

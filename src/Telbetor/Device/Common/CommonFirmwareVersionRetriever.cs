@@ -13,6 +13,8 @@ namespace Telbetor.Device.Common {
 
         protected int m_ReplyBytesExpected;
 
+        protected VersionReplyFormat m_VersionReplyFormat;
+
         public CommonFirmwareVersionRetriever(
             ISerialPort serialPort,
             Query.SimpleQueryDelegate query,
@@ -23,6 +25,20 @@ namespace Telbetor.Device.Common {
             m_Query = query;
             m_ReadFirmwareVersionCommand = readFirmwareVersionCommand;
             m_ReplyBytesExpected = replyBytesExpected;
+        }
+
+        /// <summary>
+        /// Retriever that returns only the software version of the reply, cut out as <paramref name="versionReplyFormat"/> lays it out.
+        /// </summary>
+        public CommonFirmwareVersionRetriever(
+            ISerialPort serialPort,
+            Query.SimpleQueryDelegate query,
+            byte[] readFirmwareVersionCommand,
+            int replyBytesExpected,
+            VersionReplyFormat versionReplyFormat)
+            : this(serialPort, query, readFirmwareVersionCommand, replyBytesExpected) {
+
+            m_VersionReplyFormat = versionReplyFormat;
         }
 
         #region IFirmwareVersionRetriever Members
@@ -39,6 +55,11 @@ namespace Telbetor.Device.Common {
                 BinaryReader br = new BinaryReader(ms, Encoding.ASCII);
 
                 firmwareVersion = new string(br.ReadChars(data.Length));
+
+                if (null != m_VersionReplyFormat) {
+                    firmwareVersion = firmwareVersion.Substring(m_VersionReplyFormat.SoftwareVersionStringOffset,
+                        m_VersionReplyFormat.SoftwareVersionStringLength).Trim();
+                }
             }
 
             return firmwareVersion;

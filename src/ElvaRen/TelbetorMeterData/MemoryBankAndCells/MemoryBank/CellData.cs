@@ -7,7 +7,7 @@ namespace Telbetor.Memory.BankCell
     {
         protected ResultsSetData[] m_Slots;
 
-        public CellData(int cellNumber, ResultsSetData[] slots)
+        public CellData(int cellNumber, params ResultsSetData[] slots)
             : base(cellNumber)
         {
             this.m_Slots = slots;

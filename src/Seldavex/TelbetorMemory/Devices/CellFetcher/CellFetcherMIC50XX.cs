@@ -170,7 +170,7 @@ namespace Telbetor.Memory.MIC50XX
                     int offset = m_ResultSetOffset[i];
                     byte[] slot = new byte[size];
                     Array.Copy(data, offset, slot, 0, size);
-                    slots[i] = new ResultsSetData(slot);
+                    slots[i] = new ResultsSetData(slot, 0);
                 }
 
                 result = new CellData(cellNumber, slots);
