@@ -70,7 +70,7 @@ namespace Telbetor.Memory.PAT806.RISO
     }
 
 
-    internal class ResultSetPAT806Riso : ResultSetPAT806
+    internal class ResultSetPAT806Riso : PAT80X.ResultSetPAT80X
     {
         public bool Riso3x;
         public MeasurementPoint RISO1;

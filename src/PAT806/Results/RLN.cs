@@ -2,7 +2,7 @@ using System;
 
 namespace Telbetor.Memory.PAT806.RLN
 {
-    internal class ResultSetPAT806RLN : ResultSetPAT806
+    internal class ResultSetPAT806RLN : PAT80X.ResultSetPAT80X
     {
         private IECStatus m_IECStatus;
 

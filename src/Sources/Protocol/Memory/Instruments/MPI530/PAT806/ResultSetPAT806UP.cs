@@ -4,7 +4,7 @@ using System.Diagnostics.Contracts;
 
 namespace Telbetor.Memory.PAT806.UP
 {
-    internal class ResultSetPAT806UP : ResultSetPAT806
+    internal class ResultSetPAT806UP : PAT80X.ResultSetPAT80X
     {
         public float UP;
         public UInt16 Limit;

@@ -4,7 +4,7 @@ using System.Diagnostics.Contracts;
 
 namespace Telbetor.Memory.PAT806.UR
 {
-    internal class ResultSetPAT806UR : ResultSetPAT806
+    internal class ResultSetPAT806UR : PAT80X.ResultSetPAT80X
     {
         public float UR;
         public UInt16 Limit;

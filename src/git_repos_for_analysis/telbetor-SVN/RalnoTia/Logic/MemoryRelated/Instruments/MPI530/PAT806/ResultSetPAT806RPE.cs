@@ -3,7 +3,7 @@ using System;
 
 namespace Telbetor.Memory.PAT806.RPE
 {
-    internal class ResultSetPAT806RPE : ResultSetPAT806
+    internal class ResultSetPAT806RPE : PAT80X.ResultSetPAT80X
     {
         public float RPE;
         public float Limit;
