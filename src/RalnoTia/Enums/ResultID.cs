@@ -2603,6 +2603,19 @@ namespace Telbetor
         MZC305_ZLPE_RSLPE = 23373,
         MZC305_ZLPE_XSLPE = 23374,
         MZC305_ZLPE_UNLPE = 23375,
-        MZC305_ZLPE_USLPE = 23376
+        MZC305_ZLPE_USLPE = 23376,
+
+        /// <summary>
+        /// MIC-10k1 - DD of the wire pairs N-PE ... L3-PE (10 IDs from here on, in PairNames.WiresName order)
+        /// </summary>
+        MIC10k1_DD_DDNPE = 24000,
+        /// <summary>
+        /// MIC-10k1 - DD of the cables L1-G ... PE-G (5 IDs from here on, in PairNames.CableName order)
+        /// </summary>
+        MIC10k1_DD_DDL1G = 24010,
+        /// <summary>
+        /// MIC-10k1 - DD of the insulation of two wires
+        /// </summary>
+        MIC10k1_DD_DDISO = 24015
     }
 }
