@@ -46,7 +46,18 @@ namespace Telbetor.Example
                 return 1;
             }
             object[] parameters = method.GetParameters().Select((p, i) => Convert(args[i + 1], p.ParameterType)).ToArray();
-            object result = method.Invoke(fetcher, parameters);
+            object result;
+            try
+            {
+                result = method.Invoke(fetcher, parameters);
+            }
+            catch (TargetInvocationException e)
+            {
+                // a launcher that throws instead of raising its error event
+                FieldInfo error = e.InnerException.GetType().GetField("Error");
+                Console.WriteLine("Exception " + (error != null ? error.GetValue(e.InnerException) : e.InnerException.Message));
+                return 1;
+            }
             if (method.ReturnType != typeof(void))
             {
                 Print(result, "");
