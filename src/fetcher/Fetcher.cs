@@ -920,105 +920,60 @@ namespace Telbetor
 
         private void RunAutodetectionCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (e.Error != null)
-            {
-                OnAutodetectionError(GetErrorID(e.Error));
-            }
-            else
-            {
-                OnAutodetectionCompleted((DeviceID[])e.Result);
-            }
+            Complete(e, OnAutodetectionError, () => OnAutodetectionCompleted((DeviceID[])e.Result));
         }
 
         private void RunTest(object sender, DoWorkEventArgs e)
         {
-            DeviceID device = (DeviceID)e.Argument;
-            Thread.CurrentThread.Name = "Connection test thread";
-            FetcherSerialPort serialPort = OpenMeterPort(device);
-            try
-            {
-                ConnectMeter(device, serialPort);
-            }
-            finally
-            {
-                serialPort.Close();
-            }
+            RunOnMeterPort(e, "Connection test thread", (device, serialPort) => ConnectMeter(device, serialPort));
         }
 
         private void RunTestCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (e.Error != null)
-            {
-                OnTestError(GetErrorID(e.Error));
-            }
-            else
-            {
-                OnTestCompleted();
-            }
+            Complete(e, OnTestError, OnTestCompleted);
         }
 
         private void RunLastWrittenCellsQueries(object sender, DoWorkEventArgs e)
         {
-            DeviceID device = (DeviceID)e.Argument;
-            Thread.CurrentThread.Name = "Last written cells thread";
-            FetcherSerialPort serialPort = OpenMeterPort(device);
-            try
-            {
-                m_LastWrittenCells = QueryLastWrittenCells(device, serialPort);
-            }
-            finally
-            {
-                serialPort.Close();
-            }
+            RunOnMeterPort(e, "Last written cells thread", (device, serialPort) => m_LastWrittenCells = QueryLastWrittenCells(device, serialPort));
         }
 
         private void RunLastWrittenCellsQueriesCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (e.Error != null)
-            {
-                OnGetLastWrittenCellsError(GetErrorID(e.Error));
-            }
-            else
-            {
-                OnGetLastWrittenCellsCompleted(m_LastWrittenCells);
-            }
+            Complete(e, OnGetLastWrittenCellsError, () => OnGetLastWrittenCellsCompleted(m_LastWrittenCells));
         }
 
         private void RunReadRTCTime(object sender, DoWorkEventArgs e)
         {
-            DeviceID device = (DeviceID)e.Argument;
-            Thread.CurrentThread.Name = "RTC reading thread";
-            FetcherSerialPort serialPort = OpenMeterPort(device);
-            try
-            {
-                m_RTCTime = QueryRTCTime(device, serialPort);
-            }
-            finally
-            {
-                serialPort.Close();
-            }
+            RunOnMeterPort(e, "RTC reading thread", (device, serialPort) => m_RTCTime = QueryRTCTime(device, serialPort));
         }
 
         private void RunReadRTCTimeCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (e.Error != null)
-            {
-                OnReadRTCTimeError(GetErrorID(e.Error));
-            }
-            else
-            {
-                OnReadRTCTimeCompleted(m_RTCTime);
-            }
+            Complete(e, OnReadRTCTimeError, () => OnReadRTCTimeCompleted(m_RTCTime));
         }
 
         private void RunWriteRTCTime(object sender, DoWorkEventArgs e)
         {
+            RunOnMeterPort(e, "RTC writing thread", (device, serialPort) => SetRTCTime(device, serialPort, m_RTCTime));
+        }
+
+        private void RunWriteRTCTimeCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            Complete(e, OnWriteRTCTimeError, OnWriteRTCTimeCompleted);
+        }
+
+        /// <summary>
+        /// Opens the port of the meter a worker is given, runs the work on it and closes the port.
+        /// </summary>
+        private void RunOnMeterPort(DoWorkEventArgs e, string threadName, Action<DeviceID, ISerialPort> work)
+        {
             DeviceID device = (DeviceID)e.Argument;
-            Thread.CurrentThread.Name = "RTC writing thread";
+            Thread.CurrentThread.Name = threadName;
             FetcherSerialPort serialPort = OpenMeterPort(device);
             try
             {
-                SetRTCTime(device, serialPort, m_RTCTime);
+                work(device, serialPort);
             }
             finally
             {
@@ -1026,15 +981,18 @@ namespace Telbetor
             }
         }
 
-        private void RunWriteRTCTimeCompleted(object sender, RunWorkerCompletedEventArgs e)
+        /// <summary>
+        /// Raises the worker's error event with the ErrorID it ended with, or its completion event.
+        /// </summary>
+        private void Complete(RunWorkerCompletedEventArgs e, Action<ErrorID> onError, Action onCompleted)
         {
             if (e.Error != null)
             {
-                OnWriteRTCTimeError(GetErrorID(e.Error));
+                onError(GetErrorID(e.Error));
             }
             else
             {
-                OnWriteRTCTimeCompleted();
+                onCompleted();
             }
         }
 
