@@ -699,9 +699,9 @@ namespace Telbetor
                 throw new FetchException(ErrorID.COMMUNICATIONERROR);
             }
         }
-        private void GenerateCellResults_MZC30X(int bank, int cell, ISerialPort serialPort)
+        private void GenerateCellResults_MZC30X(int bank, int cell, ISerialPort serialPort, MeterModel model)
 		{
-            byte[] slave = QueryMeter(serialPort, GetDCommand(bank, cell, MeterModel.MZC30X), new[] { 10 }, MeterParams.ReadTimeout,
+            byte[] slave = QueryMeter(serialPort, GetDCommand(bank, cell, model), new[] { 10 }, MeterParams.ReadTimeout,
                                       MeterParams.QueryDelay[(int)MeterModel.MZC30X - 1], true, MeterParams.DoubleByteProtocol[(int)MeterModel.MZC30X - 1]);
 
             if (slave[0] == 0xFF && slave[1] == 0xFF && slave[2] == 0xFF && slave[3] == 0xFF)

@@ -1115,7 +1115,7 @@ namespace Telbetor
             m_DeviceFactory = DeviceSuperFactory.CreateDeviceFactory((MeterModel)device.ID, serialPort, simpleQueryDelegate,
                 new QueryWithProgress.QueryDelegateWithProgress(FullwypasQueryWithProgress));
             int first = MeterParams.BankCounts[device.ID - 1] > 0 ? MeterParams.BankProtocolStartIndexes[device.ID - 1] : 1;
-            int last = MeterParams.BankCounts[device.ID - 1] > 0 ? MeterParams.BankCounts[device.ID - 1] : 1;
+            int last = MeterParams.BankCounts[device.ID - 1] > 0 ? first + MeterParams.BankCounts[device.ID - 1] - 1 : 1;
             List<int> lastWrittenCells = new List<int>();
             for (int bank = first; bank <= last; bank++)
             {

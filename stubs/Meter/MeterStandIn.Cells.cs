@@ -18,7 +18,7 @@ namespace Telbetor.Tests.Stubs
         public enum CellAddressing
         {
             /// <summary>'D' cellLo cellHi: one run of cells, kept under bank 0 (MIC-1000/2500/5000, MIE-500, MRP-120/200,
-            /// MRU-101/103/105/106, MZC-30x; MZC-303E sends 32768 + 100 * bank + cell as the cell).</summary>
+            /// MRU-101/103/105/106, MZC-30x); MZC-303E sends 32768 + 100 * bank + cell, which reads that bank's cell.</summary>
             CellLoHi,
             /// <summary>'D' bank cell [slot] (MMR-6x0, MZC-310S, MPI-505, MPI-51x, MZC-305).</summary>
             BankCell,
@@ -45,7 +45,8 @@ namespace Telbetor.Tests.Stubs
         public CellAddressing Addressing { get; set; }
 
         /// <summary>The number of bytes (1 or 2, least significant first) of the last-written-cell reply to 'O'
-        /// (<c>MeterParams.OCommandReplyLength</c> less the 2 CRC bytes); 1 by default.</summary>
+        /// (<c>MeterParams.OCommandReplyLength</c> less the 2 CRC bytes), and of the memory read 'o' addrLo addrHi
+        /// by which MIC-1000/2500 and MZC-310S read their last written cell; 1 by default.</summary>
         public int LastCellLength { get; set; } = 1;
 
         /// <summary>The length of the slot flags that 'T' bank cell answers (5 for MPI-51x, 32 for MPI-505/MZC-305);
@@ -92,11 +93,11 @@ namespace Telbetor.Tests.Stubs
                 case (char)1:
                     return c.Length == 2 && c[1] == 'V' ? WithCrc(Encoding.ASCII.GetBytes(Version)) : null;
                 case 'o':
-                    // 'o' addrLo addrHi reads 4 bytes; 'o' count addrLo addrHi reads count bytes.
+                    // 'o' addrLo addrHi reads LastCellLength bytes; 'o' count addrLo addrHi reads count bytes.
                     if (c.Length == 3 || c.Length == 4)
                     {
                         int address = c[c.Length - 2] | (c[c.Length - 1] << 8);
-                        return WithCrc(m_Memory.Skip(address).Take(c.Length == 3 ? 4 : c[1]));
+                        return WithCrc(m_Memory.Skip(address).Take(c.Length == 3 ? LastCellLength : c[1]));
                     }
                     return null;
                 case 'O':
@@ -111,7 +112,9 @@ namespace Telbetor.Tests.Stubs
                 case 'D':
                     if (c.Length == 3 || c.Length == 4)
                     {
-                        (int Bank, int Cell) key = Addressing == CellAddressing.CellLoHi ? (0, c[1] | (c[2] << 8))
+                        int number = c[1] | (c[2] << 8);
+                        (int Bank, int Cell) key = Addressing == CellAddressing.CellLoHi
+                            ? (number < 32768 ? (0, number) : ((number - 32768) / 100, (number - 32768) % 100))
                             : Addressing == CellAddressing.BankCell ? (c[1], c[2]) : (c[2], c[1]);
                         byte[] data;
                         bool held = c.Length == 3 ? m_Cells.TryGetValue(key, out data) : m_Parts.TryGetValue((key.Bank, key.Cell, c[3]), out data);

@@ -492,10 +492,10 @@ namespace Telbetor
                     GenerateCellResults_MMR6X0(bank, cell, serialPort, model);
                     return;
                 case MeterModel.MZC30X:
-                    GenerateCellResults_MZC30X(bank, cell, serialPort);
+                    GenerateCellResults_MZC30X(bank, cell, serialPort, model);
                     return;
                 case MeterModel.MZC303E:
-                    GenerateCellResults_MZC30X(bank, cell, serialPort);
+                    GenerateCellResults_MZC30X(bank, cell, serialPort, model);
                     return;
                 case MeterModel.MPI510:
                 case MeterModel.MPI511:
