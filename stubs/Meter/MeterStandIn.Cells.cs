@@ -48,6 +48,10 @@ namespace Telbetor.Tests.Stubs
         /// (<c>MeterParams.OCommandReplyLength</c> less the 2 CRC bytes); 1 by default.</summary>
         public int LastCellLength { get; set; } = 1;
 
+        /// <summary>The number of bytes that 'o' addrLo addrHi reads (2 on MIC-1000/2500, whose last cell number it reads
+        /// at 0x02FC; 1 on MZC-310S); 4 by default.</summary>
+        public int MemoryReadLength { get; set; } = 4;
+
         /// <summary>The length of the slot flags that 'T' bank cell answers (5 for MPI-51x, 32 for MPI-505/MZC-305);
         /// 0 (default): 'T' bank cell reads the whole cell instead, as on MRU-21.</summary>
         public int SlotFlagsLength { get; set; }
@@ -92,11 +96,11 @@ namespace Telbetor.Tests.Stubs
                 case (char)1:
                     return c.Length == 2 && c[1] == 'V' ? WithCrc(Encoding.ASCII.GetBytes(Version)) : null;
                 case 'o':
-                    // 'o' addrLo addrHi reads 4 bytes; 'o' count addrLo addrHi reads count bytes.
+                    // 'o' addrLo addrHi reads MemoryReadLength bytes; 'o' count addrLo addrHi reads count bytes.
                     if (c.Length == 3 || c.Length == 4)
                     {
                         int address = c[c.Length - 2] | (c[c.Length - 1] << 8);
-                        return WithCrc(m_Memory.Skip(address).Take(c.Length == 3 ? 4 : c[1]));
+                        return WithCrc(m_Memory.Skip(address).Take(c.Length == 3 ? MemoryReadLength : c[1]));
                     }
                     return null;
                 case 'O':
