@@ -131,6 +131,7 @@ namespace Telbetor.Tests
         public void Mzc310sCellsTwoAndFourPole()
         {
             MeterStandIn meter = Meter(MeterModel.MZC310S);
+            meter.MemoryReadLength = 1;
             meter.Addressing = MeterStandIn.CellAddressing.BankCell;
             meter.SetMemory(1 + 3, new byte[] { 3 });
             meter.SetCell(1, 1, Bytes(0, 1, 1, 0, 230f, 229f, 50f, 115.2f, 2f, 1.9f, 0.62f));
