@@ -37,7 +37,7 @@ namespace Telbetor.Memory.Fullwypas
         public static int GetMeasurementTimeStamp(byte[] data, int bank, int cell, int slot, int maxCells, int slotsCount)
         {
             int offset = GetDataOffset(bank, cell, slot, maxCells, slotsCount);
-            if (offset < (data.Length - DATE_SET_SIZE))
+            if (offset <= (data.Length - DATE_SET_SIZE))
             {
                 byte[] measDateData = new byte[DATE_SET_SIZE];
                 Array.Copy(data, offset, measDateData, 0, DATE_SET_SIZE);
