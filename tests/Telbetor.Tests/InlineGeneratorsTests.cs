@@ -86,7 +86,6 @@ namespace Telbetor.Tests
             meter.SetCell(1, 3, Bytes(0x00, 7, (ushort)0, Msb(1f), Msb(1f), Msb(1f)));
             meter.SetCell(1, 4, new byte[] { 0xFF });
             SerialJob job = new SerialJob(MeterModel.MMR600, meter);
-            job.Call("Reinitialize_MMR6X0", (int)MeterModel.MMR600, meter);
             Assert.Equal(new[]
             {
                 "[R]; Object type=R; R=12.34 mΩ; RF=12.36 mΩ; I=1 A; NOISE!=YES; LIMIT I!=NO; BAT!=OK; Cable order=BAD",

@@ -65,7 +65,7 @@ namespace Telbetor.Tests
 
         /// <summary>
         /// FetchResults' serial branch after the port is open: the device factory, the meter's version check
-        /// (and enabling), the serial number, then the cells of the bank; returns the XML it saves.
+        /// (and enabling), the MMR-6x0 reinitialisation, the serial number, then the cells of the bank; returns the XML it saves.
         /// </summary>
         public XDocument FetchCells(int bank, int cellFrom, int cellTo, string storage = "Memory")
         {
@@ -76,6 +76,10 @@ namespace Telbetor.Tests
                 (QueryWithProgress.QueryDelegateWithProgress)Delegate.CreateDelegate(typeof(QueryWithProgress.QueryDelegateWithProgress), Fetcher, withProgress));
             Set("m_DeviceFactory", factory);
             Call("ConnectMeter", Device, Meter);
+            if (Device.ID == 5 || Device.ID == 6 || Device.ID == 24 || Device.ID == 29)
+            {
+                Call("Reinitialize_MMR6X0", Device.ID, Meter);
+            }
             string serialNumber = string.Empty;
             if (factory != null && factory.GetSerialNumberRetriever() != null)
             {
