@@ -34,6 +34,10 @@ namespace Telbetor.Device.PAT80X
 
         public ISerialNumberRetreiver GetSerialNumberRetriever()
         {
+            if (m_SerialNumberRetreiver == null)
+            {
+                m_SerialNumberRetreiver = new PAT80XCOMSerialNumberRetriever(m_SerialPort, m_Query);
+            }
             return m_SerialNumberRetreiver;
         }
 
