@@ -104,8 +104,8 @@ namespace Telbetor
         };
 
         /// <summary>
-        /// Number the protocol gives the first bank. MZC-303E counts its banks from 0
-        /// (its cell fetcher keeps the last cell of bank b at [b]); the others from 1.
+        /// Number the protocol gives the first bank. MZC-303E and MRP-201 count their banks from 0
+        /// (their cell fetchers keep bank b at [b] of a 10-bank table); the others from 1.
         /// </summary>
         public static readonly int[] BankProtocolStartIndexes = new int[]
         {
@@ -117,7 +117,7 @@ namespace Telbetor
             1, 0, 0, 1, 1,      // 26 - 30
             1, 1, 0, 1, 1,      // 31 - 35
             0, 0, 1, 1, 0,      // 36 - 40
-            1, 1, 1, 1, 0,      // 41 - 45
+            1, 1, 1, 0, 0,      // 41 - 45
             0, 0, 0, 0, 0,      // 46 - 50
             0                   // 51
         };
