@@ -370,29 +370,11 @@ namespace Telbetor
 
 
 
-                TransmissionParams transmissionParams =
-                    MeterParams.TransmissionParamsSet[MeterParams.TransmissionSelection[device.ID - 1]];
-                FetcherSerialPort m_SerialPort = new FetcherSerialPort();
-
-                m_SerialPort.PortName = device.SerialPortName;
-                m_SerialPort.BaudRate = transmissionParams.BaudRate;
-                m_SerialPort.DataBits = transmissionParams.DataBits;
-                m_SerialPort.StopBits = transmissionParams.StopBits;
-                m_SerialPort.Parity = transmissionParams.Parity;
-
-                m_SuppressExtraDelay = false;
+                FetcherSerialPort m_SerialPort = OpenMeterPort(device);
 
                 try
                 {
                     #region
-                    try
-                    {                     
-                              m_SerialPort.Open();                   
-                    }
-                    catch (Exception)
-                    {
-                        throw new FetchException(ErrorID.COMMUNICATIONERROR);
-                    }
 
               
 
@@ -611,31 +593,13 @@ namespace Telbetor
 
             DeviceID device = (DeviceID)e.Argument;
 
-            TransmissionParams transmissionParams =
-            MeterParams.TransmissionParamsSet[MeterParams.TransmissionSelection[device.ID - 1]];
-            FetcherSerialPort m_SerialPort = new FetcherSerialPort();
-
             Thread.CurrentThread.Name = "Settings fetching thread";
 
-            m_SerialPort.PortName = device.SerialPortName;
-            m_SerialPort.BaudRate = transmissionParams.BaudRate;
-            m_SerialPort.DataBits = transmissionParams.DataBits;
-            m_SerialPort.StopBits = transmissionParams.StopBits;
-            m_SerialPort.Parity = transmissionParams.Parity;
-
-            m_SuppressExtraDelay = false;
+            FetcherSerialPort m_SerialPort = OpenMeterPort(device);
 
             try
             {
                 #region 
-                try
-                {
-                    m_SerialPort.Open();
-                }
-                catch (Exception)
-                {
-                    throw new FetchException(ErrorID.COMMUNICATIONERROR);
-                }
 
                 m_SettingXmlDocument =
                     new SettingXmlDocument(MeterParams.Names[device.ID - 1]);
@@ -740,36 +704,18 @@ namespace Telbetor
         private void StoreSettings(object sender, DoWorkEventArgs e)
         {
             DeviceID device = (DeviceID)e.Argument;
-            TransmissionParams transmissionParams =
-            MeterParams.TransmissionParamsSet[MeterParams.TransmissionSelection[device.ID - 1]];
 
             m_SettingsFetcher = null;
 
-            FetcherSerialPort serialPort = new FetcherSerialPort();
-
             Thread.CurrentThread.Name = "Storing Thread";
 
-            serialPort.PortName = device.SerialPortName;
-            serialPort.BaudRate = transmissionParams.BaudRate;
-            serialPort.DataBits = transmissionParams.DataBits;
-            serialPort.StopBits = transmissionParams.StopBits;
-            serialPort.Parity = transmissionParams.Parity;
-
-            m_SuppressExtraDelay = false;
+            FetcherSerialPort serialPort = OpenMeterPort(device);
 
             try
             {
                 #region
                 try
                 {
-                    try
-                    {
-                        serialPort.Open();
-                    }
-                    catch (Exception)
-                    {
-                        throw new FetchException(ErrorID.COMMUNICATIONERROR);
-                    }
                     // check settings
                     try
                     {
