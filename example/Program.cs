@@ -14,6 +14,7 @@ namespace Telbetor.Example
     public static class Program
     {
         private static readonly ManualResetEvent m_JobEnded = new ManualResetEvent(false);
+        private static string m_XmlFilePath = string.Empty;
 
         public static int Main(string[] args)
         {
@@ -46,6 +47,11 @@ namespace Telbetor.Example
                 return 1;
             }
             object[] parameters = method.GetParameters().Select((p, i) => Convert(args[i + 1], p.ParameterType)).ToArray();
+            int xmlFilePath = Array.FindIndex(method.GetParameters(), p => p.Name == "XmlFilePath");
+            if (xmlFilePath >= 0)
+            {
+                m_XmlFilePath = args[xmlFilePath + 1];
+            }
             object result;
             try
             {
@@ -83,7 +89,7 @@ namespace Telbetor.Example
             fetcher.FetchProgress += p => Console.WriteLine("FetchProgress " + p);
             fetcher.StoreProgress += p => Console.WriteLine("StoreProgress " + p);
             fetcher.SearchingPort += port => Console.WriteLine("SearchingPort " + port);
-            fetcher.FetchCompleted += () => Ended("FetchCompleted");
+            fetcher.FetchCompleted += () => Ended("FetchCompleted " + m_XmlFilePath);
             fetcher.StoreCompleted += () => Ended("StoreCompleted");
             fetcher.TestCompleted += () => Ended("TestCompleted");
             fetcher.WriteRTCTimeCompleted += () => Ended("WriteRTCTimeCompleted");
