@@ -995,6 +995,7 @@ namespace Telbetor
             m_MeterSoftwareVersion =
                 syncStr.Substring(versionReplyFormat.SoftwareVersionStringOffset,
                     versionReplyFormat.SoftwareVersionStringLength).Trim();
+            device.SoftwareVersion = m_MeterSoftwareVersion;
 
             if (MeterParams.MeterSecured[device.ID - 1])
             {

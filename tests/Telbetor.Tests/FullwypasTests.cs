@@ -55,6 +55,7 @@ namespace Telbetor.Tests
             SetMemory(meter, 1, 32, new[] { 0 },
                 (1, 1, 0, Floats(new byte[] { 1, 4 | 0x40, 0, 3, 10, 0, 20, 0 }, 1.2346f, 2f, 50f)),
                 (1, 3, 0, Floats(new byte[] { 7, 1, 0, 0, 0, 0, 0, 0 }, 0.25f, 0f, 0f)),
+                (1, 4, 0, Floats(new byte[] { 4, 1 << 4, 0, 0, 0, 0, 0, 0 }, 10f, 0f, 0f)),
                 (2, 99, 0, Floats(new byte[] { 6, 0, 5, 0, 0, 0, 0, 0 }, 123.4f, 1f, 50f)));
             SerialJob job = new SerialJob(model, meter);
 
@@ -63,6 +64,11 @@ namespace Telbetor.Tests
             Assert.Equal(re, SerialJob.Numbers(bank1, 1)["RE"]);
             Assert.Equal("Empty cell", Comment(bank1, 2));
             Assert.Equal(r, SerialJob.Numbers(bank1, 3)["R"]);
+            if (model == MeterModel.MRU200)
+            {
+                // impact RE: firmware 1.02, as the version reply gives it, stores the 10 µs pulse as 8 µs
+                Assert.Equal("10 μs", SerialJob.Numbers(job.FetchCells(1, 4, 4), 4)["tp"]);
+            }
 
             // the last cell of the files: its date is the last one in measdate.arch
             XDocument bank2 = job.FetchCells(2, 98, 99);
