@@ -5,13 +5,13 @@ using System.IO;
 namespace Telbetor.Common.FileSystem.SDS
 {
     /// <summary>
-    /// Finds the meters that show their memory as drives. A drive whose root holds the meter's serial number
-    /// file (the A0 partition's serial.arch) is the meter's first partition; the removable drives that follow it
-    /// are its next partitions (A1..A3).
+    /// Finds the meters that show their memory as drives. A drive that holds the MPI-530's serial number
+    /// file (A0:/Serial/Serial.arch, where its factory reads it) is the meter's first partition; the removable
+    /// drives that follow it are its next partitions (A1..A3).
     /// </summary>
     static class SDSDeviceDetector
     {
-        private const string m_SerialNumberFileName = "serial.arch";
+        private static readonly string m_SerialNumberFileName = Path.Combine("Serial", "Serial.arch");
         private const int m_PartitionsCount = 4;
 
         /// <summary>
