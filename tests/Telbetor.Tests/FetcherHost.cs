@@ -44,9 +44,28 @@ namespace Telbetor.Tests
 
         private void End(string ending, ErrorID? error)
         {
-            Ending = ending;
-            Error = error;
-            m_Ended.Set();
+            // the job's ending is the first ending event; a job still running after it may end later
+            lock (m_Ended)
+            {
+                if (!m_Ended.IsSet)
+                {
+                    Ending = ending;
+                    Error = error;
+                    m_Ended.Set();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Delivers the worker's events on the worker's thread as it raises them, as a host's event sink takes
+        /// them, so that a handler acts before the job goes on.
+        /// </summary>
+        private class InlineContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                d(state);
+            }
         }
 
         /// <summary>
@@ -55,7 +74,16 @@ namespace Telbetor.Tests
         public FetcherHost Run(Action<Fetcher> job)
         {
             m_Ended.Reset();
-            job(Fetcher);
+            SynchronizationContext previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new InlineContext());
+            try
+            {
+                job(Fetcher);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
             if (!m_Ended.Wait(TimeSpan.FromSeconds(60)))
             {
                 throw new TimeoutException("the job raised no completion or error event");
