@@ -1,6 +1,6 @@
 // The example host: plays the part of the measuring program that loads Telbetor.Fetcher over COM.
-// It calls the one IFetcher method named on the command line, waits for that job's completion or
-// error event, and prints what came back.
+// It calls the IFetcher method named on the command line (several calls separated by a lone "+" are
+// made in order on one Fetcher), waits for each job's completion or error event, and prints what came back.
 using System;
 using System.Collections;
 using System.Linq;
@@ -20,8 +20,33 @@ namespace Telbetor.Example
         {
             if (args.Length == 0)
             {
-                Console.WriteLine("usage: <IFetcher method> <its parameters in order; arrays as comma lists>");
+                Console.WriteLine("usage: <IFetcher method> <its parameters in order; arrays as comma lists> [+ <next call> ...]");
                 Console.WriteLine("       ParseResultsFromXmlFile <xml>");
+                return 1;
+            }
+            Fetcher fetcher = new Fetcher();
+            Subscribe(fetcher);
+            int start = 0;
+            while (start < args.Length)
+            {
+                int end = Array.IndexOf(args, "+", start);
+                end = end < 0 ? args.Length : end;
+                int exitCode = Call(fetcher, args.Skip(start).Take(end - start).ToArray());
+                if (exitCode != 0)
+                {
+                    return exitCode;
+                }
+                start = end + 1;
+            }
+            return 0;
+        }
+
+        // Makes one call on the host's Fetcher and waits for its job to end.
+        private static int Call(Fetcher fetcher, string[] args)
+        {
+            if (args.Length == 0)
+            {
+                Console.WriteLine("empty call between '+'");
                 return 1;
             }
             if (args[0] == "ParseResultsFromXmlFile")
@@ -32,8 +57,7 @@ namespace Telbetor.Example
                 return 0;
             }
 
-            Fetcher fetcher = new Fetcher();
-            Subscribe(fetcher);
+            m_JobEnded.Reset();
             MethodInfo method = typeof(IFetcher).GetMethod(args[0]);
             PropertyInfo property = typeof(IFetcher).GetProperty(args[0]);
             if (property != null)

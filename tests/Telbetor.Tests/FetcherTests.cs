@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.Ports;
 using System.Linq;
 using System.Xml;
+using System.Xml.Linq;
 using System.Xml.Schema;
 using Xunit;
 
@@ -10,6 +11,8 @@ namespace Telbetor.Tests
 {
     /// <summary>
     /// The IFetcher surface as a host uses it: meter facts, schemas, autodetection, the launchers' checks, cancel.
+    /// The tests of one class run one at a time, so the tests that autodetect stand here together: one of them
+    /// shows a meter drive that the others must not see.
     /// </summary>
     public class FetcherTests
     {
@@ -68,6 +71,41 @@ namespace Telbetor.Tests
             host = new FetcherHost().Run(f => f.AutodetectMeter((int)MeterModel.MPI520, "Auto"));
             Assert.Equal(new[] { (int)MeterModel.MPI520 }, host.Ids);
             Assert.Equal(new[] { "AH0000" }, host.SerialNumbers);
+        }
+
+        [Fact]
+        public void TreeJobReadsTheMpi530AutodetectionFound()
+        {
+            // the MPI-530's drive: a mounted file system whose root holds its serial number file (tmpfs /dev/shm here)
+            string serialDirectory = Path.Combine("/dev/shm", "Serial");
+            bool created = !Directory.Exists(serialDirectory);
+            Directory.CreateDirectory(serialDirectory);
+            File.WriteAllText(Path.Combine(serialDirectory, "Serial.arch"), "AM1234");
+            try
+            {
+                string root = FileJobsTests.BuildMpi530Folder();
+                string xml = Path.GetTempFileName();
+                FetcherHost host = new FetcherHost().Run(f => f.AutodetectMeter((int)MeterModel.MPI520, "Auto"));
+                Assert.Contains("AM1234", host.SerialNumbers);
+
+                host.Run(f => f.FetchTreeToXmlFile((int)MeterModel.MPI530, root, "AM1234", "", xml, "Customer_001"));
+                Assert.Equal("FetchCompleted", host.Ending);
+                XNamespace ns = "http://www.telbetor.pl/RalnoTia.xsd";
+                XElement point = XElement.Load(xml).Descendants(ns + "measurementPoint").Single();
+                Assert.Equal("M0001", (string)point.Attribute("name"));
+                Assert.Equal("0.50", (string)point.Descendants(ns + "numericResult").First().Element(ns + "value"));
+
+                host.Run(f => f.FetchTreeToXmlFile((int)MeterModel.MPI530, root, "XX0000", "", xml, "Customer_001"));
+                Assert.Equal(ErrorID.METERNOTPRESENT, host.Error);
+            }
+            finally
+            {
+                File.Delete(Path.Combine(serialDirectory, "Serial.arch"));
+                if (created)
+                {
+                    Directory.Delete(serialDirectory);
+                }
+            }
         }
 
         [Fact]
