@@ -140,7 +140,7 @@ namespace Telbetor.Example
         // Prints a value; of an object, its public properties, and the items of its arrays, indented.
         private static void Print(object value, string indent)
         {
-            if (value == null || value is string || value.GetType().IsPrimitive || value.GetType().IsEnum)
+            if (value == null || value is string || value is DateTime || value.GetType().IsPrimitive || value.GetType().IsEnum)
             {
                 Console.WriteLine(indent + value);
                 return;
