@@ -147,6 +147,7 @@ namespace Telbetor.Memory.Fullwypas.ArchiveReadersTreeMemory
     }
     catch (Exception)
     {
+     throw;
     }
     bWriter.Close();
    }
