@@ -210,6 +210,8 @@ namespace Telbetor.Memory.Fullwypas.ArchiveReadersTreeMemory
    }
    catch (Exception)
    {
+    bWriter.Close();
+    throw;
    }
    bWriter.Close();
   }
