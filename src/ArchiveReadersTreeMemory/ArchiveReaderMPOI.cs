@@ -165,6 +165,8 @@ namespace Telbetor.Memory.Fullwypas.ArchiveReadersTreeMemory
    }
    catch (Exception)
    {
+    bWriter.Close();
+    throw;
    }
    bWriter.Close();
   }
