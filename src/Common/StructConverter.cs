@@ -17,6 +17,8 @@ namespace Telbetor.Common
         /// </summary>
         public static T BytesToStruct<T>(byte[] data) where T : struct
         {
+            if (data.Length < Marshal.SizeOf<T>())
+                throw new EndOfStreamException();
             GCHandle handle = GCHandle.Alloc(data, GCHandleType.Pinned);
             try
             {
