@@ -82,7 +82,7 @@ namespace Telbetor.Device.Fullwypas.MPI530
             }
             else if (memoryType == MemoryType.TREE)
             {
-                if (m_DeviceID.SoftwareVersion.CompareTo("1.08") > 0)
+                if (m_DeviceID != null && m_DeviceID.SoftwareVersion.CompareTo("1.08") > 0)
                 {
                     Memory.Fullwypas.ArchiveReadersRawTreeMemory.RawTreeMemoryRootElement RawTreeMemoryRootElement = new Memory.Fullwypas.ArchiveReadersRawTreeMemory.RawTreeMemoryRootElement(m_DeviceID.SoftwareVersion,
                                                                                                                                                                                               paths[0],
@@ -99,7 +99,7 @@ namespace Telbetor.Device.Fullwypas.MPI530
                 {
                     if (m_DataFetcher == null || !(m_DataFetcher is Memory.Fullwypas.MPI530.ResultsTreeMemoryFetcherMPI530))
                     {
-                        m_DataFetcher = new Memory.Fullwypas.MPI530.ResultsTreeMemoryFetcherMPI530(m_DeviceID.SoftwareVersion,
+                        m_DataFetcher = new Memory.Fullwypas.MPI530.ResultsTreeMemoryFetcherMPI530(m_DeviceID != null ? m_DeviceID.SoftwareVersion : string.Empty,
                                                                                                    paths,
                                                                                                    m_File,
                                                                                                    m_Directory,
@@ -113,7 +113,7 @@ namespace Telbetor.Device.Fullwypas.MPI530
             {
                 if (m_DataFetcher == null || !(m_DataFetcher is Settings.Fullwypas.MPI530.SettingFetcherMPI530))
                 {
-                    m_DataFetcher = new Settings.Fullwypas.MPI530.SettingFetcherMPI530(m_DeviceID.SoftwareVersion,
+                    m_DataFetcher = new Settings.Fullwypas.MPI530.SettingFetcherMPI530(m_DeviceID != null ? m_DeviceID.SoftwareVersion : string.Empty,
                                                                                        paths[0],
                                                                                        m_File,
                                                                                        m_ProgressCallback);
@@ -133,7 +133,7 @@ namespace Telbetor.Device.Fullwypas.MPI530
 
             if (memoryType == MemoryType.TREE)
             {
-                if (m_DeviceID.SoftwareVersion.CompareTo("1.08") > 0)
+                if (m_DeviceID != null && m_DeviceID.SoftwareVersion.CompareTo("1.08") > 0)
                 {
                     Memory.Fullwypas.ArchiveReadersRawTreeMemory.RawTreeMemoryRootElement RawTreeMemoryRootElement = new Memory.Fullwypas.ArchiveReadersRawTreeMemory.RawTreeMemoryRootElement(m_DeviceID.SoftwareVersion,
                                                                                                                                                                                               paths[0],
@@ -150,7 +150,7 @@ namespace Telbetor.Device.Fullwypas.MPI530
                 {
                     if (m_DataStorer == null || !(m_DataStorer is Memory.Fullwypas.MPI530.ResultsTreeMemoryStorerMPI530))
                     {
-                        m_DataStorer = new Memory.Fullwypas.MPI530.ResultsTreeMemoryStorerMPI530(m_DeviceID.SoftwareVersion,
+                        m_DataStorer = new Memory.Fullwypas.MPI530.ResultsTreeMemoryStorerMPI530(m_DeviceID != null ? m_DeviceID.SoftwareVersion : string.Empty,
                                                                                                  paths,
                                                                                                  m_File,
                                                                                                  m_Directory,
@@ -164,7 +164,7 @@ namespace Telbetor.Device.Fullwypas.MPI530
             {
                 if (m_DataStorer == null || !(m_DataStorer is Settings.Fullwypas.MPI530.SettingStorerMPI530))
                 {
-                    m_DataStorer = new Settings.Fullwypas.MPI530.SettingStorerMPI530(m_DeviceID.SoftwareVersion,
+                    m_DataStorer = new Settings.Fullwypas.MPI530.SettingStorerMPI530(m_DeviceID != null ? m_DeviceID.SoftwareVersion : string.Empty,
                                                                                      paths[0],
                                                                                      m_File,
                                                                                      m_ProgressCallback);
