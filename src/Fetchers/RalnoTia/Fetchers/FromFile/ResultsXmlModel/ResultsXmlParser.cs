@@ -132,6 +132,7 @@ namespace Telbetor.Memory.ResultsXmlModel
                             registrationNumber = Convert.ToInt32(reader.GetAttribute("number"), numberFormat);
                             registrationRecordCount = Convert.ToInt32(reader.GetAttribute("recordsCount"), numberFormat);
                             resRegistration = new ResultsRegistration(registrationNumber, registrationRecordCount);
+                            resRecord = null;
                             break;
                         #endregion
 
@@ -329,12 +330,24 @@ namespace Telbetor.Memory.ResultsXmlModel
                             {
                                 waveformResult.ID = reader.ReadElementContentAsInt();
                             }
+                            if (reader.NodeType == XmlNodeType.Element)
+                            {
+                                stayedOnElement = true;
+                            }
                             break;
                         #endregion
 
                         #region sample
                         case "sample":
                             waveformResult.AddWaveformSample(reader.ReadElementContentAsFloat());
+                            if (reader.Name == "unit")
+                            {
+                                waveformResult.Unit = reader.ReadElementContentAsString();
+                            }
+                            if (reader.Name == "resultID")
+                            {
+                                waveformResult.ID = reader.ReadElementContentAsInt();
+                            }
                             if (reader.NodeType == XmlNodeType.Element)
                             {
                                 stayedOnElement = true;
