@@ -149,20 +149,29 @@ namespace Telbetor.Memory.Fullwypas.ArchiveReadersRawTreeMemory
       }
       catch (Exception)
       {
+        return false;
       }
 
       Entry objectEntry = Entry.CreateObject(objectPageNumber, client.Number == 9, true);
       EntryTreeElement objectElement = new EntryTreeElement(objectEntry, new List<Entry>());
+      EntryTreeElement[] storedObjects;
       if (client.MeasurementObjects != null && client.MeasurementObjects.Length > 0)
       {
-        objectElement.m_ChildrenList = new List<EntryTreeElement>(StoreResultsObjects(client.MeasurementObjects, clientWritingProgress.Update));
+        storedObjects = StoreResultsObjects(client.MeasurementObjects, clientWritingProgress.Update);
       }
       else
       {
         ResultsObject measurementObject = new ResultsObject();
         measurementObject.Name = "Object";
-        objectElement.m_ChildrenList = new List<EntryTreeElement>(StoreResultsObjects(new ResultsObject[] { measurementObject }, clientWritingProgress.Update));
+        storedObjects = StoreResultsObjects(new ResultsObject[] { measurementObject }, clientWritingProgress.Update);
       }
+
+      if (storedObjects == null)
+      {
+        return false;
+      }
+
+      objectElement.m_ChildrenList = new List<EntryTreeElement>(storedObjects);
 
       m_RawTreeRoot.TreeRootElement.m_ChildrenList[client.Number] = objectElement;
 
@@ -450,6 +459,7 @@ namespace Telbetor.Memory.Fullwypas.ArchiveReadersRawTreeMemory
       }
       catch (Exception)
       {
+        throw;
       }
 
       return element;
@@ -643,7 +653,7 @@ namespace Telbetor.Memory.Fullwypas.ArchiveReadersRawTreeMemory
             UInt16 pageNumber;
             if (!m_RawTreeRoot.GetFreePage(out pageNumber))
             {
-              return null;
+              throw new FetchException(ErrorID.FILEERROR);
             }
 
             PageID pageID = PageID.Free;
@@ -703,7 +713,7 @@ namespace Telbetor.Memory.Fullwypas.ArchiveReadersRawTreeMemory
                   // Page: 2
                   if (!m_RawTreeRoot.GetFreePage(out pageNumber))
                   {
-                    return null;
+                    throw new FetchException(ErrorID.FILEERROR);
                   }
 
                   entriesList.Add(Entry.CreatePoint(pageNumber, Entry.PointParts.None));
@@ -714,7 +724,7 @@ namespace Telbetor.Memory.Fullwypas.ArchiveReadersRawTreeMemory
                   // Page: 3
                   if (!m_RawTreeRoot.GetFreePage(out pageNumber))
                   {
-                    return null;
+                    throw new FetchException(ErrorID.FILEERROR);
                   }
 
                   entriesList.Add(Entry.CreatePoint(pageNumber, Entry.PointParts.None));
@@ -725,7 +735,7 @@ namespace Telbetor.Memory.Fullwypas.ArchiveReadersRawTreeMemory
                   // Page: 4
                   if (!m_RawTreeRoot.GetFreePage(out pageNumber))
                   {
-                    return null;
+                    throw new FetchException(ErrorID.FILEERROR);
                   }
 
                   entriesList.Add(Entry.CreatePoint(pageNumber, Entry.PointParts.None));
@@ -746,6 +756,7 @@ namespace Telbetor.Memory.Fullwypas.ArchiveReadersRawTreeMemory
         }
         catch (Exception)
         {
+          throw;
         }
       }
       else
