@@ -54,8 +54,8 @@ namespace Telbetor.Memory.Fullwypas.MPI520
 
         public static NumericResultRangeFormat[] MPI520RHRSRanges = new NumericResultRangeFormat[] {
 			new NumericResultRangeFormat(0.0f, 999.5f, "Ω", 1f, 0),
-            new NumericResultRangeFormat(999.5f, 9995f, "Ω", 1000f, 2),
-            new NumericResultRangeFormat(9995f, 19995f, "Ω", 1000f, 1)  };
+            new NumericResultRangeFormat(999.5f, 9995f, "kΩ", 1000f, 2),
+            new NumericResultRangeFormat(9995f, 19995f, "kΩ", 1000f, 1)  };
 
         public static NumericResultRangeFormat[] MPI520NoiseVoltage = new NumericResultRangeFormat[] {
 			new NumericResultRangeFormat(0.0f, 100.5f, "V", 1f, 0) };
