@@ -211,7 +211,7 @@ namespace Telbetor.Memory.Fullwypas.MPI530
                     u = (float)((BitConverter.ToUInt32(byteWord, 1) & voltage_first) >> 19);
                     break;
                 case ResultFlag.ZLN:
-                    mainTypeSection = BitVector32.CreateSection(Bits.BitsMaxShortValue(3), mainsFailureFlagSection);
+                    mainTypeSection = BitVector32.CreateSection(Bits.BitsMaxShortValue(2), mainsFailureFlagSection);
                     ia_first = (Bits.BitsMaxUInt32Value(20) << 9);
                     ia = (float)((BitConverter.ToUInt32(byteWord, 0) & ia_first) >> 9)/10.0f;
                     voltage_first = (Bits.BitsMaxUInt32Value(10) << 21);
