@@ -356,7 +356,7 @@ namespace Telbetor.Memory.MIC50XX
 
 					if (Math.Abs(value.CurrentOneMinAvg) >= 0.00000000025 && value.Capacitance >= 0.000000001 /*Pf*/)
 					{
-						risoddValue = (Math.Abs(value.CurrentOneMinAvg) / (value.Voltage * value.Capacitance)) * (float)1000;
+						risoddValue = (Math.Abs(value.CurrentOneMinAvg) / (Math.Abs(value.Voltage) * value.Capacitance)) * (float)1000;
 					}
 
 					format = ResultFormater.Format(MIC50XXRanges.MIC50XXRisoDDRanges, risoddValue);
