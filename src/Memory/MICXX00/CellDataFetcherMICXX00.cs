@@ -81,7 +81,7 @@ namespace Telbetor.Memory.MICXX00
 
 			if (m_MeterID == 1 || m_MeterID == 2)
 			{
-				if (data.Length == 1 && data[0] == 0xFF)
+				if (data != null && data.Length == 1 && data[0] == 0xFF)
 					m_SuppressExtraDelay = true;
 				else
 					m_SuppressExtraDelay = false;
