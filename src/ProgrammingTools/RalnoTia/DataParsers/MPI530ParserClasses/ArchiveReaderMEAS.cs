@@ -367,7 +367,7 @@ namespace Telbetor.Logging.MPI530
                 foreach (ResultsGroup rg in rgs)
                 {
                     NumericResult[] nrs = GetStatisticsNumericResults(stats,
-                        (int)rg * 3, GroupUnit[(int)rg], GroupRanges[(int)rg], 23228);
+                        (int)rg * 3, GroupUnit[(int)rg], GroupRanges[(int)rg], 23228 + (int)rg * 3);
                     foreach (NumericResult nr in nrs)
                     {
                         rs.AddNumericResult(nr);
