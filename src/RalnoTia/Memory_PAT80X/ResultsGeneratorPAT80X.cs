@@ -35,7 +35,7 @@ namespace Telbetor.Memory.PAT80X
 
             CellResultSet resultSet = new CellResultSet(cell.Slots, firmwareVersion);
 
-            if (resultSet.CELLMETADATA.IsEmpty == true)
+            if (resultSet.CELLMETADATA != null && resultSet.CELLMETADATA.IsEmpty == true)
             {
                 xmlDocument.AddCellComment("Empty cell");
                 return;
