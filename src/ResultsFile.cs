@@ -63,7 +63,7 @@ namespace Telbetor
         public virtual int GetLastWrittenCell(int bank)
         {
             int cell = 0;
-            for (int i = FirstCell; i < LastCell; i++)
+            for (int i = FirstCell; i <= LastCell; i++)
             {
                 if (!IsEmpty(bank, i))
                 {
@@ -137,6 +137,7 @@ namespace Telbetor
             }
 
             m_FileDataList.Clear();
+            m_StopReading = false;
             m_ChunksToRead = m_Specs.m_ChunksCount;
             m_BytesToRead = m_Specs.m_FileSize;
 
@@ -277,8 +278,13 @@ namespace Telbetor
                             m_BytesToRead -= dataParamSize;
                         }
                     }
+                    else
+                    {
+                        ErrorHandle("[ReadCallback] Bad frame CRC!");
+                        break;
+                    }
                 }
-                else if ((m_ResponseQueue.Count == 3) && (Crc.CheckAndTrim(m_ResponseQueue.ToArray(), 0, 3)[0] == (byte)0x54))
+                else if ((m_ResponseQueue.Count == 3) && (Crc.CheckAndTrim(m_ResponseQueue.ToArray(), 0, 3) != null) && (Crc.CheckAndTrim(m_ResponseQueue.ToArray(), 0, 3)[0] == (byte)0x54))
                 {
                     if (m_BytesToRead > 0)
                     {
