@@ -85,6 +85,10 @@ namespace Telbetor.Memory.MRP201
             List<byte> data = new List<byte>(CELL_DATA_SIZE);
 
             byte[] fetchedData = FetchQuarterCellData(bankNumber, cellNumber, 0);
+            if (fetchedData == null)
+            {
+                return null;
+            }
             byte[] cellOccupancyData = new byte[CELL_OCCUPANCY_DATA_SIZE];
             Array.Copy(fetchedData, 0, cellOccupancyData, 0, CELL_OCCUPANCY_DATA_SIZE);
             bool[] queryQuarters = GetQuartersToFetch(cellOccupancyData);
@@ -97,6 +101,11 @@ namespace Telbetor.Memory.MRP201
 					if (queryQuarters[i])
 					{
 						fetchedData = FetchQuarterCellData(bankNumber, cellNumber, i);
+
+						if (fetchedData == null)
+						{
+							return null;
+						}
 
 						if (fetchedData != null)
 						{
