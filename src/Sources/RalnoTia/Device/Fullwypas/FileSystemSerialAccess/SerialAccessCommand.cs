@@ -193,7 +193,8 @@ namespace Telbetor.Device.Fullwypas.FileSystemSerialAccess
                 // Check of final packet
                 else if (m_ResponseQueue.Count == 3)
                 {
-                    if (Crc.CheckAndTrim(m_ResponseQueue.ToArray(), 0, (int)3)[0] == 'T')
+                    var trimmed = Crc.CheckAndTrim(m_ResponseQueue.ToArray(), 0, (int)3);
+                    if (trimmed != null && trimmed[0] == 'T')
                     {
                         if (m_BytesToRead > 0)
                         {
@@ -355,7 +356,7 @@ namespace Telbetor.Device.Fullwypas.FileSystemSerialAccess
 
             // Execute command and get answer
             byte[] response = m_Query(m_SerialPort, Crc.Add(outputBuffer), new[] { 1, 10 }, true);
-            if (response == null || response.Length != 8)
+            if (response == null || response.Length < 22)
                 return null;
 
             // Convert to structure
@@ -523,7 +524,7 @@ namespace Telbetor.Device.Fullwypas.FileSystemSerialAccess
 
             // Execute command and get answer
             byte[] response = m_Query(m_SerialPort, Crc.Add(outputBuffer), new[] { 1, 10 }, true);
-            if (response == null || response.Length != 8)
+            if (response == null || response.Length < 9)
                 return null;
 
             // Convert to structure
