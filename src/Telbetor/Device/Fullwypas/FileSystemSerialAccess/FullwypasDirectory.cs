@@ -21,7 +21,7 @@ namespace Telbetor.Device.Fullwypas.FileSystemSerialAccess {
 
         /// <inheritdoc/>
         public bool Exists(string path) {
-            return null == GetFileSystemEntries(path);
+            return null != GetFileSystemEntries(path);
         }
 
         /// <inheritdoc/>
