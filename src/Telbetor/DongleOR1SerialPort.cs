@@ -211,6 +211,13 @@ namespace Telbetor
             {
                 throw new FetchException(ErrorID.COMMUNICATIONERROR);
             }
+            finally
+            {
+                if (IsOpen)
+                    Close();
+                if (m_bInCommandState)
+                    ExitCommandState();
+            }
 
             return strVersion;
         }
@@ -274,6 +281,13 @@ namespace Telbetor
             {
                 throw new FetchException(ErrorID.COMMUNICATIONERROR);
             }
+            finally
+            {
+                if (IsOpen)
+                    Close();
+                if (m_bInCommandState)
+                    ExitCommandState();
+            }
 
             return dongleIDs;
         }
@@ -308,6 +322,13 @@ namespace Telbetor
             catch (Exception)
             {
                 throw new FetchException(ErrorID.COMMUNICATIONERROR);
+            }
+            finally
+            {
+                if (IsOpen)
+                    Close();
+                if (m_bInCommandState)
+                    ExitCommandState();
             }
 
             return m_Status;
@@ -361,6 +382,13 @@ namespace Telbetor
             catch (Exception)
             {
                 throw new FetchException(ErrorID.COMMUNICATIONERROR);
+            }
+            finally
+            {
+                if (IsOpen)
+                    Close();
+                if (m_bInCommandState)
+                    ExitCommandState();
             }
 
             return m_Status;
