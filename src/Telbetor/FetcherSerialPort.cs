@@ -703,15 +703,26 @@ namespace Telbetor
 
                         if (winErrCode == ERROR_IO_PENDING)
                         {
-                            if (0 != WaitForSingleObject(m_OverlappedWrite.eventHandle, 1000))
+                            if (0 != WaitForSingleObject(m_OverlappedWrite.eventHandle, InfiniteTimeout))
                             {
                                 numBytesWritten = 0;
                                 throw new IOException("Overlapped write to serial port timed out");
                             }
 
-                            GetOverlappedResult(m_FileHandle, overlapped, out numBytesWritten, false);
+                            if (!GetOverlappedResult(m_FileHandle, overlapped, out numBytesWritten, false))
+                            {
+                                throw new IOException();
+                            }
                             m_OverlappedWrite.Offset += numBytesWritten;
                         }
+                        else
+                        {
+                            throw new IOException();
+                        }
+                    }
+                    if (numBytesWritten != count)
+                    {
+                        throw new IOException("Incomplete write to serial port");
                     }
                 }
             }
