@@ -112,6 +112,7 @@ namespace Telbetor.Memory.Fullwypas.ArchiveReadersTreeMemory
                 }
                 catch (Exception)
                 {
+                  throw;
                 }
             }
         }
