@@ -268,7 +268,7 @@ namespace Telbetor.Device.Fullwypas.MIC10k1
                                                                                                                    m_TreeRawArea,
                                                                                                                    m_ProgressCallback);
                     }
-                    Logging.Fullwypas.ArchiveBagel.RegistrationFetcher MERSfetcher = new Logging.Fullwypas.ArchiveBagel.RegistrationFetcher(GetBagel(new string[] { paths[0] }),
+                    Logging.Fullwypas.ArchiveBagel.RegistrationFetcher MERSfetcher = new Logging.Fullwypas.ArchiveBagel.RegistrationFetcher(GetBagel(GetPartitionsPaths(MemoryType.LOGGER)),
                                                                                                                                             new Logging.Fullwypas.MIC10k1.ArchiveReaderMEAS(),
                                                                                                                                             m_ProgressCallback);
 
