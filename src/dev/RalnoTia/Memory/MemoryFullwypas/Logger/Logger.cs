@@ -194,6 +194,10 @@ namespace Telbetor.Logging
                     ret[i] = Fetcher.MsbBytesToFloat(rawBlock, i * 4);
                 }
             }
+            else
+            {
+                throw new FetchException(ErrorID.COMMUNICATIONERROR);
+            }
             return ret;
         }
     }
