@@ -360,12 +360,13 @@ namespace Telbetor
                                     {
                                         throw new FetchException(ErrorID.FILEERROR);
                                     }
+                                    return;
                                 }
                             }
                         }
                     }
 
-                    return;
+                    throw new FetchException(ErrorID.COMMUNICATIONERROR);
                 }
 
 
