@@ -183,6 +183,10 @@ namespace Telbetor.Logging.MPI51X
                     result[i] = Fetcher.MsbBytesToFloat(query, i * sizeof(float));
                 }
             }
+            else
+            {
+                throw new Memory.FetchException(ErrorID.COMMUNICATIONERROR);
+            }
 
             return result;
         }
