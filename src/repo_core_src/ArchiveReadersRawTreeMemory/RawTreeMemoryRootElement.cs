@@ -228,7 +228,7 @@ namespace Telbetor.Memory.Fullwypas.ArchiveReadersRawTreeMemory
                     }
                 }
 
-                if (m_PageTreeIdxRoot.idxTreeMeta.inset.usOverlap > m_PageTreeIdxRoot.idxTreeMeta.inset.usEntryIdx)
+                if (m_PageTreeIdxRoot.idxTreeMeta.inset.usOverlap > 0)
                 {
                     listOfEntriesFirstDimension.RemoveRange((int)m_PageTreeIdxRoot.idxTreeMeta.inset.usEntryIdx, (int)m_PageTreeIdxRoot.idxTreeMeta.inset.usOverlap);
                 }
