@@ -42,7 +42,7 @@ namespace Telbetor.Device.Fullwypas.FileSystemSerialAccess
 
 		public bool Exists( string path )
 		{
-			return ( null == m_Command.ReadBytes( path, 0, 1 ) );
+			return ( null != m_Command.ReadBytes( path, 0, 1 ) );
 		}
 
 		public Permission GetPermission( string path )
