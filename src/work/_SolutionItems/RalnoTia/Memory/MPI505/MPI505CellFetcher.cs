@@ -44,6 +44,10 @@ namespace Telbetor.Memory.MPI505
             cellFlags = FetchCellContentFlags(bankNumber, cellNumber);
             if(cellFlags != null)
             {
+				if(cellFlags.Length < SLOTS_COUNT)
+				{
+					return new CellData(cellNumber, null); // return empty result
+				}
 				ResultsSetData[] slots = new ResultsSetData[SLOTS_COUNT];
 				for(int i = 0; i < SLOTS_COUNT; i++)
                 {
