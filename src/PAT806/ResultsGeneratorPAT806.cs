@@ -51,7 +51,7 @@ namespace Telbetor.Memory.PAT806
 
             var resultSetFactory = new CellResultSet(cellData.Slots, softwareVersion);
 
-            if (resultSetFactory.CELLMETADATA.IsEmpty)
+            if (resultSetFactory.CELLMETADATA != null && resultSetFactory.CELLMETADATA.IsEmpty)
             {
                 xmlDocument.AddCellComment("Empty cell");
                 return;
