@@ -225,6 +225,7 @@ namespace Telbetor
             ((XmlAttribute)registrationElement.SetAttributeNode("recordsCount", null)).Value = recordsCount.ToString();
             // add registration to root node
             m_CurrentRegistration = DocumentElement.AppendChild(registrationElement);
+            m_CurrentRecord = null;
         }
 
         /// <summary>
