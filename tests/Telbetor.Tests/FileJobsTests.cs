@@ -7,6 +7,7 @@ using Telbetor.Common.Fullwypas.ArchiveSystem;
 using Telbetor.Device;
 using Telbetor.Device.Fullwypas.MPI530;
 using Telbetor.Device.PAT80X;
+using Telbetor.Logging.ResultsXmlModel;
 using Telbetor.Memory.BankCell;
 using Telbetor.Memory.PAT80X;
 using Telbetor.Memory.ResultsXmlModel;
@@ -344,6 +345,27 @@ namespace Telbetor.Tests
             Assert.Equal(new[] { "230", "50.0" }, Values(records[0].Element(Ns + "resultSet"), "numericResult", "value"));
             Assert.Equal("231", Values(records[1].Element(Ns + "resultSet"), "numericResult", "value")[0]);
             Assert.Equal(128, records[1].Descendants(Ns + "sample").Count());
+
+            // mode I, asked for in two ranges: each registration keeps its own header, with the I statistics' IDs,
+            // and the file parses back as it was written
+            string registrationPath = Path.Combine(root, "A0", "R0001");
+            byte[] registrationFile = File.ReadAllBytes(registrationPath);
+            BitConverter.GetBytes((2u << 29) | 3u).CopyTo(registrationFile, 16);
+            File.WriteAllBytes(registrationPath, registrationFile);
+            XElement twice = Fetch((f, xml) => f.FetchCellsToXmlFile(20, root, "", "", xml, new[] { 1, 1 }, new[] { 1, 3 }, new[] { 1, 3 }, "Logger"));
+            XElement[] registrations = twice.Elements(Ns + "registration").ToArray();
+            Assert.Equal(new[] { "I", "I" }, registrations.Select(r => r.Element(Ns + "resultSet").Element(Ns + "name").Value));
+            Assert.Equal(new[] { ResultID.MPI530_LOGGER_IAVG, ResultID.MPI530_LOGGER_IMIN, ResultID.MPI530_LOGGER_IMAX }.Select(id => ((int)id).ToString()),
+                Values(registrations[1].Element(Ns + "resultSet"), "numericResult", "resultID"));
+            string saved = Path.GetTempFileName();
+            twice.Save(saved);
+            ResultsRegistration[] parsed = ((ResultsLoggerMemory)ResultsXmlParser.ParseResultsFromXmlFile(saved, null)).ResultsRegistrations;
+            Assert.Equal(new[] { 1, 1 }, parsed.Select(r => r.ResultSets.Length));
+            Assert.Equal(new[] { 2, 2 }, parsed.Select(r => r.Records[0].ResultsSets.Length));
+            WaveformResult waveform = parsed[0].Records[0].ResultsSets[1].WaveformResults[0];
+            XElement written = registrations[0].Element(Ns + "record").Descendants(Ns + "waveformResult").First();
+            Assert.Equal(written.Elements(Ns + "sample").Count(), waveform.WaveformSamples.Length);
+            Assert.Equal(new[] { (string)written.Element(Ns + "unit"), (string)written.Element(Ns + "resultID") }, new[] { waveform.Unit, waveform.ID.ToString() });
         }
 
         [Fact]
