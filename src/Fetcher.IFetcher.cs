@@ -13,132 +13,132 @@ using Telbetor.Common.FileSystem.SDS;
 namespace Telbetor {
     public partial class Fetcher : IFetcher {
         // Event handlers
-        private FetcherProgressEventHandler s;
-        private FetcherEventHandler t;
-        private FetcherErrorEventHandler u;
-        private FetcherProgressEventHandler v;
-        private FetcherEventHandler w;
-        private FetcherErrorEventHandler x;
-        private SearchingPortEventHandler y;
-        private AutodetectionCompletedEventHandler z;
-        private FetcherErrorEventHandler aa;
-        private FetcherEventHandler ab;
-        private FetcherErrorEventHandler ac;
-        private GetLastWrittenCellsCompletedEventHandler ad;
-        private FetcherErrorEventHandler ae;
-        private ReadRTCTimeCompletedEventHandler af;
-        private FetcherErrorEventHandler ag;
-        private FetcherEventHandler ah;
-        private FetcherErrorEventHandler ai;
+        private FetcherProgressEventHandler m_FetchProgress;
+        private FetcherEventHandler m_FetchCompleted;
+        private FetcherErrorEventHandler m_FetchError;
+        private FetcherProgressEventHandler m_StoreProgress;
+        private FetcherEventHandler m_StoreCompleted;
+        private FetcherErrorEventHandler m_StoreError;
+        private SearchingPortEventHandler m_SearchingPort;
+        private AutodetectionCompletedEventHandler m_AutodetectionCompleted;
+        private FetcherErrorEventHandler m_AutodetectionError;
+        private FetcherEventHandler m_TestCompleted;
+        private FetcherErrorEventHandler m_TestError;
+        private GetLastWrittenCellsCompletedEventHandler m_GetLastWrittenCellsCompleted;
+        private FetcherErrorEventHandler m_GetLastWrittenCellsError;
+        private ReadRTCTimeCompletedEventHandler m_ReadRTCTimeCompleted;
+        private FetcherErrorEventHandler m_ReadRTCTimeError;
+        private FetcherEventHandler m_WriteRTCTimeCompleted;
+        private FetcherErrorEventHandler m_WriteRTCTimeError;
 
         // Events
         // Fetch events
         public event FetcherProgressEventHandler FetchProgress {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { s += value; }
+            add { m_FetchProgress += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { s -= value; }
+            remove { m_FetchProgress -= value; }
         }
         public event FetcherEventHandler FetchCompleted {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { t += value; }
+            add { m_FetchCompleted += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { t -= value; }
+            remove { m_FetchCompleted -= value; }
         }
         public event FetcherErrorEventHandler FetchError {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { u += value; }
+            add { m_FetchError += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { u -= value; }
+            remove { m_FetchError -= value; }
         }
         // Store events
         public event FetcherProgressEventHandler StoreProgress {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { v += value; }
+            add { m_StoreProgress += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { v -= value; }
+            remove { m_StoreProgress -= value; }
         }
         public event FetcherEventHandler StoreCompleted {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { w += value; }
+            add { m_StoreCompleted += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { w -= value; }
+            remove { m_StoreCompleted -= value; }
         }
         public event FetcherErrorEventHandler StoreError {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { x += value; }
+            add { m_StoreError += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { x -= value; }
+            remove { m_StoreError -= value; }
         }
         // Autodetection events
         public event SearchingPortEventHandler SearchingPort {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { y += value; }
+            add { m_SearchingPort += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { y -= value; }
+            remove { m_SearchingPort -= value; }
         }
         public event AutodetectionCompletedEventHandler AutodetectionCompleted {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { z += value; }
+            add { m_AutodetectionCompleted += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { z -= value; }
+            remove { m_AutodetectionCompleted -= value; }
         }
         public event FetcherErrorEventHandler AutodetectionError {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { aa += value; }
+            add { m_AutodetectionError += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { aa -= value; }
+            remove { m_AutodetectionError -= value; }
         }
         // Test events
         public event FetcherEventHandler TestCompleted {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { ab += value; }
+            add { m_TestCompleted += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { ab -= value; }
+            remove { m_TestCompleted -= value; }
         }
         public event FetcherErrorEventHandler TestError {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { ac += value; }
+            add { m_TestError += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { ac -= value; }
+            remove { m_TestError -= value; }
         }
         // Get last cells
         public event GetLastWrittenCellsCompletedEventHandler GetLastWrittenCellsCompleted {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { ad += value; }
+            add { m_GetLastWrittenCellsCompleted += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { ad -= value; }
+            remove { m_GetLastWrittenCellsCompleted -= value; }
         }
         public event FetcherErrorEventHandler GetLastWrittenCellsError {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { ae += value; }
+            add { m_GetLastWrittenCellsError += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { ae -= value; }
+            remove { m_GetLastWrittenCellsError -= value; }
         }
         // RTC read and write
         public event ReadRTCTimeCompletedEventHandler ReadRTCTimeCompleted {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { af += value; }
+            add { m_ReadRTCTimeCompleted += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { af -= value; }
+            remove { m_ReadRTCTimeCompleted -= value; }
         }
         public event FetcherErrorEventHandler ReadRTCTimeError {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { ag += value; }
+            add { m_ReadRTCTimeError += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { ag -= value; }
+            remove { m_ReadRTCTimeError -= value; }
         }
         public event FetcherEventHandler WriteRTCTimeCompleted {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { ah += value; }
+            add { m_WriteRTCTimeCompleted += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { ah -= value; }
+            remove { m_WriteRTCTimeCompleted -= value; }
         }
         public event FetcherErrorEventHandler WriteRTCTimeError {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { ai += value; }
+            add { m_WriteRTCTimeError += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { ai -= value; }
+            remove { m_WriteRTCTimeError -= value; }
         }
 
         // Fetcher interface methods
@@ -785,8 +785,8 @@ namespace Telbetor {
         /* Event helpers */
         void OnFetchProgress(int Progress) {
             try {
-                if (s != null)
-                    s(Progress);
+                if (m_FetchProgress != null)
+                    m_FetchProgress(Progress);
             }
             catch (Exception) {
             }
@@ -794,8 +794,8 @@ namespace Telbetor {
 
         void OnFetchCompleted() {
                 try {
-                    if (t != null)
-                        t();
+                    if (m_FetchCompleted != null)
+                        m_FetchCompleted();
                 }
                 catch (Exception) {
                 }
@@ -804,8 +804,8 @@ namespace Telbetor {
 
         void OnFetchError(ErrorID Error) {
             try {
-                if (u != null)
-                    u(Error);
+                if (m_FetchError != null)
+                    m_FetchError(Error);
             }
             catch (Exception) {
             }
@@ -813,8 +813,8 @@ namespace Telbetor {
 
         void OnStoreProgress(int Progress) {
             try {
-                if (v != null)
-                    v(Progress);
+                if (m_StoreProgress != null)
+                    m_StoreProgress(Progress);
             }
             catch (Exception) {
             }
@@ -822,8 +822,8 @@ namespace Telbetor {
 
         void OnStoreCompleted() {
             try {
-                if (w != null)
-                    w();
+                if (m_StoreCompleted != null)
+                    m_StoreCompleted();
             }
             catch (Exception) {
             }
@@ -831,8 +831,8 @@ namespace Telbetor {
 
         void OnStoreError(ErrorID Error) {
             try {
-                if (x != null)
-                    x(Error);
+                if (m_StoreError != null)
+                    m_StoreError(Error);
             }
             catch (Exception) {
             }
@@ -840,8 +840,8 @@ namespace Telbetor {
 
         void OnSearchingPort(string SerialPortName) {
             try {
-                if (y != null)
-                    y(SerialPortName);
+                if (m_SearchingPort != null)
+                    m_SearchingPort(SerialPortName);
             }
             catch (Exception) {
             }
@@ -849,7 +849,7 @@ namespace Telbetor {
 
         void OnAutodetectionCompleted(DeviceID[] DeviceIDs) {
             try {
-                if (z != null)
+                if (m_AutodetectionCompleted != null)
                 {
                     int[] MeterIDs = new int[DeviceIDs.Length];
                     string[] SerialPortNames = new string[DeviceIDs.Length];
@@ -862,7 +862,7 @@ namespace Telbetor {
                         SerialNumbers[i] = dev.SerialNumber;
                         i++;
                     }
-                    z(MeterIDs, SerialPortNames, SerialNumbers);
+                    m_AutodetectionCompleted(MeterIDs, SerialPortNames, SerialNumbers);
                 }
             }
             catch (Exception) {
@@ -871,8 +871,8 @@ namespace Telbetor {
 
         void OnAutodetectionError(ErrorID Error) {
             try {
-                if (aa != null)
-                    aa(Error);
+                if (m_AutodetectionError != null)
+                    m_AutodetectionError(Error);
             }
             catch (Exception) {
             }
@@ -880,8 +880,8 @@ namespace Telbetor {
 
         void OnTestCompleted() {
             try {
-                if (ab != null)
-                    ab();
+                if (m_TestCompleted != null)
+                    m_TestCompleted();
             }
             catch (Exception) {
             }
@@ -889,8 +889,8 @@ namespace Telbetor {
 
         void OnTestError(ErrorID Error) {
             try {
-                if (ac != null)
-                    ac(Error);
+                if (m_TestError != null)
+                    m_TestError(Error);
             }
             catch (Exception) {
             }
@@ -898,8 +898,8 @@ namespace Telbetor {
 
         void OnGetLastWrittenCellsCompleted(int[] LastWrittenCells) {
             try {
-                if (ad != null)
-                    ad(LastWrittenCells);
+                if (m_GetLastWrittenCellsCompleted != null)
+                    m_GetLastWrittenCellsCompleted(LastWrittenCells);
             }
             catch (Exception) {
             }
@@ -907,8 +907,8 @@ namespace Telbetor {
 
         void OnGetLastWrittenCellsError(ErrorID Error) {
             try {
-                if (ae != null)
-                    ae(Error);
+                if (m_GetLastWrittenCellsError != null)
+                    m_GetLastWrittenCellsError(Error);
             }
             catch (Exception) {
             }
@@ -916,8 +916,8 @@ namespace Telbetor {
 
         void OnReadRTCTimeCompleted(long Time) {
             try {
-                if (af != null)
-                    af(Time);
+                if (m_ReadRTCTimeCompleted != null)
+                    m_ReadRTCTimeCompleted(Time);
             }
             catch (Exception) {
             }
@@ -925,8 +925,8 @@ namespace Telbetor {
 
         void OnReadRTCTimeError(ErrorID Error) {
             try {
-                if (ag != null)
-                    ag(Error);
+                if (m_ReadRTCTimeError != null)
+                    m_ReadRTCTimeError(Error);
             }
             catch (Exception) {
             }
@@ -934,8 +934,8 @@ namespace Telbetor {
 
         void OnWriteRTCTimeCompleted() {
             try {
-                if (ah != null)
-                    ah();
+                if (m_WriteRTCTimeCompleted != null)
+                    m_WriteRTCTimeCompleted();
             }
             catch (Exception) {
             }
@@ -943,8 +943,8 @@ namespace Telbetor {
 
         void OnWriteRTCTimeError(ErrorID Error) {
             try {
-                if (ai != null)
-                    ai(Error);
+                if (m_WriteRTCTimeError != null)
+                    m_WriteRTCTimeError(Error);
             }
             catch (Exception) {
             }
