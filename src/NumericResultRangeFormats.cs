@@ -9,8 +9,8 @@ namespace Telbetor
     {
         R_lo = MRURangesIndex.Re3p4pRcontRanges,
         Rhs = MRURangesIndex.RHRSRanges,
-        R_Clbmps_lo = MRURangesIndex.Re3pClampsRanges,
-        R_Clbmps2_lo = MRURangesIndex.DoubleClampsRanges,
+        R_Clamps_lo = MRURangesIndex.Re3pClampsRanges,
+        R_Clamps2_lo = MRURangesIndex.DoubleClampsRanges,
         Rd_lo = MRURangesIndex.ReImpactRanges,
         Ro_am = MRURangesIndex.RoMetersRanges,
         Ro_aft = MRURangesIndex.RoFeetRanges,

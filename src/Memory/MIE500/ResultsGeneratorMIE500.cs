@@ -233,8 +233,8 @@ namespace Telbetor.Memory.MIE500
 
 
 				NumericResultRangeFormat[] rangeFormats = null;
-				TextWithSubscripts fileId = null;
-				int cellIndex = 0;
+				TextWithSubscripts title = null;
+				int resultID = 0;
 				string numericResultUnit = String.Empty;
 
 				// 	<!-- 31 2 bajty U ts 0.5x SIN-, idx=4, float ms -->
@@ -252,60 +252,60 @@ namespace Telbetor.Memory.MIE500
 				// 	<!-- 44 2 bajty U ts 										idx=38, idx=40 -->
 				// 	<!-- 45 2 bajty U I SIN!= 0, idx=42, idx=44 -->
 
-				for (int wtf = 4; wtf >= 4 && wtf <= 44; wtf += 2)
+				for (int byteIndex = 4; byteIndex >= 4 && byteIndex <= 44; byteIndex += 2)
 				{
-					if (wtf == 24)
+					if (byteIndex == 24)
 					{
 						continue;
 					}
-					switch (wtf)
+					switch (byteIndex)
 					{
 						case 4:
 							rangeFormats = MIE500Ranges.MIE500RCDtaRanges;
-							fileId = new TextWithSubscripts("t", "A", "(0.5xI", "Δn", "Sin+)");
-							cellIndex = 8009;
+							title = new TextWithSubscripts("t", "A", "(0.5xI", "Δn", "Sin+)");
+							resultID = 8009;
 							numericResultUnit = "ms";
 							break;
 						case 6:
 							rangeFormats = MIE500Ranges.MIE500RCDtaRanges;
-							fileId = new TextWithSubscripts("t", "A", "(0.5xI", "Δn", "Sin-)");
-							cellIndex = 8010;
+							title = new TextWithSubscripts("t", "A", "(0.5xI", "Δn", "Sin-)");
+							resultID = 8010;
 							numericResultUnit = "ms";
 							break;
 						case 8:
 							rangeFormats = MIE500Ranges.MIE500RCDtaRanges;
-							fileId = new TextWithSubscripts("t", "A", "(1xI", "Δn", "Sin+)");
-							cellIndex = 8011;
+							title = new TextWithSubscripts("t", "A", "(1xI", "Δn", "Sin+)");
+							resultID = 8011;
 							numericResultUnit = "ms";
 							break;
 						case 10:
 							rangeFormats = MIE500Ranges.MIE500RCDtaRanges;
-							fileId = new TextWithSubscripts("t", "A", "(1xI", "Δn", "Sin-)");
-							cellIndex = 8012;
+							title = new TextWithSubscripts("t", "A", "(1xI", "Δn", "Sin-)");
+							resultID = 8012;
 							numericResultUnit = "ms";
 							break;
 						case 12:
 							rangeFormats = MIE500Ranges.MIE500RCDtaRanges;
-							fileId = new TextWithSubscripts("t", "A", "(2xI", "Δn", "Sin+)");
-							cellIndex = 8013;
+							title = new TextWithSubscripts("t", "A", "(2xI", "Δn", "Sin+)");
+							resultID = 8013;
 							numericResultUnit = "ms";
 							break;
 						case 14:
 							rangeFormats = MIE500Ranges.MIE500RCDtaRanges;
-							fileId = new TextWithSubscripts("t", "A", "(2xI", "Δn", "Sin-)");
-							cellIndex = 8014;
+							title = new TextWithSubscripts("t", "A", "(2xI", "Δn", "Sin-)");
+							resultID = 8014;
 							numericResultUnit = "ms";
 							break;
 						case 16:
 							rangeFormats = MIE500Ranges.MIE500RCDtaRanges;
-							fileId = new TextWithSubscripts("t", "A", "(5xI", "Δn", "Sin+)");
-							cellIndex = 8015;
+							title = new TextWithSubscripts("t", "A", "(5xI", "Δn", "Sin+)");
+							resultID = 8015;
 							numericResultUnit = "ms";
 							break;
 						case 18:
 							rangeFormats = MIE500Ranges.MIE500RCDtaRanges;
-							fileId = new TextWithSubscripts("t", "A", "(5xI", "Δn", "Sin-)");
-							cellIndex = 8016;
+							title = new TextWithSubscripts("t", "A", "(5xI", "Δn", "Sin-)");
+							resultID = 8016;
 							numericResultUnit = "ms";
 							break;
 						case 20:
@@ -330,8 +330,8 @@ namespace Telbetor.Memory.MIE500
 									rangeFormats = null;
 									break;
 							}
-							fileId = new TextWithSubscripts("I", "A", "(SIN+)");
-							cellIndex = 8025;
+							title = new TextWithSubscripts("I", "A", "(SIN+)");
+							resultID = 8025;
 							numericResultUnit = "mA";
 							break;
 						case 22:
@@ -356,56 +356,56 @@ namespace Telbetor.Memory.MIE500
 									rangeFormats = null;
 									break;
 							}
-							fileId = new TextWithSubscripts("I", "A", "(SIN-)");
-							cellIndex = 8026;
+							title = new TextWithSubscripts("I", "A", "(SIN-)");
+							resultID = 8026;
 							numericResultUnit = "mA";
 							break;
 						case 26:
 							rangeFormats = MIE500Ranges.MIE500RCDtaRanges;
-							fileId = new TextWithSubscripts("t", "A", "(0.5xI", "Δn", "PULS+)");
-							cellIndex = 8017;
+							title = new TextWithSubscripts("t", "A", "(0.5xI", "Δn", "PULS+)");
+							resultID = 8017;
 							numericResultUnit = "ms";
 							break;
 						case 28:
 							rangeFormats = MIE500Ranges.MIE500RCDtaRanges;
-							fileId = new TextWithSubscripts("t", "A", "(0.5xI", "Δn", "PULS-)");
-							cellIndex = 8018;
+							title = new TextWithSubscripts("t", "A", "(0.5xI", "Δn", "PULS-)");
+							resultID = 8018;
 							numericResultUnit = "ms";
 							break;
 						case 30:
 							rangeFormats = MIE500Ranges.MIE500RCDtaRanges;
-							fileId = new TextWithSubscripts("t", "A", "(1xI", "Δn", "PULS+)");
-							cellIndex = 8019;
+							title = new TextWithSubscripts("t", "A", "(1xI", "Δn", "PULS+)");
+							resultID = 8019;
 							numericResultUnit = "ms";
 							break;
 						case 32:
 							rangeFormats = MIE500Ranges.MIE500RCDtaRanges;
-							fileId = new TextWithSubscripts("t", "A", "(1xI", "Δn", "PULS-)");
-							cellIndex = 8020;
+							title = new TextWithSubscripts("t", "A", "(1xI", "Δn", "PULS-)");
+							resultID = 8020;
 							numericResultUnit = "ms";
 							break;
 						case 34:
 							rangeFormats = MIE500Ranges.MIE500RCDtaRanges;
-							fileId = new TextWithSubscripts("t", "A", "(2xI", "Δn", "PULS+)");
-							cellIndex = 8021;
+							title = new TextWithSubscripts("t", "A", "(2xI", "Δn", "PULS+)");
+							resultID = 8021;
 							numericResultUnit = "ms";
 							break;
 						case 36:
 							rangeFormats = MIE500Ranges.MIE500RCDtaRanges;
-							fileId = new TextWithSubscripts("t", "A", "(2xI", "Δn", "PULS-)");
-							cellIndex = 8022;
+							title = new TextWithSubscripts("t", "A", "(2xI", "Δn", "PULS-)");
+							resultID = 8022;
 							numericResultUnit = "ms";
 							break;
 						case 38:
 							rangeFormats = MIE500Ranges.MIE500RCDtaRanges;
-							fileId = new TextWithSubscripts("t", "A", "(5xI", "Δn", "PULS+)");
-							cellIndex = 8023;
+							title = new TextWithSubscripts("t", "A", "(5xI", "Δn", "PULS+)");
+							resultID = 8023;
 							numericResultUnit = "ms";
 							break;
 						case 40:
 							rangeFormats = MIE500Ranges.MIE500RCDtaRanges;
-							fileId = new TextWithSubscripts("t", "A", "(5xI", "Δn", "PULS-)");
-							cellIndex = 8024;
+							title = new TextWithSubscripts("t", "A", "(5xI", "Δn", "PULS-)");
+							resultID = 8024;
 							numericResultUnit = "ms";
 							break;
 
@@ -428,8 +428,8 @@ namespace Telbetor.Memory.MIE500
 									rangeFormats = null;
 									break;
 							}
-							fileId = new TextWithSubscripts("I", "A", "(PULS+)");
-							cellIndex = 8027;
+							title = new TextWithSubscripts("I", "A", "(PULS+)");
+							resultID = 8027;
 							numericResultUnit = "mA";
 							break;
 						case 44:
@@ -451,15 +451,15 @@ namespace Telbetor.Memory.MIE500
 									rangeFormats = null;
 									break;
 							}
-							fileId = new TextWithSubscripts("I", "A", "(PULS-)");
-							cellIndex = 8028;
+							title = new TextWithSubscripts("I", "A", "(PULS-)");
+							resultID = 8028;
 							numericResultUnit = "mA";
 							break;
 						default:
 							break;
 					}
 
-					if (MakeMIE500Result(Telbetor.Fetcher.LsbBytesToUshort(data, wtf), out textResult, out floatResult))
+					if (MakeMIE500Result(Telbetor.Fetcher.LsbBytesToUshort(data, byteIndex), out textResult, out floatResult))
 					{
 						if (textResult != null)
 						{
@@ -477,7 +477,7 @@ namespace Telbetor.Memory.MIE500
 								frf = ResultFormater.Format(rangeFormats, floatResult);
 							}
 						}
-						xmlDocument.AddNumericResult(fileId, floatResult, numericResultUnit, frf.Value, frf.Unit, frf.Multiplicity, cellIndex);
+						xmlDocument.AddNumericResult(title, floatResult, numericResultUnit, frf.Value, frf.Unit, frf.Multiplicity, resultID);
 					}
 				}
 			}

@@ -56,15 +56,15 @@ namespace Telbetor.Memory.MPI505 {
             int unInsertPosition = 0;
             int uInsertPosition = 0;
 
-            TextWithSubscripts untran1 = null;
-            TextWithSubscripts untran2 = null;
-            TextWithSubscripts untran3 = null;
+            TextWithSubscripts titleZ = null;
+            TextWithSubscripts nameZ = null;
+            TextWithSubscripts nameU = null;
             
             if(r is ResultSetMPI505ZL_N) {
                 if(r.Mains == Z.MainsType.LL) {
-                    untran1 = new TextWithSubscripts("Z", "L-L");
-                    untran2 = new TextWithSubscripts("Z", "L-L");
-                    untran3 = new TextWithSubscripts("U", "L-L");
+                    titleZ = new TextWithSubscripts("Z", "L-L");
+                    nameZ = new TextWithSubscripts("Z", "L-L");
+                    nameU = new TextWithSubscripts("U", "L-L");
                     
                     zInsertPosition = 12006;
                     ikInsertPosition = 12007;
@@ -74,9 +74,9 @@ namespace Telbetor.Memory.MPI505 {
                     uInsertPosition = 12009;
                 }
                 else {
-                    untran1 = new TextWithSubscripts("Z", "L-N");
-                    untran2 = new TextWithSubscripts("Z", "L-N");
-                    untran3 = new TextWithSubscripts("U", "L-N");
+                    titleZ = new TextWithSubscripts("Z", "L-N");
+                    nameZ = new TextWithSubscripts("Z", "L-N");
+                    nameU = new TextWithSubscripts("U", "L-N");
                     
                     zInsertPosition = 12000;
                     ikInsertPosition = 12001;
@@ -88,9 +88,9 @@ namespace Telbetor.Memory.MPI505 {
             }
             else {
                 if(r is ResultSetMPI505ZL_PERCD) {
-                    untran1 = new TextWithSubscripts("Z", "L-PE", "(RCD)");
-                    untran2 = new TextWithSubscripts("Z", "L-PE");
-                    untran3 = new TextWithSubscripts("U", "L-PE");
+                    titleZ = new TextWithSubscripts("Z", "L-PE", "(RCD)");
+                    nameZ = new TextWithSubscripts("Z", "L-PE");
+                    nameU = new TextWithSubscripts("U", "L-PE");
                     
                     zInsertPosition = 12018;
                     ikInsertPosition = 12019;
@@ -100,9 +100,9 @@ namespace Telbetor.Memory.MPI505 {
                     uInsertPosition = 12021;
                 }
                 else if(r is ResultSetMPI505ZL_PE) {
-                    untran1 = new TextWithSubscripts("Z", "L-PE");
-                    untran2 = new TextWithSubscripts("Z", "L-PE");
-                    untran3 = new TextWithSubscripts("U", "L-PE");
+                    titleZ = new TextWithSubscripts("Z", "L-PE");
+                    nameZ = new TextWithSubscripts("Z", "L-PE");
+                    nameU = new TextWithSubscripts("U", "L-PE");
                     
                     zInsertPosition = 12012;
                     ikInsertPosition = 12013;
@@ -114,14 +114,14 @@ namespace Telbetor.Memory.MPI505 {
             }
             
             // add results
-            xmlDocument.AddResultSet(untran1);
+            xmlDocument.AddResultSet(titleZ);
 
             if(r is ResultSetMPI505ZL_PERCD) {
                 xmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!", null), (((ResultSetMPI505ZL_PERCD)r).m_Noise == Z.Noise.DETECTED) ? "YES" : "NO", "YES", "NO", null, 12024);
             }
             
             NumericResultFormat numericFormat = ResultFormater.Format(MPI505Ranges.MPI505ZsRanges, r.Zs);
-            xmlDocument.AddNumericResult(untran2, r.Zs, "Ω", numericFormat.Value, numericFormat.Unit, numericFormat.Multiplicity, zInsertPosition);
+            xmlDocument.AddNumericResult(nameZ, r.Zs, "Ω", numericFormat.Value, numericFormat.Unit, numericFormat.Multiplicity, zInsertPosition);
             if(r.Ik.HasValue) {
                 numericFormat = ResultFormater.Format(MPI505Ranges.MPI505IkRanges, r.Ik.Value);
                 xmlDocument.AddNumericResult(new TextWithSubscripts("I", "K"), r.Ik.Value, "A", numericFormat.Value, numericFormat.Unit, numericFormat.Multiplicity, ikInsertPosition);
@@ -134,7 +134,7 @@ namespace Telbetor.Memory.MPI505 {
             }
 
             numericFormat = ResultFormater.Format(MPI505Ranges.MPI505VoltageRanges, r.U);
-            xmlDocument.AddNumericResult(untran3, r.U, "V", numericFormat.Value, numericFormat.Unit, numericFormat.Multiplicity, uInsertPosition);
+            xmlDocument.AddNumericResult(nameU, r.U, "V", numericFormat.Value, numericFormat.Unit, numericFormat.Multiplicity, uInsertPosition);
 
             if(r.R.HasValue) {
                 numericFormat = ResultFormater.Format(MPI505Ranges.MPI505RsXsRanges, r.R.Value);
@@ -239,7 +239,7 @@ namespace Telbetor.Memory.MPI505 {
             
             // get Risolimit pinned down to Un
             string Risolimit = string.Empty;
-            string muLoMu = string.Empty;
+            string risoLimitUnit = string.Empty;
             
             switch ((int)r.Un) {
                 default:
@@ -249,25 +249,25 @@ namespace Telbetor.Memory.MPI505 {
                 case 100:
                     rangeArray = MPI505Ranges.MPI505Riso100VRanges;
                     Risolimit = "> 500";
-                    muLoMu = "MΩ";
+                    risoLimitUnit = "MΩ";
                     numberFormatUn = new NumericResultFormat("100", "V", 1);
                     break;
                 case 250:
                     rangeArray = MPI505Ranges.MPI505Riso250VRanges;
                     Risolimit = "> 1000";
-                    muLoMu = "MΩ";
+                    risoLimitUnit = "MΩ";
                     numberFormatUn = new NumericResultFormat("250", "V", 1);
                     break;
                 case 500:
                     rangeArray = MPI505Ranges.MPI505Riso500VRanges;
                     Risolimit = "> 1999";
-                    muLoMu = "MΩ";
+                    risoLimitUnit = "MΩ";
                     numberFormatUn = new NumericResultFormat("500", "V", 1);
                     break;
                 case 1000:
                     rangeArray = MPI505Ranges.MPI505Riso1000VRanges;
                     Risolimit = "> 3";
-                    muLoMu = "GΩ";
+                    risoLimitUnit = "GΩ";
                     numberFormatUn = new NumericResultFormat("1", "kV", 1000);
                     break;
             }
@@ -282,7 +282,7 @@ namespace Telbetor.Memory.MPI505 {
                 numberFormat = new NumericResultFormat("error", "unknown", 0);
             }
             else if(r.Riso > ((NumericResultRangeFormat)rangeArray[rangeArray.Length-1]).MaxValue) {
-                numberFormat = new NumericResultFormat(Risolimit, muLoMu, 1);
+                numberFormat = new NumericResultFormat(Risolimit, risoLimitUnit, 1);
             }
             else {
                 numberFormat = ResultFormater.Format(rangeArray, r.Riso);

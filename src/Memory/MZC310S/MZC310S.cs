@@ -111,24 +111,24 @@ namespace Telbetor.Memory.MZC310S
                     if (noise != 255)
                     {
                         string subscript;
-                        int soonumberDataname;
+                        int resultID;
                         if ((data[0] & 0x1) == 0)
                         {
                             subscript = "ST";
-                            soonumberDataname = 11014;
+                            resultID = 11014;
                         }
                         else
                         {
                             subscript = "T";
-                            soonumberDataname = 11013;
+                            resultID = 11013;
                         }
                         if ((data[0] & 0x2) == 0)
                         {
-                            xmlDocument.AddNumericResult(new TextWithSubscripts("U", subscript), noise, "V", noise.ToString(), "V", 1.0f, soonumberDataname);
+                            xmlDocument.AddNumericResult(new TextWithSubscripts("U", subscript), noise, "V", noise.ToString(), "V", 1.0f, resultID);
                         }
                         else
                         {
-                            xmlDocument.AddNumericResult(new TextWithSubscripts("U", subscript), 0, "V", "NOISE!", null, 1.0f, soonumberDataname);
+                            xmlDocument.AddNumericResult(new TextWithSubscripts("U", subscript), 0, "V", "NOISE!", null, 1.0f, resultID);
                         }
                     }
 

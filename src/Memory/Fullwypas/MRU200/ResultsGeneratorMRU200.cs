@@ -108,11 +108,11 @@ namespace Telbetor.Memory.Fullwypas.MRU200
         switch (resultSet.Type.Value)
         {
           case ResultSetMRU200.ResultType.RE_3P_CLAMPS:
-            formattedResultR = ResultFormater.Format(formats[(int)NumericResultRangeFormats.R_Clbmps_lo], resultSet.Re.Value);
+            formattedResultR = ResultFormater.Format(formats[(int)NumericResultRangeFormats.R_Clamps_lo], resultSet.Re.Value);
             reID = ResultID.MRU200_RE_3P_CLAMPS_RE;
             break;
           case ResultSetMRU200.ResultType.RE_DOUBLE_CLAMPS:
-            formattedResultR = ResultFormater.Format(formats[(int)NumericResultRangeFormats.R_Clbmps2_lo], resultSet.Re.Value);
+            formattedResultR = ResultFormater.Format(formats[(int)NumericResultRangeFormats.R_Clamps2_lo], resultSet.Re.Value);
             reID = ResultID.MRU200_RE_DOUBLE_CLAMPS_RE;
             break;
           case ResultSetMRU200.ResultType.RE_IMPACT:
