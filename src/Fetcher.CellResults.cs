@@ -126,15 +126,15 @@ namespace Telbetor
                 }
 
                 m_XmlDocument.AddResultSet(new TextWithSubscripts("R", "ISO"));
-                m_XmlDocument.AddLogicalResult(new TextWithSubscripts("HiLE"), (hiLE) ? "YES" : "NO", "YES", "NO", null, 7000);
-                m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Cable"), (cableResistance) ? "YES" : "NO", "YES", "NO", null, 7001);
+                m_XmlDocument.AddLogicalResult(new TextWithSubscripts("HiLE"), (hiLE) ? "YES" : "NO", "YES", "NO", null, (int)ResultID.MIC2500_RISO_HILE);
+                m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Cable"), (cableResistance) ? "YES" : "NO", "YES", "NO", null, (int)ResultID.MIC2500_RISO_CABLE);
                 if (UnFound)
                 {
-                    m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "NOM"), Un, "V", Un.ToString(), "V", 1.0f, 7002);
+                    m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "NOM"), Un, "V", Un.ToString(), "V", 1.0f, (int)ResultID.MIC2500_RISO_UNOM);
                 }
                 formatedValue = ResultFormater.FormatMIC(MICXX00Ranges.MIC2500UisoRanges, Uiso);
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "ISO"), Uiso, "V", formatedValue.Value,
-                                                                formatedValue.Unit, formatedValue.Multiplicity, 7003);
+                                                                formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MIC2500_RISO_UISO);
 
                 for (i = 0; (i < Riso.Length) && !hiLE; ++i)
                 {
@@ -236,7 +236,7 @@ namespace Telbetor
                 m_XmlDocument.AddResultSet(new TextWithSubscripts("R"));
                 formatedValue = ResultFormater.FormatMIC(MICXX00Ranges.MIC2500RRanges, r);
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("R"), r, "Ω", formatedValue.Value,
-                                                formatedValue.Unit, formatedValue.Multiplicity, 7012);
+                                                formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MIC2500_R_R);
             }
         }
 
@@ -280,12 +280,12 @@ namespace Telbetor
             }
 
             m_XmlDocument.AddResultSet(new TextWithSubscripts("R", "ISO"));
-            m_XmlDocument.AddLogicalResult(new TextWithSubscripts("HiLE"), (hiLE) ? "YES" : "NO", "YES", "NO", null, 1000);
-            m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Cable"), (cableResistance) ? "YES" : "NO", "YES", "NO", null, 1001);
-            m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "NOM"), nominalVoltage, "V", nominalVoltage.ToString(), "V", 1.0f, 1002);
+            m_XmlDocument.AddLogicalResult(new TextWithSubscripts("HiLE"), (hiLE) ? "YES" : "NO", "YES", "NO", null, (int)ResultID.MIC5000_RISO_HILE);
+            m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Cable"), (cableResistance) ? "YES" : "NO", "YES", "NO", null, (int)ResultID.MIC5000_RISO_CABLE);
+            m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "NOM"), nominalVoltage, "V", nominalVoltage.ToString(), "V", 1.0f, (int)ResultID.MIC5000_RISO_UNOM);
             formatedValue = ResultFormater.Format(MICXX00Ranges.MIC5000LastVoltage, measuredVoltage);
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("U", "ISO"), measuredVoltage, "V", formatedValue.Value,
-                                                formatedValue.Unit, formatedValue.Multiplicity, 1003);
+                                                formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MIC5000_RISO_UISO);
 
             for (uint i = 0; (i < R.Length) && !hiLE; ++i)
             {
@@ -635,16 +635,16 @@ namespace Telbetor
             {
                 if (cableOrderV)
                 {
-                    m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Object type"), "L(F)", null, null, null, 4000);
+                    m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Object type"), "L(F)", null, null, null, (int)ResultID.MMR6X0_R_OBJECTTYPE);
                 }
                 else
                 {
-                    m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Object type"), "L(N)", null, null, null, 4000);
+                    m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Object type"), "L(N)", null, null, null, (int)ResultID.MMR6X0_R_OBJECTTYPE);
                 }
             }
             else
             {
-                m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Object type"), "R", null, null, null, 4000);
+                m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Object type"), "R", null, null, null, (int)ResultID.MMR6X0_R_OBJECTTYPE);
             }
             if(formats == null)
             {
@@ -655,7 +655,7 @@ namespace Telbetor
                 formatedValue = ResultFormater.Format(formats, researchResistance, overheatV);
             }
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("R", (string)null), researchResistance, "Ω", formatedValue.Value,
-                                            formatedValue.Unit, formatedValue.Multiplicity, 4005);
+                                            formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MMR6X0_R_R);
             if (formats == null)
             {
                 formatedValue = new NumericResultFormat("error", "unknown", 0);
@@ -665,7 +665,7 @@ namespace Telbetor
                 formatedValue = ResultFormater.Format(formats, firstResearchResistance, overheatV);
             }
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("R", "F"), firstResearchResistance, "Ω", formatedValue.Value,
-                                            formatedValue.Unit, formatedValue.Multiplicity, 4006);
+                                            formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MMR6X0_R_RF);
             if (inductionV)
             {
                 if (formats == null)
@@ -677,13 +677,13 @@ namespace Telbetor
                     formatedValue = ResultFormater.Format(formats, secondResearchResistance, overheatV);
                 }
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("R", "R"), secondResearchResistance, "Ω",
-                                                formatedValue.Value, formatedValue.Unit, formatedValue.Multiplicity, 4007);
+                                                formatedValue.Value, formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MMR6X0_R_RR);
             }
-            m_XmlDocument.AddNumericResult(new TextWithSubscripts("I"), current, "A", currentValue, unit, multiplicity, 4008);
-            m_XmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!"), noiseV ? "YES" : "NO", "YES", "NO", null, 4001);
-            m_XmlDocument.AddLogicalResult(new TextWithSubscripts("LIMIT I!"), limitIV ? "YES" : "NO", "YES", "NO", null, 4002);
-            m_XmlDocument.AddLogicalResult(new TextWithSubscripts("BAT!"), batteryLowV ? "BAT!" : "OK", "OK", "BAT!", null, 4003);
-            m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Cable order"), cableOrderV ? "GOOD" : "BAD", "GOOD", "BAD", null, 4004);
+            m_XmlDocument.AddNumericResult(new TextWithSubscripts("I"), current, "A", currentValue, unit, multiplicity, (int)ResultID.MMR6X0_R_I);
+            m_XmlDocument.AddLogicalResult(new TextWithSubscripts("NOISE!"), noiseV ? "YES" : "NO", "YES", "NO", null, (int)ResultID.MMR6X0_R_NOISE);
+            m_XmlDocument.AddLogicalResult(new TextWithSubscripts("LIMIT I!"), limitIV ? "YES" : "NO", "YES", "NO", null, (int)ResultID.MMR6X0_R_LIMITI);
+            m_XmlDocument.AddLogicalResult(new TextWithSubscripts("BAT!"), batteryLowV ? "BAT!" : "OK", "OK", "BAT!", null, (int)ResultID.MMR6X0_R_BAT);
+            m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Cable order"), cableOrderV ? "GOOD" : "BAD", "GOOD", "BAD", null, (int)ResultID.MMR6X0_R_CABLEORDER);
         }
 
         private void Reinitialize_MMR6X0(int MeterID, ISerialPort serialPort)
@@ -743,16 +743,16 @@ namespace Telbetor
             m_XmlDocument.AddResultSet(new TextWithSubscripts("Z", "S"));
             if (RCD)
             {
-                m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Method"), "RCD", null, null, null, 3000);
+                m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Method"), "RCD", null, null, null, (int)ResultID.MZC30X_ZS_METHOD);
                 formatedValue = (Normal) ? ResultFormater.Format(MZC30XXRanges.MZC30XZsRCDRanges, Zs) : empty;
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("Z", "S"), Zs, "Ω", formatedValue.Value,
-                                                formatedValue.Unit, formatedValue.Multiplicity, 3001);
+                                                formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MZC30X_ZS_ZS);
                 formatedValue = (Normal) ? ResultFormater.Format(MZC30XXRanges.MZC30XIkRCDRanges, Ik220) : empty;
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("I", "K", "(220V)"), Ik220, "A", formatedValue.Value,
-                                                formatedValue.Unit, formatedValue.Multiplicity, 3002);
+                                                formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MZC30X_ZS_IK220);
                 formatedValue = (Normal) ? ResultFormater.Format(MZC30XXRanges.MZC30XIkRCDRanges, Ik230) : empty;
                 m_XmlDocument.AddNumericResult(new TextWithSubscripts("I", "K", "(230V)"), Ik230, "A", formatedValue.Value,
-                                                formatedValue.Unit, formatedValue.Multiplicity, 3003);
+                                                formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MZC30X_ZS_IK230);
 			    return;
             }
             Phi = MSP430ToFloat(slave, 4);
@@ -760,22 +760,22 @@ namespace Telbetor
             Rs = (float)(Zs * Math.Cos(Phi));
             Phi = (float)(Phi * 180 / Math.PI);
 
-            m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Method"), "NORMAL", null, null, null, 3000);
+            m_XmlDocument.AddLogicalResult(new TextWithSubscripts("Method"), "NORMAL", null, null, null, (int)ResultID.MZC30X_ZS_METHOD);
             formatedValue = (Normal) ? ResultFormater.Format(MZC30XXRanges.MZC30XZsRsXsRanges, Zs) : empty;
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("Z", "S"), Zs, "Ω", formatedValue.Value,
-                            formatedValue.Unit, formatedValue.Multiplicity, 3001);
+                            formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MZC30X_ZS_ZS);
             formatedValue = (Normal) ? ResultFormater.Format(MZC30XXRanges.MZC30XIkRanges, Ik220) : empty;
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("I", "K", "(220V)"), Ik220, "A", formatedValue.Value,
-                            formatedValue.Unit, formatedValue.Multiplicity, 3002);
+                            formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MZC30X_ZS_IK220);
             formatedValue = (Normal) ? ResultFormater.Format(MZC30XXRanges.MZC30XIkRanges, Ik230) : empty;
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("I", "K", "(230V)"), Ik230, "A", formatedValue.Value,
-                            formatedValue.Unit, formatedValue.Multiplicity, 3003);
+                            formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MZC30X_ZS_IK230);
             formatedValue = ResultFormater.Format(MZC30XXRanges.MZC30XPhaseAngleRanges, Phi);
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("Phase angle"), Phi, "°", formatedValue.Value,
-                            formatedValue.Unit, formatedValue.Multiplicity, 3004);
+                            formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MZC30X_ZS_PHASEANGLE);
             formatedValue = (Normal) ? ResultFormater.Format(MZC30XXRanges.MZC30XZsRsXsRanges, Rs) : empty;
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("R", "S"), Rs, "Ω", formatedValue.Value,
-                            formatedValue.Unit, formatedValue.Multiplicity, 3006);
+                            formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MZC30X_ZS_RS);
             if (Xs < 0)
             {
                 formatedValue = ResultFormater.Format(MZC30XXRanges.MZC30XZsRsXsRanges, -Xs);
@@ -787,7 +787,7 @@ namespace Telbetor
             }
             formatedValue = (Normal) ? formatedValue : empty;
             m_XmlDocument.AddNumericResult(new TextWithSubscripts("X", "S"), Xs, "Ω", formatedValue.Value,
-                            formatedValue.Unit, formatedValue.Multiplicity, 3005);
+                            formatedValue.Unit, formatedValue.Multiplicity, (int)ResultID.MZC30X_ZS_XS);
         }
 		#endregion
     }

@@ -367,7 +367,7 @@ namespace Telbetor.Logging.MPI530
                 foreach (ResultsGroup rg in rgs)
                 {
                     NumericResult[] nrs = GetStatisticsNumericResults(stats,
-                        (int)rg * 3, GroupUnit[(int)rg], GroupRanges[(int)rg], 23228 + (int)rg * 3);
+                        (int)rg * 3, GroupUnit[(int)rg], GroupRanges[(int)rg], (int)ResultID.MPI530_LOGGER_UAVG + (int)rg * 3);
                     foreach (NumericResult nr in nrs)
                     {
                         rs.AddNumericResult(nr);
@@ -474,7 +474,7 @@ namespace Telbetor.Logging.MPI530
                 {
                     case ResultsGroup.THDU:
                         harmonics = new ResultsSet("U harmonics");
-                        NumericResult[] ur = GetHarmonics(rs.UH1_40, "UH", "V", MPI51XRanges.MPI51XVoltageRanges, 23263);
+                        NumericResult[] ur = GetHarmonics(rs.UH1_40, "UH", "V", MPI51XRanges.MPI51XVoltageRanges, (int)ResultID.MPI530_LOGGER_UHARM1);
                         foreach (NumericResult r in ur)
                         {
                             harmonics.AddNumericResult(r);
@@ -483,7 +483,7 @@ namespace Telbetor.Logging.MPI530
                         break;
                     case ResultsGroup.THDI:
                         harmonics = new ResultsSet("I harmonics");
-                        NumericResult[] ir = GetHarmonics(rs.IH1_40, "IH", "A", MPI51XRanges.MPI51XLoggerIRanges, 23303);
+                        NumericResult[] ir = GetHarmonics(rs.IH1_40, "IH", "A", MPI51XRanges.MPI51XLoggerIRanges, (int)ResultID.MPI530_LOGGER_IHARM1);
                         foreach (NumericResult r in ir)
                         {
                             harmonics.AddNumericResult(r);
@@ -500,10 +500,10 @@ namespace Telbetor.Logging.MPI530
                 switch (rg)
                 {
                     case ResultsGroup.U:
-                        oscillogram.AddWaveformResult(new WaveformResult("U oscillogram", "V", rs.UO1_128, 23343));
+                        oscillogram.AddWaveformResult(new WaveformResult("U oscillogram", "V", rs.UO1_128, (int)ResultID.MPI530_LOGGER_UOSC));
                         break;
                     case ResultsGroup.I:
-                        oscillogram.AddWaveformResult(new WaveformResult("I oscillogram", "A", rs.IO1_128, 23344));
+                        oscillogram.AddWaveformResult(new WaveformResult("I oscillogram", "A", rs.IO1_128, (int)ResultID.MPI530_LOGGER_IOSC));
                         break;
                 }
             }
@@ -537,44 +537,44 @@ namespace Telbetor.Logging.MPI530
                 {
                     case ResultsGroup.U:
                         format = ResultFormater.Format(MPI51XRanges.MPI51XVoltageRanges, record.U);
-                        profile.AddNumericResult(new NumericResult("U", record.U, "V", format, 23252));
+                        profile.AddNumericResult(new NumericResult("U", record.U, "V", format, (int)ResultID.MPI530_LOGGER_U));
 
                         format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerFrequencyRanges, record.f);
-                        profile.AddNumericResult(new NumericResult("f", record.f, "Hz", format, 23254));
+                        profile.AddNumericResult(new NumericResult("f", record.f, "Hz", format, (int)ResultID.MPI530_LOGGER_FREQUENCY));
                         break;
                     case ResultsGroup.I:
                         format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerIRanges, record.I);
-                        profile.AddNumericResult(new NumericResult("I", record.I, "A", format, 23253));
+                        profile.AddNumericResult(new NumericResult("I", record.I, "A", format, (int)ResultID.MPI530_LOGGER_I));
                         break;
                     case ResultsGroup.P:
                         format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerPRanges, record.P);
-                        profile.AddNumericResult(new NumericResult("P", record.P, "W", format, 23256));
+                        profile.AddNumericResult(new NumericResult("P", record.P, "W", format, (int)ResultID.MPI530_LOGGER_P));
                         break;
                     case ResultsGroup.Q1:
                         Single Q1 = S0 * (float)Math.Sin(record.φ);
                         format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerQRanges, Q1);
-                        profile.AddNumericResult(new NumericResult("Q1", Q1, "var", format, 23257));
+                        profile.AddNumericResult(new NumericResult("Q1", Q1, "var", format, (int)ResultID.MPI530_LOGGER_Q1));
                         break;
                     case ResultsGroup.S:
                         Single S = record.U * record.I;
                         format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerSRanges, S);
-                        profile.AddNumericResult(new NumericResult("S", S, "VA", format, 23258));
+                        profile.AddNumericResult(new NumericResult("S", S, "VA", format, (int)ResultID.MPI530_LOGGER_S));
                         Single SN = (float)Math.Sqrt(S * S - S0 * S0);
                         format = ResultFormater.Format(MPI51XRanges.MPI51XLoggerSRanges, SN);
-                        profile.AddNumericResult(new NumericResult("SN", SN, "VA", format, 23259));
+                        profile.AddNumericResult(new NumericResult("SN", SN, "VA", format, (int)ResultID.MPI530_LOGGER_SN));
                         Single PF = record.P / S;
                         format = ResultFormater.Format(MPI51XRanges.MPI51XLoggercosfiRanges, PF);
-                        profile.AddNumericResult(new NumericResult("PF", PF, "", format, 23260));
+                        profile.AddNumericResult(new NumericResult("PF", PF, "", format, (int)ResultID.MPI530_LOGGER_PF));
                         break;
                     case ResultsGroup.THDU:
                         Single THDU = CalculateTHD(record.UH1_40);
                         format = ResultFormater.Format(MPI51XRanges.MPI51XLoggercosfiRanges, THDU);
-                        profile.AddNumericResult(new NumericResult("THDU", THDU, "", format, 23261));
+                        profile.AddNumericResult(new NumericResult("THDU", THDU, "", format, (int)ResultID.MPI530_LOGGER_THDU));
                         break;
                     case ResultsGroup.THDI:
                         Single THDI = CalculateTHD(record.IH1_40);
                         format = ResultFormater.Format(MPI51XRanges.MPI51XLoggercosfiRanges, THDI);
-                        profile.AddNumericResult(new NumericResult("THDI", THDI, "", format, 23262));
+                        profile.AddNumericResult(new NumericResult("THDI", THDI, "", format, (int)ResultID.MPI530_LOGGER_THDI));
                         break;
                 }
             }

@@ -373,12 +373,12 @@ namespace Telbetor.Memory.MICXX00
 
             xmlDocument.AddResultSet(new TextWithSubscripts("R", "ISO"));
 
-            xmlDocument.AddLogicalResult(new TextWithSubscripts("HiLE", null), highLEnvironment ? "YES" : "NO", "YES", "NO", null, 1000);
-            xmlDocument.AddLogicalResult(new TextWithSubscripts("Cable", null), cableFault ? "YES" : "NO", "YES", "NO", null, 1001);
-            xmlDocument.AddNumericResult(new TextWithSubscripts("U", "NOM"), nomVoltage, "V", nomVoltage.ToString(), "V", 1f, 1002);
+            xmlDocument.AddLogicalResult(new TextWithSubscripts("HiLE", null), highLEnvironment ? "YES" : "NO", "YES", "NO", null, (int)ResultID.MIC5000_RISO_HILE);
+            xmlDocument.AddLogicalResult(new TextWithSubscripts("Cable", null), cableFault ? "YES" : "NO", "YES", "NO", null, (int)ResultID.MIC5000_RISO_CABLE);
+            xmlDocument.AddNumericResult(new TextWithSubscripts("U", "NOM"), nomVoltage, "V", nomVoltage.ToString(), "V", 1f, (int)ResultID.MIC5000_RISO_UNOM);
             rangeFormat = ResultFormater.Format(MICXX00Ranges.MIC5000LastVoltage, tempVoltage);
             xmlDocument.AddNumericResult(new TextWithSubscripts("U", "ISO"), tempVoltage, "V", rangeFormat.Value,
-                                         rangeFormat.Unit, rangeFormat.Multiplicity, 1003);
+                                         rangeFormat.Unit, rangeFormat.Multiplicity, (int)ResultID.MIC5000_RISO_UISO);
 
             for (int i = 0; i < tempResistances.Length && !highLEnvironment; ++i)
             {
