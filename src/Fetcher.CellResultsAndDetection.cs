@@ -25,9 +25,9 @@ namespace Telbetor
                 GetDCommand(0, cell, MeterModel.MRP200),
                 new int[] { 8 },
                 MeterParams.ReadTimeout,
-                MeterParams.QueryDelay[8],
+                MeterParams.QueryDelay[(Int32)StructureNumber.MRP200],
                 true,
-                MeterParams.DoubleByteProtocol[8]);
+                MeterParams.DoubleByteProtocol[(Int32)StructureNumber.MRP200]);
 
             ushort optwordsmr = LsbBytesToUshort(data, 4);
 

@@ -983,7 +983,7 @@ namespace Telbetor
         private void ConnectMeter(DeviceID device, ISerialPort serialPort)
         {
             byte[] syncReply = QueryMeter(serialPort, 
-                GetVCommand(device.ID), new Int32[] { 18 }, MeterParams.ReadTimeout,
+                GetVCommand(device.ID), new Int32[] { (Int32)MeterParams.AnswerLength.V }, MeterParams.ReadTimeout,
                         MeterParams.QueryDelay[device.ID - 1], true, MeterParams.DoubleByteProtocol[device.ID - 1]);
             string syncStr = ByteTableToString(syncReply);
             VersionReplyFormat versionReplyFormat = MeterParams.VersionReplyFormats[device.ID - 1];

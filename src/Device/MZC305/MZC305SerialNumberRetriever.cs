@@ -1,4 +1,5 @@
 using System.Text;
+using Telbetor.Common.Serial;
 
 namespace Telbetor.Device.MZC305
 {
@@ -33,7 +34,7 @@ namespace Telbetor.Device.MZC305
         {
             string serialNumber = string.Empty;
 
-            int addr = MeterParams.SerialNumberAddresses[40];
+            int addr = MeterParams.SerialNumberAddresses[(int)DeviceTypeID.DEV_MZC305];
             byte[] serialNumberPart1 = m_Query(m_SerialPort, Crc.Add(new byte[] { 0x6F, (byte)(addr & 0xFF), (byte)(addr >> 8) }), new int[] { 6 }, true);
             addr += 4;
             byte[] serialNumberPart2 = m_Query(m_SerialPort, Crc.Add(new byte[] { 0x6F, (byte)(addr & 0xFF), (byte)(addr >> 8) }), new int[] { 6 }, true);
