@@ -16,7 +16,7 @@ using Xunit;
 namespace Telbetor.Tests
 {
     /// <summary>
-    /// The jobs that read a meter's memory from a file or folder (J1 PAT-80x dump, J2-J4 MPI-530 folder),
+    /// The jobs that read a meter's memory from a file or folder (a PAT-80x dump, an MPI-530 folder),
     /// driven the way the Fetcher's workers drive them, from the device factory down to the saved XML.
     /// </summary>
     public class FileJobsTests
@@ -212,20 +212,20 @@ namespace Telbetor.Tests
             return XElement.Load(xml);
         }
 
-        /// <summary>J1 from a PAT-805 memory dump, bank 1, cells 1 to cellTo.</summary>
+        /// <summary>The cells job from a PAT-805 memory dump, bank 1, cells 1 to cellTo.</summary>
         private static XElement FetchPat80xCells(string dumpPath, int cellTo)
         {
             return Fetch((f, xml) => f.FetchCellsToXmlFile(35, dumpPath, "", "", xml, new[] { 1 }, new[] { 1 }, new[] { cellTo }, "Memory"));
         }
 
-        /// <summary>J2/J3 from an MPI-530 folder: all zeros for the list, else one registration or snapshot.</summary>
+        /// <summary>The registration and snapshot jobs from an MPI-530 folder: all zeros for the list, else one registration or snapshot.</summary>
         private static XElement FetchMpi530(string root, string storage, int number, int from, int to)
         {
             return Fetch((f, xml) => f.FetchCellsToXmlFile(20, root, "", "", xml, new[] { number }, new[] { from }, new[] { to }, storage));
         }
 
         /// <summary>
-        /// J4 below the Fetcher: FetchTreeToXmlFile takes the meter from what autodetection found, and no
+        /// The tree job below the Fetcher: FetchTreeToXmlFile takes the meter from what autodetection found, and no
         /// detection here reports an MPI-530 (see the tree test), so the tree is read the way FetchTree reads it.
         /// </summary>
         private static XElement FetchMpi530Tree(string root, Action<DeviceID, FetcherXmlDocument, IDeviceFactory> generate)

@@ -11,8 +11,8 @@ namespace Telbetor.Tests
 {
     /// <summary>
     /// The session of a serial meter after the port is open, on the meter stand-in: the older meters' inline cell
-    /// decoders (J1), the connection test with the security handshake (J9), the last written cells (J10) and the
-    /// clock of PAT-80x (J11, J12); and the four workers started through the public Fetcher, which stop at Open here.
+    /// decoders, the connection test with the security handshake, the last written cells and the
+    /// clock of PAT-80x; and the four workers started through the public Fetcher, which stop at Open here.
     /// </summary>
     public class MeterSessionTests
     {
@@ -72,7 +72,7 @@ namespace Telbetor.Tests
 
         #endregion
 
-        #region J1: the inline decoders of the older meters
+        #region The inline decoders of the older meters
 
         [Fact]
         public void Mru10xCellsEarthResistanceAndResistivity()
@@ -174,7 +174,7 @@ namespace Telbetor.Tests
 
         #endregion
 
-        #region J9-J12: connection test, last written cells, clock
+        #region Connection test, last written cells, clock
 
         [Fact]
         public void ConnectionTestChecksTheModelAndEnablesASecuredMeter()

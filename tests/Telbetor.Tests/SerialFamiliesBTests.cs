@@ -8,7 +8,7 @@ using Xunit;
 namespace Telbetor.Tests
 {
     /// <summary>
-    /// J1 (cells to XML) over a serial port for MPI-51x (memory and logger), MRP-201, MRU-21 and PAT-805, on the meter
+    /// Cells to XML over a serial port for MPI-51x (memory and logger), MRP-201, MRU-21 and PAT-805, on the meter
     /// stand-in through the Fetcher's own serial code; then the query rules these rest on.
     /// </summary>
     public class SerialFamiliesBTests
@@ -82,7 +82,7 @@ namespace Telbetor.Tests
                 + ((string)r.Element(SerialJob.Ns + "unit") is string unit && unit != "" ? " " + unit : "")));
         }
 
-        /// <summary>J1 on cells 1-3 of bank 1: cell 1 and cell 3 give these results, cell 2 (not held) is empty.</summary>
+        /// <summary>Cells 1-3 of bank 1: cell 1 and cell 3 give these results, cell 2 (not held) is empty.</summary>
         private static XDocument FetchCells(MeterModel model, MeterStandIn meter, string first, string third)
         {
             XDocument xml = new SerialJob(model, meter).FetchCells(1, 1, 3);

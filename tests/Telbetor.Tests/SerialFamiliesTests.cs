@@ -9,7 +9,7 @@ using static Telbetor.Tests.Stubs.MeterStandIn.CellAddressing;
 namespace Telbetor.Tests
 {
     /// <summary>
-    /// J1 over a serial port for the families read by a cell fetcher and a results generator: MIC-30, MIC-2510,
+    /// Cells to XML over a serial port for the families read by a cell fetcher and a results generator: MIC-30, MIC-2510,
     /// MPI-502, MPI-505, MZC-305 (cells 1 and 3 written, cell 2 empty unless noted).
     /// </summary>
     public class SerialFamiliesTests

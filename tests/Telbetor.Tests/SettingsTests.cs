@@ -8,8 +8,8 @@ using Xunit;
 namespace Telbetor.Tests
 {
     /// <summary>
-    /// PAT-80x settings: default settings (J6) and the settings schema (J16) through the public Fetcher;
-    /// fetch (J5) and store (J7) through the Fetcher's own GenerateSettings/StoreSettings on the meter stand-in.
+    /// PAT-80x settings: default settings and the settings schema through the public Fetcher;
+    /// fetch and store through the Fetcher's own GenerateSettings/StoreSettings on the meter stand-in.
     /// </summary>
     public class SettingsTests
     {
