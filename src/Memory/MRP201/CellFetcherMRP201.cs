@@ -102,14 +102,13 @@ namespace Telbetor.Memory.MRP201
 					{
 						fetchedData = FetchQuarterCellData(bankNumber, cellNumber, i);
 
-						if (fetchedData == null)
-						{
-							return null;
-						}
-
 						if (fetchedData != null)
 						{
 							data.AddRange(fetchedData);
+						}
+						else
+						{
+							return null;
 						}
 					}
 					else
