@@ -199,6 +199,10 @@ namespace Telbetor
                                     m_FlowControl = FlowControl.NONE;
                                 }
                             }
+                            else
+                            {
+                                m_FlowControl = FlowControl.VERSION_102;
+                            }
                         }
                         catch (FormatException)
                         { }
