@@ -94,8 +94,8 @@ namespace Telbetor.Memory.Fullwypas.ArchiveReadersRawTreeMemory
             m_PageTreeIdxRoot.idxTreeMeta.inset.usOverlap           = 0;
             m_PageTreeIdxRoot.idxTreeMeta.inset.usEntryIdx          = 0;
             m_PageTreeIdxRoot.idxTreeMeta.microReplace.usEntryIdx   = 0xFFFF;
-            m_TreeIdxRootPageNumber                                 = (ushort)((++m_TreeIdxRootPageNumber) % 256);
             m_PageTreeIdxRoot.idxTreeMeta.usPrevEpochPage           = m_TreeIdxRootPageNumber;
+            m_TreeIdxRootPageNumber                                 = (ushort)((++m_TreeIdxRootPageNumber) % 256);
             m_PageTreeIdxRoot.idxTreeMeta.uiEpoch                   ++;
             
             m_Raw.WritePage(m_DiscPath, (uint)m_TreeIdxRootPageNumber, CRC16IBM.Add(StructConverter.StructToBytes(m_PageTreeIdxRoot)));
